@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+internal class APEvent_Lobby_ShopExchange : APEvent_Lobby_ChildBase
+{
+	/// <summary>
+	/// Back from the exchange screen returns to the shop state.
+	/// </summary>
+	protected override Type backState()
+	{
+		return typeof(LLState_Lobby_Shop);
+	}
+}

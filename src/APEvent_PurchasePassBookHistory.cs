@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class APEvent_PurchasePassBookHistory : APEvent_PurchaseBase
+{
+	protected virtual void Event_Select_Back()
+	{
+		// This switches to product selection and also removes the passbook location if it is open.
+		changeState(typeof(LLState_PurchaseSelectProduct));
+		
+		ILocationLoaderOnState state = LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance (typeof(LLState_PurchasePassBookHistory));
+		if ( state != null ) {
+			LocationEntityBase<BackGroundFrame>.RemoveLocation( state );
+		}
+	}
+	
+}

@@ -1,0 +1,7 @@
+public interface IQueEntity
+{
+	/// <summary>
+	/// One queued unit of work.
+	/// </summary>
+	void Execute ();
+}

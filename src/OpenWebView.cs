@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Web view screen; Url is set from outside.
+/// </summary>
+public class OpenWebView : LocationDefault<OpenWebView>
+{
+
+    public string Url;
+
+}

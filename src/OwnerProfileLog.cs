@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class OwnerProfileLog : ISavedata
+{
+	public string LeaderModel { get; set; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Age confirmation screen; all behaviour comes from the base.
+/// </summary>
+public class PurchaseConfirmAge : LocationDefault<PurchaseConfirmAge>
+{
+
+}

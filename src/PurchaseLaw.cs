@@ -1,0 +1,6 @@
+/// <summary>
+/// Purchase law notice screen; all behaviour comes from the base.
+/// </summary>
+public class PurchaseLaw : LocationDefault<PurchaseLaw>
+{
+}

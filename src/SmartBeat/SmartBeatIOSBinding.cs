@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace SmartBeat {
+public class SmartBeatIOSBinding {
+
+}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+using System.Collections.Generic;
+
+/// <summary>
+/// Pairs an XML path with a node name. It is the value type of uris.
+/// </summary>
+public class Xmlset
+{
+    public string path;
+    public string node;
+}
+
+public class UriOfXml
+{
+    static public Dictionary<string, Xmlset> uris
+    {
+        get
+        {
+            return new Dictionary<string, Xmlset>();
+        }
+    }
+}
