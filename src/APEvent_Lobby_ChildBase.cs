@@ -28,7 +28,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 	public static IEnumerator _toChangeState()
 	{
 		string hundlestring = "Lobby.changeState." + _toChangeStateType;
-		LoadBase.isLoading(_isLoading: true, hundlestring);
+		LoadBase.isLoading(true, hundlestring);
 		int startwait = 5;
 		int endwait = 15;
 		float attime = LobbyMainPanelController.tween_movetime[0];
@@ -46,7 +46,7 @@ public class APEvent_Lobby_ChildBase : AttachPrefabEvent_Base
 		}
 		Debug.Log("call changeSubState {0}", _toChangeStateType);
 		changeState(_toChangeStateType);
-		LoadBase.isLoading(_isLoading: false, hundlestring);
+		LoadBase.isLoading(false, hundlestring);
 	}
 
 	public static void changeState(Type t)

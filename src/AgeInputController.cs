@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using PaymentControll;
+using static PaymentControll;
 
 public class AgeInputController : SystemBase<AgeInputController>
 {

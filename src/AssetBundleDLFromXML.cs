@@ -257,7 +257,7 @@ public class AssetBundleDLFromXML : MonoBehaviour
     [SerializeField]
     private AssetBundleListSetting assetBundleListSetting;
 	public void LoadXml(bool fromServer,string category, Action setListLoaded, Action setListMissing){
-        LoaderSetting.pathType type = LoaderSetting_Method.isDLFromServer(fromServer) ? LoaderSetting.pathType.server_static_1 : LoaderSetting.pathType.server_static_1_cache;
+        LoaderSetting.pathType type = LoaderSetting_Method.isDLFromServer(fromServer) ? LoaderSetting.pathType.AssetBundleList_Of_WWW : LoaderSetting.pathType.AssetBundleList_Of_Local;
 		string filename = LoaderSetting_Method.getApiPath(category, type);
         assetBundleListSetting = new AssetBundleListSetting();
         assetBundleListSetting.filename = filename;

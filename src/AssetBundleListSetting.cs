@@ -10,7 +10,7 @@ public class AssetBundleListSetting : ISavedata
 	public string BUNDLE_CACHE_KEY = null;
 	public string filename = null;
 	public string category = null;
-	public LoaderSetting.pathType type = LoaderSetting.pathType.REMOTE;
+	public LoaderSetting.pathType type = LoaderSetting.pathType.AssetBundleList_Of_WWW;
 
 	/// <summary>
 	/// True only when this entry has a major version, both share a category, and the versions

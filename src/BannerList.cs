@@ -70,6 +70,14 @@ public class BannerList : ISetting
 	public int GroupType;
 	public int Order;
 	public string Index;
+	public List<Attachment> Attachments;
+
+	[System.Serializable]
+	public class Attachment
+	{
+		public string AttachmentType;
+		public string AttachmentPath;
+	}
 
 	public enum CategoryEnum
 	{

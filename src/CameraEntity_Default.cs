@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BattleUI_Information;
 using DataPath;
-using DebugLog;
-using FieldInterface;
 using FieldScripts;
 using Lbuff;
 using Lbuff.ConstStatus;
@@ -768,8 +766,8 @@ public class CameraEntity_Default : ICameraEntity
 			symbol.rotation = Quaternion.LookRotation (setting.focusposition - symbol.position);
 			isUseOnCameraSwitch = true;
 		} else {
-			if (FieldInterface.FieldInterface.IsPinched) {
-				var pinch = FieldInterface.FieldInterface.GetPinchStatus;
+			if (FieldInterface.IsPinched) {
+				var pinch = FieldInterface.GetPinchStatus;
 				var p = pinch.camera;
 
 

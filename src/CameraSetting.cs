@@ -258,7 +258,7 @@ public class CameraTriggerAction
 
 
 		// core is used only by Motion, which expects the target to carry a CharacterCore.
-		CharacterCore core=target.GetTemp<CharacterCore> ();
+		CharacterCore core=ObjectCharacterTemp.GetTemp<CharacterCore> (target);
 
 
 

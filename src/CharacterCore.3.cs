@@ -618,7 +618,7 @@ public partial class CharacterCore : MonoBehaviour
     /// </summary>
     public void ForceEndSelfAddAroundAura()
     {
-        List<GameObject> NotMatchObject = ObjectPlayer.GetCharacters();
+        List<GameObject> NotMatchObject = ObjectPlayer.GetCharacters().ToList();
         foreach (GameObject _object in NotMatchObject)
         {
             CharacterCore _core = ObjectCharacterTemp.GetTemp<CharacterCore>(_object);

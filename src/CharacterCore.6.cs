@@ -861,7 +861,7 @@ public partial class CharacterCore : MonoBehaviour
         }
     }
 
-    public void SetDirectionOfEnemy(GameObject enemy, GameObject effect)
+    public void SetDirectionOfEnemy(GameObject enemy, GameObject effect = null)
     {
         // Does nothing unless an arrow exists. Any earlier target is cleared first, then the arrow
         // switches to its on-target form.

@@ -618,7 +618,7 @@ public partial class CharacterCore : MonoBehaviour
 		
 		// カメラ演出スキル発動
 		CameraEntity_TargetTelegram super_production = new CameraEntity_TargetTelegram();
-		super_production.Set(this, m_skill_setting.getSuperAttackCamera());
+		super_production.Set(this, m_skill_setting.getSuperAttackCamera(false));
 		
 		//  使用スキルの武器のON
 		this.setWeapon(character_setting.weapon_skill);

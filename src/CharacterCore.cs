@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
-public partial class CharacterCore : MonoBehaviour
+public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
 {
     private CapsuleCollider m_CapsuleCollider;
     private CapsuleCollider m_TapCollider;

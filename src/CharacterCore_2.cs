@@ -96,7 +96,7 @@ public partial class CharacterCore : MonoBehaviour
 		StartCoroutine(Damage(attacker, push_power));
 	}
 
-	public void OnSkillDamage(GameObject attacker, float push_power, bool on_motion)
+	public void OnSkillDamage(GameObject attacker, float push_power, bool on_motion = false)
 	{
 		if (m_isDead)
 		{

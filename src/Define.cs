@@ -208,7 +208,8 @@
 		HP,
 		Attack,
 		MaterialRate,
-		LiblaryId
+		LiblaryId,
+		NoSortType
 	}
 }
 

@@ -30,6 +30,54 @@ public class FactoryAssetFromAssetBundle<T> where T : class
 	public T LoadAsyncResult{ set; get; }
 
 	/// <summary>
+	/// Gets the bundle name and the result (null on error) of a load started by Create.
+	/// </summary>
+	public Action<string, T> callback;
+	private static int creating = 0;
+
+	/// <summary>
+	/// True while a load started by Create has not finished.
+	/// </summary>
+	public static bool isLock() {
+		return creating > 0;
+	}
+
+	/// <summary>
+	/// Starts loading resource from bundle on owner; the result is kept in stage under the bundle
+	/// name and passed to callback. False when owner cannot run the load.
+	/// </summary>
+	public bool Create(string resource, string bundle, MonoBehaviour owner, bool instantiate, LLBundle_StageAsset stage) {
+		if (owner == null || !owner.gameObject.activeInHierarchy) {
+			return false;
+		}
+		creating++;
+		owner.StartCoroutine (created (loadAsync (bundle, resource, instantiate), bundle, stage));
+		return true;
+	}
+
+	IEnumerator created(IEnumerator load, string bundle, LLBundle_StageAsset stage) {
+		while (load.MoveNext ()) {
+			yield return load.Current;
+		}
+		creating--;
+		if (stage != null && LoadAsyncResult is GameObject) {
+			stage.assets[bundle] = LoadAsyncResult as GameObject;
+		}
+		if (callback != null) {
+			callback (bundle, LoadAsyncResult);
+		}
+	}
+
+	/// <summary>
+	/// Destroys a copy that Create made, once the caller has taken what it needs from it.
+	/// </summary>
+	public void Release(T obj) {
+		if (obj is UnityEngine.Object) {
+			UnityEngine.Object.Destroy (obj as UnityEngine.Object);
+		}
+	}
+
+	/// <summary>
 	/// The result parameter is passed by value, so the assignment at the end is not seen by the
 	/// caller.
 	/// </summary>

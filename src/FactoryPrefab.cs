@@ -55,7 +55,7 @@ public class FactoryPrefab
 	/// Parent before copying the local values, so the copied local transform is relative to the new
 	/// parent. With no original, scale becomes one and position zero, and rotation is left as is.
 	/// </summary>
-	public static GameObject Initialize(GameObject go, GameObject original , Transform parent, string name , bool awake)
+	public static GameObject Initialize(GameObject go, GameObject original , Transform parent, string name , bool awake = true)
 	{		
 		if(name != null){
 			go.name = name;

@@ -243,7 +243,7 @@ public class GachaTopMenu : UIControllBase
 
 		// One asset load is started per Gacha banner bundle. The callback runs later, matches the
 		// loaded bundle name back to its banner, and queues the object in tmpList.
-		foreach (string bundle in LocationEntityBase<Lobby_Gasha>.getInstance().mGameMessage.webview.bannerDataList.Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value.Bundle ).ToArray())
+		foreach (string bundle in LoadJsons_BannerList.getBanner().Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value.Bundle ).ToArray())
 		{
 			UIAtlas[] bannerAtlas		= new UIAtlas[1];
 			FactoryAssetFromAssetBundle<GameObject> asset = new FactoryAssetFromAssetBundle<GameObject>();
@@ -252,14 +252,14 @@ public class GachaTopMenu : UIControllBase
 			asset.callback = delegate(string name, GameObject obj)
 			{
 				if (!obj) return;
-				foreach(var bnr in LocationEntityBase<Lobby_Gasha>.getInstance().mGameMessage.webview.bannerDataList.Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value ).ToArray()) {
+				foreach(var bnr in LoadJsons_BannerList.getBanner().Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value ).ToArray()) {
 					if(bnr.Bundle != name)	continue;
 					myBanner = bnr;
 					break;
 				}
 				
 				if(myBanner == null)	return;
-				foreach(var bnr in LocationEntityBase<Lobby_Gasha>.getInstance().mGameMessage.webview.bannerDataList.Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value ).ToArray()) {
+				foreach(var bnr in LoadJsons_BannerList.getBanner().Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value ).ToArray()) {
 					if(bnr.Attachments == null)	continue;
 					for (int i=0;i<bnr.Attachments.Count;i++) {
 						Debug.Log("=====> [{0}]/[{1}]/[{4}]",bnr.Bundle,bnr.Attachments[i].AttachmentPath,name);

@@ -5,7 +5,7 @@
 public interface IPaymentNotification
 {
 	void processing (InAppPurchaseManager manager, bool paymenting);
-	void paymentInfo (InAppPurchaseManager manager, PaymentReceiptData[] payments, string transactionIds);
+	void paymentInfo (InAppPurchaseManager manager, PaymentReceiptData[] payments, string[] transactionIds);
 	bool lastErrorInfo (InAppPurchaseManager manager, string[] lastErrorMessages, string[] lastErrorInvalidProductIds);
 	bool lastCancelInfo (InAppPurchaseManager manager);
 	bool lastDeferredInfo (InAppPurchaseManager manager);

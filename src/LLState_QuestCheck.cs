@@ -161,7 +161,7 @@ public class LLState_QuestCheck : LLState_Base<DummyLocation>
 		// the current quest category.
 		if (load_jsonschallenge && load_jsonschallenge.GetAll().Count() > 0) {
 			int mapid = load_jsonschallenge.GetAll().First().Value.mapId;
-			if(mapid != APEvent_Lobby_Dungeon.current_quest_combine.categ.index)
+			if(mapid.ToString() != APEvent_Lobby_Dungeon.current_quest_combine.categ.index)
 			{
 				GameObject.DestroyImmediate(load_jsonschallenge);
 				load_jsonschallenge = null;

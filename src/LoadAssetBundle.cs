@@ -574,6 +574,8 @@ public class LoadAssetBundle : ILoadStreamingAssets {
         yield break;
     }
 
+    protected override void ExecuteAction<T>(Action<T> callback, string str) { }
+
     protected override void ExecuteAction<T>(Action<T> callback, Action<string> onerror, WWW www) {
         try {
             // Reading mainAsset can throw. The exception is caught so it reaches onerror as a

@@ -1,10 +1,11 @@
 using UnityEngine;
+using LitJson;
 
 /// <summary>
 /// Parses unit type status data.
 /// </summary>
-public class LoadJsons_UnitTypeStatusSetting : LoadJsons<UnitTypeStatusSetting.UnitTypeMent> {
-	public static UnitTypeStatusSetting.UnitTypeMent fromJson(string json){
-		return LoadJsons.fromJson<UnitTypeStatusSetting.UnitTypeMent>(json);
+public class LoadJsons_UnitTypeStatusSetting : ILoadJsonUserDefault<UnitTypeStatusSetting> {
+	public static UnitTypeStatusSetting[] fromJson(string json){
+		return JsonMapper.ToObject<UnitTypeStatusSetting[]>(json);
 	}
 }

@@ -86,7 +86,7 @@ public class LoadPrefabs : LoadBase {
 		selectNodeString = LoadUri.getSelectNodeString (transform);
 		selectNodeStringWildcard = LoadUri.getSelectNodeStringWildcard (transform);
 		isParent = parent != null;
-			UriPrefabs.loadSetting <LoadPrefabs>(myConfigure, this);
+			UriPrefabs.loadSetting (myConfigure, this);
 		uriPrefabsContainer = new UriPrefabsContainer (this);
 	}
 	protected override void LoaderPostStart (){
@@ -95,7 +95,7 @@ public class LoadPrefabs : LoadBase {
 		base.LoaderPostStart();
 	}
 	protected override UriPrefabsContainer LoaderStartAsync () {
-		return UriPrefabs.loadSettingAsync<LoadPrefabs> (myConfigure, uriPrefabsContainer);
+		return UriPrefabs.loadSettingAsync (myConfigure, uriPrefabsContainer);
 	}
 	protected override IEnumerator ImplementLoad () {
 		if (location_component == null) {

@@ -29,7 +29,7 @@ public class LoadStreamPolling {
 	/// <summary>
 	/// Schedules the re-creation after interval seconds through the shared queue.
 	/// </summary>
-	public static void Create<T>(T user, float interval) where T : ILoadStreamUser
+	public static void Create<T>(T user, float interval = 0f) where T : ILoadStreamUser
 	{
 		Debug.Log("polling next access... {0}, {1} seconds\nuri :: {2}", typeof(T), interval, LoadUri.getUriName(user.transform));
 		QueboxCollection.Que.Add(new QueEntity_Default(getAction(user)), interval, true);

@@ -257,7 +257,7 @@ public class PrefabCollection : MonoBehaviour
 	/// <param name="resource">Resource.</param>
 	/// <param name="asset">Asset.</param>
 	/// <typeparam name="T">The 1st type parameter.</typeparam>
-	public static bool isCollectable<T>(string bundle, string resource, T asset){
+	public static bool isCollectable<T>(string bundle, string resource, T asset = default(T)){
 		Func<bool>  isCollectFunc= () => AssetBundleDLFromXML.instance != null && AssetBundleDLFromXML.instance.ifOnetimeToUnload == false && AssetBundleDLFromXML.instance.hundle (bundle).onetime == true ;
 		bool result = typeof(T) == typeof(GameObject) && isCollectFunc();
 		return result;

@@ -173,6 +173,7 @@ public class IAssetBundleReloadSetting{
 		AllReloadAsset		,//通常設定
 		UpdateAssetOnly		,//アセット更新のみ  最新リストファイルのダウンロード/アセットファイルの更新/ロードのみ     ネットダウンロード+書き込み
 		ListDownloadOnly	,//リストダウンロードのみ 起動時に一度リストをとれていればよい場合     ネットダウンロードのみ
+		EverytimeNewAsset	,
 	}
 	public enum accessFrom{
 		DownloadList	,//ダウンロードリストで指定された場所から取りに行く。終了したら、CONFIGに

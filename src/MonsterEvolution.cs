@@ -462,7 +462,7 @@ public class MonsterEvolution : MonsterMenuRoot
 	/// </summary>
 	private void GoToCardDetail( int user_inventory_id )
 	{
-		List<MonsterJoin> mjList = MonsterManager.JoinOfHaving();
+		List<MonsterJoin> mjList = MonsterManager.JoinOfHaving().ToList();
 		// Single throws unless exactly one owned card has this inventory id, so the reload must
 		// have finished first.
 		MonsterJoin mj = mjList.Single( c => CheckUserInventoryId( c, user_inventory_id ) );

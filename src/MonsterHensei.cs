@@ -136,7 +136,7 @@ public class MonsterHensei : MonsterMenuRoot
 	void AutoChoiceUnit(ref List<MonsterJoin> ChoiceList)
 	{
 		IEnumerable<MonsterJoin> ienumSortMonsters = MonsterManager.JoinOfHaving();
-		MonsterJoin[] sortMonsters = ienumSortMonsters.Where(c => c.mst.type == (int)UICardControll.CARD_TYPE.NORMAL).ToArray();	// モンスターのみ
+		MonsterJoin[] sortMonsters = ienumSortMonsters.Where(c => c.mst.type == 0).ToArray();	// モンスターのみ
 		// Sorts owned monster cards by calc_attack times the slayer attack rate, strongest first,
 		// so the greedy pick below takes the best cards first.
 		MonsterJoin[] sortTemp = sortMonsters.OrderByDescending(card => card.trn.calc_attack *APEvent_Lobby_DungeonRaidTop.getSlayerRateAttack (card.trn.inventoryId)).ToArray();
@@ -423,7 +423,7 @@ public class MonsterHensei : MonsterMenuRoot
 			}
 		}
 
-		Dictionary<string, DeckData> dataDic = JsonData_GetDeckDataAll.GetAll();
+		Dictionary<string, DeckData> dataDic = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll();
 		if(dataDic != null)
 		{
 			foreach(var kvp in dataDic)
@@ -1140,7 +1140,7 @@ public class MonsterHensei : MonsterMenuRoot
 	{
 		UserProfile profile = ParameterUserProfile.OwnerProfile;	
 
-		DeckData[] dic = JsonData_GetDeckDataAll.GetAll().Values.ToArray();
+		DeckData[] dic = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll().Values.ToArray();
 		listDeck.Clear();
 		listDeck.AddRange(dic);
 		// Yields between steps to spread the work over several frames.

@@ -5,7 +5,7 @@ public class LoadJsons_MonsterProfile:ILoadJsonUserDefault<MonsterProfile>
 {
 	public static Dictionary<string,MonsterProfile> getList()
 	{
-		return GetAll();
+		return GetInstance().GetAll();
 	}
 
 	public static string getProfile(string profile_id)

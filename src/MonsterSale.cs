@@ -794,7 +794,7 @@ public class MonsterSale : MonsterMenuRoot
 		// Filters are pushed, cleared for a full list update, then restored and reapplied, so the
 		// rebuilt list keeps the player's filter settings.
 		case SaleStep.WaitGetInventoryList:
-			if(AllUserDataList.GetInstance().isLoaded())
+			if(ILoadJsonUserNlib<JsonData_AllUserDataList, AllUserDataList>.GetInstance().isLoaded())
 			{
 				Debug.Log("WaitGetInventoryList end");
 				step = SaleStep.Running;
@@ -815,7 +815,7 @@ public class MonsterSale : MonsterMenuRoot
 			}
 			break;
 		case SaleStep.WaitGetEquipmentList:
-			if(AllUserDataList.GetInstance().isLoaded())
+			if(ILoadJsonUserNlib<JsonData_AllUserDataList, AllUserDataList>.GetInstance().isLoaded())
 			{
 				Debug.Log("WaitGetEquipmentList end");
 				

@@ -162,7 +162,7 @@ public class MonsterStrengthening : MonsterMenuRoot
 	{
 		get
 		{
-			return (prefabListView && prefabCard && cxv && (Object)strengtheningListTopMenu);
+			return (prefabListView && prefabCard && prefabCardSelect && (Object)strengtheningListTopMenu);
 		}
 	}
 
@@ -422,13 +422,13 @@ public class MonsterStrengthening : MonsterMenuRoot
 
 		case ListInitStep.UnitList:
 			strengtheningList.CreateList( prefabCard, false );
-			strengtheningList.CreateSelectMark( cxv );
+			strengtheningList.CreateSelectMark( prefabCardSelect );
 			strengtheningList.SetReceiver( this , strengtheningMaterialListTopMenu);
 			break;
 
 		case ListInitStep.EquipList:
 			strengtheningEquipList.CreateList( prefabEquipFrame, false );
-			strengtheningEquipList.CreateSelectMark( cxv );
+			strengtheningEquipList.CreateSelectMark( prefabCardSelect );
 			strengtheningEquipList.SetReceiver( this, strengtheningMaterialListTopMenu);
 			break;
 
@@ -515,9 +515,9 @@ public class MonsterStrengthening : MonsterMenuRoot
 			//装備品詳細
 			work_go = Instantiate( prefabEquipDetail ) as GameObject;
 			UIControllBase.SetParent( work_go, this.transform );
-			cxu = work_go.AddComponent<EquipDetail>();
-			cxu.SetView( false );
-			cxu.RegisterList( strengtheningEquipList );
+			equipDetail = work_go.AddComponent<EquipDetail>();
+			equipDetail.SetView( false );
+			equipDetail.RegisterList( strengtheningEquipList );
 			break;
 
 		case ListInitStep.Dialog:

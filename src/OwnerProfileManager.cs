@@ -112,14 +112,14 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 				yield return true;
 			}
 			
-			UnityEngineLibraryCSharp.Debug.Log("<color=#fff000>...1. getLeaderCharacter : {0}, {1}</color>", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
+			Debug.Log("<color=#fff000>...1. getLeaderCharacter : {0}, {1}</color>", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
 			
 			while(! AssetBundleDLFromXML.instance.OnBootIsLoaded)
 			{ 
 				yield return true;
 			}
 
-			UnityEngineLibraryCSharp.Debug.Log("<color=#fff000>...2. getLeaderCharacter : {0}, {1}</color>", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
+			Debug.Log("<color=#fff000>...2. getLeaderCharacter : {0}, {1}</color>", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
 
 			FactoryPrefabFromAssetBundle loader = new FactoryPrefabFromAssetBundle();
 
@@ -132,7 +132,7 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 			// is destroyed.
 			MonoBehaviour.Destroy(loader.LoadAsyncResult);
 
-			UnityEngineLibraryCSharp.Debug.Log("...3. getLeaderCharacter. finish @ {0} / {1}", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
+			Debug.Log("...3. getLeaderCharacter. finish @ {0} / {1}", OwnerProfile.mainCharacterBundle, OwnerProfile.mainCharacterCode);
 			PrefabCollection.getInstance().AddLockedPrefabCollection(
 				OwnerProfile.mainCharacterBundle, 
 				OwnerProfile.mainCharacterCode, 
@@ -169,7 +169,7 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 			if(quest == null)
 				quest = LoadJsons_QuestLastInfo.GetInfo();
 
-			UnityEngineLibraryCSharp.Debug.Log("getQuestMapModel: {0}", quest.ToString());
+			Debug.Log("getQuestMapModel: {0}", quest.ToString());
 
 			QuestCategList currentQuest = null;
 			foreach(var q in ILoadJsonUserDefault<QuestCategList>.GetInstance().GetAll())
@@ -185,7 +185,7 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 			// game back to the boot frame.
 			if(currentQuest == null)
 			{
-				UnityEngineLibraryCSharp.Debug.LogWarning(" ...getQuestMapModel : missing currentQuest");
+				Debug.LogWarning(" ...getQuestMapModel : missing currentQuest");
 				DialogController.setActive(
 					Messages.get(LocationEntityBase<BackGroundFrame>.getInstance().transform, "getQuestMapModel.nothing").Split(','),
 					() => DialogController.setActive(false, () => {
@@ -204,7 +204,7 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 			}
 			MonoBehaviour.Destroy(loader.LoadAsyncResult);
 			
-			UnityEngineLibraryCSharp.Debug.Log("..getQuestMapModel. finish @ {0} / {1}", currentQuest.bundle, currentQuest.resource);
+			Debug.Log("..getQuestMapModel. finish @ {0} / {1}", currentQuest.bundle, currentQuest.resource);
 
 			PrefabCollection.getInstance().AddLockedPrefabCollection(
 				currentQuest.bundle, 

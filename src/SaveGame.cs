@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Save files live under a per-build folder, and each stored type gets its own file whose name is
 /// hashed from the save key and the type name.
 /// </summary>
-public class SaveGame
+public partial class SaveGame
 {
 	public string save_key_name { get; set;}
 	public string directory {

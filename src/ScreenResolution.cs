@@ -263,7 +263,7 @@ public class ScreenResolution : SystemBase<ScreenResolution>
         }
 
         int toindex = 0;
-        ParticleController.Priority effect = ParticleController.Priority.Low;
+        ParticleController.Priority effect = ParticleController.Priority.Balance;
         if (result)//低スペックの設定にします
         {
             toindex = ( int )LoaderSetting.instance.graphicPerformanceSetting.setting_lowspec.graphic;

@@ -87,7 +87,7 @@ public class PrizeData : ISetting
 		switch(gettype){
 		case prize_type.CATEGORY_INVENTORY:
 			{
-				var masters = MonsterManager.FindMaster( f => f.index == itemId.ToString() );
+				var masters = MonsterManager.FindMaster( f => f.index == itemId.ToString(), null );
 				// A missing unit master becomes a default MstMonster instead of null. This means
 				// isValid always reports units as valid.
 				return (masters != null && masters.Count() > 0 ? masters.First() : new MstMonster()) as T;
@@ -714,7 +714,7 @@ public class LoadJsons_RaidSlayerEquipList : ILoadJsonUserDefault<RaidSlayerEqui
 	public LoadJsons_RaidSlayerEquipList () { }
 	public static Dictionary<string, RaidSlayerEquipList> getList()
 	{
-		return GetAll();
+		return GetInstance().GetAll();
 	}
 }
 
@@ -730,7 +730,7 @@ public class LoadJsons_RaidSlayerList : ILoadJsonUserDefault<RaidSlayerList>
 	public LoadJsons_RaidSlayerList () { }
 	public static Dictionary<string, RaidSlayerList> getList()
 	{
-		return GetAll();
+		return GetInstance().GetAll();
 	}
 }
 

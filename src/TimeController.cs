@@ -36,13 +36,13 @@ public class TimeController : SystemBase<TimeController> {
         }
 
         //チェイン
-        if (ChainManager.ChainController.Instance.ChainClearTime > 0)
+        if (ChainController.Instance.ChainClearTime > 0)
         {
             // The chain is cleared once battle time passes its deadline; a deadline of 0 or less
             // means no chain is pending.
-            if (this.mGameTime > ChainManager.ChainController.Instance.ChainClearTime)
+            if (this.mGameTime > ChainController.Instance.ChainClearTime)
             {
-                ChainManager.ChainController.Instance.ClearChain();
+                ChainController.Instance.ClearChain();
             }
         }
         this.mGameTime += Time.deltaTime;
@@ -59,7 +59,7 @@ public class TimeController : SystemBase<TimeController> {
         
         // Unlike Update, a tutorial lock also stops delta time here, so GameTime can keep running
         // while callers see 0.
-        if (SystemBase<ChainManager.TutorialBattleController>.Instance != null && SystemBase<ChainManager.TutorialBattleController>.Instance.IsLockOnTutorial()) {
+        if (SystemBase<TutorialBattleController>.Instance != null && SystemBase<TutorialBattleController>.Instance.IsLockOnTutorial()) {
             return 0;
         }
 

@@ -3,7 +3,6 @@ using System;
 
 using SpecialEventClasses;
 using ECC_ControllBase;
-using TrnMonster;
 
 //------------------------------------------------------------ 
 /// <summary>

@@ -5,6 +5,7 @@ namespace LocalNotificationUnit
 	/// </summary>
 	public enum CalendarUnit
 	{
+		None = 0,
 		Era = 2,
 		Year = 4,
 		Month = 8,

@@ -1,0 +1,6 @@
+/// <summary>
+/// Attack definitions of CharacterCore (named by CharacterCore_2.cs).
+/// </summary>
+public static class CharacterCore_AttackDefine
+{
+}

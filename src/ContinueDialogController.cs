@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Continue dialog after a game over: a continue asks the server (ContinueQuest) and revives
+/// the fallen players; giving up ends the quest.
+/// </summary>
+public class ContinueDialogController : SystemBase<ContinueDialogController>
+{
+	GameObject window;
+	Action onContinue;
+	Action onGiveUp;
+
+	void Awake()
+	{
+		window = transform.childCount > 0 ? transform.GetChild(0).gameObject : gameObject;
+		foreach (var b in new[] { new[] { "btn_continue", "Event_Select_Continue" }, new[] { "btn_giveup", "Event_Select_GiveUp" } })
+		{
+			Transform t = GetComponentsInChildren<Transform>(true).FirstOrDefault(c => c.name == b[0]);
+			if (t != null)
+			{
+				LPDNGUI.AddEventTrigger(t.gameObject, this, b[1]);
+			}
+		}
+		if (window != gameObject)
+		{
+			window.SetActive(false);
+		}
+	}
+
+	public bool IsOpenMainWindow()
+	{
+		return window != null && window.activeInHierarchy && onGiveUp != null;
+	}
+
+	public void OpenMainWindow(Action continueAction, Action giveupAction)
+	{
+		onContinue = continueAction;
+		onGiveUp = giveupAction;
+		window.SetActive(true);
+	}
+
+	void close()
+	{
+		onContinue = null;
+		onGiveUp = null;
+		if (window != gameObject)
+		{
+			window.SetActive(false);
+		}
+	}
+
+	void Event_Select_Continue()
+	{
+		Quest quest = LocationEntityBase<Quest>.getInstance();
+		if (quest == null || onContinue == null)
+		{
+			return;
+		}
+		Action done = onContinue;
+		var loader = gameObject.AddComponent<LoadJsons_QuestContinue>();
+		loader.mSendContinueID = quest.questtelegram.QuestStartResultData.instanceId;
+		QueboxCollection.createQueboxAndAddQue("ContinueDialogController.Continue", () => loader.isLoaded(), () => {
+			bool ok = loader.mDataStatus == 0;
+			Destroy(loader);
+			if (!ok)
+			{
+				Debug.LogWarning("continue refused : {0}", loader.mDataStatus);
+				return;
+			}
+			foreach (GameObject dead in ObjectCharacterBase.GetDeadCharacters().Where(c => c != null && ObjectPlayer.IsMatchType(c)))
+			{
+				ObjectCharacterTemp.GetTemp<CharacterCore>(dead).Revive();
+			}
+			close();
+			done();
+		});
+	}
+
+	void Event_Select_GiveUp()
+	{
+		Action act = onGiveUp;
+		close();
+		if (act != null)
+		{
+			act();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Parameters of a battle stage.
+/// </summary>
+public interface IBattleStageParams
+{
+	BattleStageParamsDefault.Info info { get; }
+}

@@ -1,0 +1,6 @@
+using LitJson;
+
+/// <summary>
+/// The answer of GetAllUserDataList.
+/// </summary>
+public class JsonData_AllUserDataList : JsonData { }

@@ -1,0 +1,14 @@
+public class LLState_Lobby_FriendNotice : LLState_Lobby_ChildBase<Lobby_FriendNotice> {
+	public LLState_Lobby_FriendNotice(bool startup_setactive = false) : base(startup_setactive) {
+	}
+
+	/// <summary>
+	/// Each entry asks for a fresh friend list.
+	/// </summary>
+	public override void callActive() {
+		this.requestList = true;
+		base.callActive();
+	}
+
+	public bool requestList;
+}

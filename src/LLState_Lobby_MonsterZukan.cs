@@ -1,0 +1,4 @@
+public class LLState_Lobby_MonsterZukan : LLState_Lobby_ChildBase<Lobby_MonsterZukan> {
+	public LLState_Lobby_MonsterZukan(bool startup_setactive = false) : base(startup_setactive) {
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Setting of the shop screen.
+/// </summary>
+public class LoadJsons_LobbyShopSetting : ILoadJsonUserDefault<LobbyShopSetting>
+{
+}

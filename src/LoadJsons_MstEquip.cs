@@ -1,0 +1,6 @@
+/// <summary>
+/// Master of the equipment.
+/// </summary>
+public class LoadJsons_MstEquip : ILoadJsonUserDefault<MstEquip>
+{
+}

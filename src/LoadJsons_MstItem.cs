@@ -1,0 +1,6 @@
+/// <summary>
+/// Master of the items.
+/// </summary>
+public class LoadJsons_MstItem : ILoadJsonUserDefault<MstItem>
+{
+}

@@ -1,0 +1,124 @@
+using UnityEngine;
+
+/// <summary>
+/// The library (zukan) screen: the monster library list and the equipment list, their filter dialog and details.
+/// </summary>
+public class MonsterLibrary : MonsterMenuRoot
+{
+	public enum ViewMode
+	{
+		CardList,
+		EquipList,
+		NormalCardDetail,
+		TraningCardDetail,
+	}
+
+	ViewMode viewMode;
+	bool isBuilt;
+	MonsterLibraryList libraryList;
+	EquipLibraryList equipList;
+	MonsterLibraryListTopMenu topMenu;
+	LibraryFilterDialog filterDialog;
+	LibraryFilterDialog equipFilterDialog;
+
+	bool IsReadyPrefab { get {
+		return topMenu != null && prefabListView && prefabCard && prefabEquipFrame
+			&& prefabNormalCardDetail && prefabTraningCardDetail && prefabEquipDetail;
+	} }
+
+	public void SetLibraryListTopMenu(MonsterLibraryListTopMenu menu)
+	{
+		topMenu = menu;
+		topMenu.SetBackButtonMethod(gameObject, "GoToCardList");
+		topMenu.SetSortAndFilterDialogMethod(null, OpenFilterDialog);
+	}
+
+	/// <summary>
+	/// Switches between the monster list and the equipment list.
+	/// </summary>
+	public void ListChange()
+	{
+		if (!isBuilt) return;
+		SetViewMode(viewMode == ViewMode.CardList ? ViewMode.EquipList : ViewMode.CardList);
+		if (viewMode == ViewMode.EquipList) equipList.RestUpdateList(prefabEquipFrame);
+		else libraryList.RestUpdateList(prefabCard);
+	}
+
+	protected override void updateControll()
+	{
+		if (isBuilt || !IsReadyPrefab) return;
+		isBuilt = true;
+		ParameterUserProfile.SetVisibilty(false);
+		LobbyFooterController.SetVisibilty(false);
+
+		var game = Instantiate(prefabListView) as GameObject;
+		UIControllBase.SetParent(game, transform.parent);
+		libraryList = game.AddComponent<MonsterLibraryList>();
+		libraryList.SetReceiver(this);
+		libraryList.CreateList(prefabCard);
+
+		game = Instantiate(prefabListView) as GameObject;
+		UIControllBase.SetParent(game, transform.parent);
+		equipList = game.AddComponent<EquipLibraryList>();
+		equipList.SetReceiver(this);
+		equipList.CreateList(prefabEquipFrame, false);
+
+		game = Instantiate(prefabNormalCardDetail) as GameObject;
+		UIControllBase.SetParent(game, transform);
+		normalCardDetail = game.AddComponent<NormalCardDetail>();
+		normalCardDetail.SetBackButtonMethod(gameObject, "GoToCardList");
+
+		game = Instantiate(prefabTraningCardDetail) as GameObject;
+		UIControllBase.SetParent(game, transform);
+		traningCardDetail = game.AddComponent<TraningCardDetail>();
+		traningCardDetail.SetBackButtonMethod(gameObject, "GoToCardList");
+
+		game = Instantiate(prefabEquipDetail) as GameObject;
+		UIControllBase.SetParent(game, transform);
+		equipDetail = game.AddComponent<EquipDetail>();
+		equipDetail.SetView(false);
+
+		if (prefabDialogWindow && prefabFilterScroll && prefabFilterToggle) {
+			filterDialog = LibraryFilterDialog.CreateDialog(prefabDialogWindow, prefabFilterScroll, prefabFilterToggle, libraryList.FilterToggleText, libraryList.FilterToggleKey);
+			UIControllBase.SetParent(filterDialog.gameObject, transform);
+			equipFilterDialog = LibraryFilterDialog.CreateDialog(prefabDialogWindow, prefabFilterScroll, prefabFilterToggle, equipList.FilterToggleText, equipList.FilterToggleKey);
+			UIControllBase.SetParent(equipFilterDialog.gameObject, transform);
+		}
+		SetViewMode(ViewMode.CardList);
+		LoadBase.isLoading(false, (object)"MonsterMenuLoading");
+	}
+
+	protected override void SetDetailView(DetailMode mode)
+	{
+		SetViewMode(mode == DetailMode.Traning ? ViewMode.TraningCardDetail : ViewMode.NormalCardDetail);
+	}
+
+	void SetViewMode(ViewMode mode)
+	{
+		bool isList = mode == ViewMode.CardList || mode == ViewMode.EquipList;
+		if (isList) viewMode = mode;
+		if (libraryList != null) libraryList.SetView(mode == ViewMode.CardList);
+		if (equipList != null) equipList.SetView(mode == ViewMode.EquipList);
+		if (topMenu != null) {
+			topMenu.SetView(isList);
+			if (isList) topMenu.SetLisMode(mode);
+		}
+		if (normalCardDetail != null) normalCardDetail.SetView(mode == ViewMode.NormalCardDetail);
+		if (traningCardDetail != null) traningCardDetail.SetView(mode == ViewMode.TraningCardDetail);
+	}
+
+	void GoToCardList()
+	{
+		if (equipDetail != null) equipDetail.SetView(false);
+		SetViewMode(viewMode);
+	}
+
+	void OpenFilterDialog()
+	{
+		if (viewMode == ViewMode.EquipList) {
+			if (equipFilterDialog != null) equipFilterDialog.OpenDialog(equipList);
+		} else if (filterDialog != null) {
+			filterDialog.OpenDialog(libraryList);
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// The paid products of the store; Data is one product: its store id, price and the paid points it gives.
+/// </summary>
+public static class MstPaymentProduct
+{
+	[Serializable]
+	public class Data
+	{
+		public string product_id;
+		public int price;
+		public int item_quantity;
+	}
+}

@@ -1,0 +1,4 @@
+// Namespace that LoadJsons_MotionSetting takes in; it uses no type of it.
+namespace SMS.meta
+{
+}

@@ -1,0 +1,4 @@
+// Namespace that the quest card and monster list views take in; they use no type of it.
+namespace SpecialEventClasses
+{
+}

@@ -1,0 +1,81 @@
+// Host stand-in: the first scene as the engine would load it: one GameObject holding OnBoot and the
+// inspector values of its components (UrlTarget, LoaderSetting, DevelopPlayerSettings), the server
+// address pointed at the given (loopback) address. Also what a touch does for the Player's script.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static class FirstScene
+{
+	/// <summary>Resets the engine, points its folders at the shipped data and builds the scene.</summary>
+	public static GameObject Build(string server, string data = null)
+	{
+		EngineHost.Reset();
+		EngineHost.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+		EngineHost.PersistentDataPath = data ?? Path.Combine(AppContext.BaseDirectory, "persistent");
+		Directory.CreateDirectory(EngineHost.PersistentDataPath);
+
+		// The scene's values are in place before any Awake, as when the engine loads a scene.
+		var go = new GameObject("OnBoot");
+		go.SetActive(false);
+		var url = go.AddComponent<UrlTarget>();
+		url.urlSetting.Add(new UrlTarget.UrlSetting
+		{
+			name = "Develop",
+			ApiAdress = server.TrimEnd('/'),
+			AssetBudle = server.TrimEnd('/'),
+			Webview = server.TrimEnd('/'),
+			playersetting = new UrlTarget.PlayerSettingCustomizse() { code = "", sslcode = "" },
+		});
+		var loader = go.AddComponent<LoaderSetting>();
+		go.AddComponent<DevelopPlayerSettings>();
+		go.AddComponent<OnBoot>();
+		foreach (var c in go.GetComponents<Component>()) { Deserialized(c, 0); }
+		loader.setting_AssetBundleLoad.USE_BACKGROUNDLOAD_ONBOOT = true;
+		go.SetActive(true);
+		return go;
+	}
+
+	/// <summary>
+	/// What the engine's scene loading gives every serialized field: an object for each
+	/// [Serializable] class, empty lists, arrays and strings, in place of null.
+	/// </summary>
+	static void Deserialized(object o, int depth)
+	{
+		if (o == null || depth > 6) { return; }
+		foreach (var f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) { continue; }
+			var t = f.FieldType;
+			if (f.GetValue(o) != null) { if (t.IsSerializable && t.IsClass && t != typeof(string)) { Deserialized(f.GetValue(o), depth + 1); } continue; }
+			if (t == typeof(string)) { f.SetValue(o, ""); }
+			else if (t.IsArray) { f.SetValue(o, System.Array.CreateInstance(t.GetElementType(), 0)); }
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(o, System.Activator.CreateInstance(t)); }
+			else if (t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(t) && t.GetConstructor(System.Type.EmptyTypes) != null)
+			{
+				var v = System.Activator.CreateInstance(t);
+				f.SetValue(o, v);
+				Deserialized(v, depth + 1);
+			}
+		}
+	}
+
+	/// <summary>What NGUI does for a touch: the object's OnClick message (a UIButton runs its onClick).</summary>
+	public static void Tap(string path)
+	{
+		var go = EngineHost.FindPath(path);
+		if (go == null) { Debug.Log("tap: no object {0}", path); return; }
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
+	public static void Type(string path, string text)
+	{
+		var go = EngineHost.FindPath(path);
+		var input = go == null ? null : go.GetComponent<UIInput>();
+		if (input == null) { Debug.Log("type: no input at {0}", path); return; }
+		input.value = text;
+	}
+}

@@ -1,0 +1,604 @@
+// Stands in for the game server: the table of API handlers and the user state they read and change.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+
+namespace GameServerStub
+{
+	public partial class GameServer
+	{
+		readonly Dictionary<string, Func<Call, JsonData>> handlers;
+
+		Dictionary<string, Func<Call, JsonData>> Handlers()
+		{
+			return new Dictionary<string, Func<Call, JsonData>>() {
+				// account
+				{"CreateAccount", CreateAccount},
+				{"Login", Login},
+				{"InitGame", c => { c.user["tutorial"] = false; return Obj(); }},
+				{"GetUserProfile", c => Profile(c.user)},
+				{"ChangeNickName", ChangeNickName},
+				{"SetUserAcieveState", c => { List(c.user, "achieveStates").Add(c.Str("achieve_state")); return Obj(); }},
+				{"GameSetting", c => { c.user["push_notification"] = c.Str("push_notification"); return Arr(); }},
+				{"TakeoverStart", TakeoverStart},
+				{"TakeoverCheck", c => { TakeoverSource(c); return Obj(); }},
+				{"TakeoverEnd", TakeoverEnd},
+				{"SocialLinkage", c => { var d = Obj(); d["present"] = Arr(); return d; }},
+				{"GetResourceDownloadSignedUrl", c => { var d = Obj(); d["url"] = Str(seed, "signed_url_base") + c.Str("file_name"); return d; }},
+				{"Payment", c => { throw new ApiError(50002); }},
+				{"RecoveryEnergy", c => { Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
+				{"RecoveryEnergyRaid", c => { Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); return Profile(c.user); }},
+				// user data
+				{"GetAllUserDataList", AllUserData},
+				{"GetDeckDataAll", c => Arr(Items(List(c.user, "decks")).Select(DeckRow))},
+				{"GetDeckData", c => Items(List(c.user, "decks")).Where(d => Int(d, "deckId") == c.Int("deck_id")).Select(DeckRow).FirstOrDefault() ?? Obj()},
+				{"SetDeckData", SetDeckData},
+				{"SetMainDeck", c => { c.user["mainDeckId"] = c.Int("deck_id"); return Obj(); }},
+				{"ResetDeckData", c => { SetDeck(c.user, c.Int("deck_id"), new List<int>(), new List<int>()); return Obj(); }},
+				{"SetCooperation", c => { List(c.user, "cooperations").Add(Row("org_inventory_id", c.Int("org_inventory_id"), "order", c.Int("order"), "cooperation_id", c.Int("cooperation_id"))); return Obj(); }},
+				{"SetLockInventory", c => { Find(c.user, "monsters", "id", c.Int("user_inventory_id"))["locked"] = c.Int("lock_flag") != 0; return Obj(); }},
+				{"SetLockEquipment", c => { Find(c.user, "equipment", "id", c.Int("user_equip_id"))["locked"] = c.Int("lock_flag") != 0; return Obj(); }},
+				{"CombineInventory", c => Combine(c, "monsters", "userInventoryId", "inventoryId")},
+				{"CombineEquipment", c => Combine(c, "equipment", "userEquipmentId", "equipId")},
+				{"EvolveInventory", EvolveInventory},
+				{"SellInventory", c => Sell(c, "monsters", "inventory_ids", Price("sell_monster"))},
+				{"SellEquipment", c => Sell(c, "equipment", "equip_ids", Price("sell_equipment"))},
+				{"GetLibraryList", c => Arr(Items(List(c.user, "library")).Select(i => Row("index", i.ToString(), "inventoryId", Num(i))))},
+				{"GetEquipLibrary", c => Arr(Items(List(c.user, "equip_library")).Select(i => Row("index", i.ToString(), "equipId", Num(i))))},
+				{"GetCombineCampaign", c => Has(seed, "combine_campaign") ? Copy(seed["combine_campaign"]) : Obj()},
+				// gacha, shop, banners
+				{"GetGachaList", c => Copy(seed["gacha"])},
+				{"GetGachaPrizeList", c => Copy(GachaPrize(c.Int("gacha_id")))},
+				{"GachaMain", GachaMain},
+				{"GetBannerInfoData", c => Copy(seed["banners"])},
+				{"GetShopProductList", c => Has(seed["shops"], c.Str("shop_id")) ? Copy(seed["shops"][c.Str("shop_id")]) : Arr()},
+				{"BuyShopItem", BuyShopItem},
+				// quests
+				{"GetMapList", c => Arr(QuestRows(c.user).GroupBy(q => Str(q, "mapId")).Select(g => Row("index", g.Key, "mapId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
+				{"GetPartList", c => Arr(QuestRows(c.user).Where(q => Str(q, "mapId") == c.Str("map_id")).GroupBy(q => Str(q, "partId")).Select(g => Row("index", g.Key, "mapId", c.Str("map_id"), "partId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
+				{"GetQuestList", c => Arr(QuestRows(c.user).Where(q => Str(q, "mapId") == c.Str("map_id")))},
+				{"GetQuestLastInfo", c => Copy(c.user["last_quest"])},
+				{"GetHelperList", c => Arr(Items(seed["helpers"]).Select(Helper))},
+				{"QuestStart", QuestStart},
+				{"QuestEnd", QuestEnd},
+				{"ContinueQuest", ContinueQuest},
+				// friends
+				{"GetFriendList", GetFriendList},
+				{"RequestFriend", RequestFriend},
+				{"ReplyRequestFriend", ReplyRequestFriend},
+				{"FriendRelease", c => { var other = Other(c.Str("gameuser_id")); SetFriend(c.user, other, 0); SetFriend(other, c.user, 0); return Obj(); }},
+				{"SearchUserFromUid", SearchUserFromUid},
+				{"GetInviteTopData", c => Arr(new[] { Row("index", "0", "userUid", Int(c.user, "userUid"), "numInvite", Int(c.user, "numInvite")) })},
+				{"InviteUser", InviteUser},
+				// login bonus
+				{"GetLoginBonus", c => LoginBonus(c, "login_bonus")},
+				{"GetEventLoginBonus", c => LoginBonus(c, "event_login_bonus")},
+				// raid
+				{"GetRaidUserData", RaidUserData},
+				{"GetRaidBossList", c => { c.status = 320005; return Arr(); }},
+				{"GetRaidBattlePartUser", c => { c.status = 320011; return Arr(); }},
+				{"GetRaidRankingList", c => Row("rankingNum", 0, "rankingList", Arr())},
+				{"SendRaidHelper", c => Row("state", c.Int("send"))},
+				// debug
+				{"SetPoint", c => { Add(c.user, "paidPoint", c.Int("set_paid")); Add(c.user, "friendPoint", c.Int("set_friend")); Add(c.user, "rarePoint", c.Int("set_rare")); Add(c.user, "money", c.Int("set_money")); return Obj(); }},
+				{"SetUserLevel", c => { c.user["level"] = Math.Max(1, c.Int("level")); return Obj(); }},
+				{"SetInventoryUserData", c => NewMonster(c.user, c.Int("inventory_id"), Math.Max(1, c.Int("level")))},
+				{"SetEquipmentUserData", c => NewEquipment(c.user, c.Int("equipment_id"), Math.Max(1, c.Int("level")))},
+				{"SetItemUserData", c => { Give(c.user, 4, c.Int("item_id"), c.Int("num")); return Obj(); }},
+				{"SetEvoMaterialUserData", c => { Give(c.user, 7, c.Int("material_id"), c.Int("num")); return Obj(); }},
+				{"DebugClearChallengeInfoData", c => { c.user["challenges"] = Obj(); return Obj(); }},
+				{"DebugChangeLastLoginBonusDate", c => { c.user["login_bonus_date"] = string.Empty; c.user["event_login_bonus_date"] = string.Empty; return Obj(); }},
+				{"DebugRaidBossEscape", c => Obj()},
+				{"DebugUserDataMax", c => { c.user["money"] = Int(c.user, "maxMoney"); c.user["rarePoint"] = Int(c.user, "maxRarePoint"); c.user["stamina"] = Int(c.user, "maxStamina"); return Obj(); }},
+				{"DebugQuestAllClear", c => { c.user["cleared"] = Arr(Items(seed["quests"]).Select(q => (JsonData)QuestKey(q))); return Obj(); }},
+			};
+		}
+
+		#region account
+		JsonData CreateAccount(Call c)
+		{
+			var user = Copy(seed["new_user"]);
+			int n = nextUser++;
+			string id = n.ToString("D8");
+			user["gameuser_id"] = id;
+			user["userUid"] = 100000000 + n;
+			user["app_id"] = c.Str("app_id");
+			user["password"] = Guid.NewGuid().ToString("N");
+			user["user_token"] = Guid.NewGuid().ToString("N");
+			user["session_key"] = string.Empty;
+			user["tutorial"] = true;
+			user["next_id"] = 1;
+			var monsters = Copy(user["monsters"]); user["monsters"] = Arr();
+			foreach (var m in Items(monsters)) NewMonster(user, Int(m, "inventoryId"), Math.Max(1, Int(m, "level")));
+			var equipment = Copy(user["equipment"]); user["equipment"] = Arr();
+			foreach (var e in Items(equipment)) NewEquipment(user, Int(e, "equipId"), Math.Max(1, Int(e, "level")));
+			user["decks"] = Arr();
+			var first = Items(user["monsters"]).Take(Int(seed, "deck_slots")).Select(m => Int(m, "id")).ToList();
+			for (int d = 1; d <= Int(seed, "deck_count"); d++) SetDeck(user, d, d == 1 ? first : new List<int>(), new List<int>());
+			user["mainDeckId"] = 1;
+			users[id] = user;
+			return Row("index", "0", "gameuser_id", id, "app_id", Str(user, "app_id"), "password", Str(user, "password"), "user_token", Str(user, "user_token"));
+		}
+
+		JsonData Login(Call c)
+		{
+			JsonData user;
+			if (!users.TryGetValue(c.Str("gameuser_id"), out user)) throw new ApiError(40007);
+			if (Str(user, "password") != c.Str("password")) throw new ApiError(40000);
+			user["session_key"] = Guid.NewGuid().ToString("N");
+			user["last_login"] = Now();
+			return Row("index", "0", "gameuser_id", Str(user, "gameuser_id"), "session_key", Str(user, "session_key"), "nickname", Str(user, "nickname"), "tutorial", (bool)user["tutorial"]);
+		}
+
+		JsonData ChangeNickName(Call c)
+		{
+			string name = c.Str("nickname").Trim();
+			if (name.Length == 0) { c.status = 121001; return Obj(); }
+			if (name.Length > Int(seed, "nickname_max")) { c.status = 121004; return Obj(); }
+			c.user["nickname"] = name;
+			return Row("index", "0", "nickname", name);
+		}
+
+		JsonData TakeoverStart(Call c)
+		{
+			var t = Row("uid", random.Next(100000000, 999999999).ToString(), "code", Guid.NewGuid().ToString("N").Substring(0, 8));
+			c.user["takeover"] = t;
+			return Row("index", "0", "uid", Str(t, "uid"), "code", Str(t, "code"), "expiration", Date(DateTime.Now.AddDays(7)));
+		}
+
+		JsonData TakeoverSource(Call c)
+		{
+			var from = users.Values.FirstOrDefault(u => Has(u, "takeover") && Str(u["takeover"], "uid") == c.Str("uid"));
+			if (from == null) { c.status = 300001; return null; }
+			if (Str(from["takeover"], "code") != c.Str("code")) { c.status = 300002; return null; }
+			return from;
+		}
+
+		/// <summary>
+		/// The account of the id and code is given to this device: it takes this device's password.
+		/// </summary>
+		JsonData TakeoverEnd(Call c)
+		{
+			var from = TakeoverSource(c);
+			if (from == null) return Obj();
+			from["password"] = Str(c.user, "password");
+			from["app_id"] = Str(c.user, "app_id");
+			from.Remove("takeover");
+			from["session_key"] = string.Empty;
+			return Row("index", "0", "gameuserId", Str(from, "gameuser_id"));
+		}
+
+		JsonData Profile(JsonData user)
+		{
+			var p = Obj();
+			foreach (var k in new[] { "level", "exp", "stamina", "maxStamina", "money", "maxMoney", "rarePoint", "maxRarePoint", "paidPoint", "freePoint", "friendPoint", "maxInventry", "maxEquipment", "maxDeckCost", "mainDeckId", "maxFriend", "userUid" }) p[k] = Int(user, k);
+			p["index"] = "0";
+			p["gameuserId"] = Str(user, "gameuser_id");
+			p["nickname"] = Str(user, "nickname");
+			p["totalPaidPoint"] = Int(user, "paidPoint") + Int(user, "freePoint");
+			p["InventryNum"] = List(user, "monsters").Count;
+			p["friendsNum"] = Friends(user, 1).Count();
+			p["requestFriendsNum"] = Friends(user, 3).Count();
+			p["presentNum"] = 0;
+			var deck = Items(List(user, "decks")).FirstOrDefault(d => Int(d, "deckId") == Int(user, "mainDeckId"));
+			var leader = deck == null ? null : Items(deck["deckData"]).Select(i => Find(user, "monsters", "id", Num(i), false)).FirstOrDefault(m => m != null);
+			if (leader != null) p["inventoryLeader"] = Copy(leader);
+			p["userItemList"] = Copy(List(user, "items"));
+			p["achieveStates"] = Copy(List(user, "achieveStates"));
+			p["nowDate"] = Date(DateTime.Now);
+			return p;
+		}
+		#endregion
+
+		#region user data
+		JsonData AllUserData(Call c)
+		{
+			return Row("index", "0", "userInventoryList", Copy(List(c.user, "monsters")), "userEquipmentList", Copy(List(c.user, "equipment")),
+				"userEvolutionMaterialList", Copy(List(c.user, "evo_materials")), "userItemBoxList", Copy(List(c.user, "items")));
+		}
+
+		JsonData NewMonster(JsonData user, int inventoryId, int level)
+		{
+			int id = NextId(user);
+			var m = Row("index", id.ToString(), "id", id, "gameuserId", Str(user, "gameuser_id"), "inventoryId", inventoryId, "level", level, "exp", 0, "limitbreakCount", 0, "locked", false, "createDate", Date(DateTime.Now));
+			List(user, "monsters").Add(m);
+			if (!Items(List(user, "library")).Any(i => i.ToString() == inventoryId.ToString())) List(user, "library").Add(inventoryId);
+			return m;
+		}
+
+		JsonData NewEquipment(JsonData user, int equipId, int level)
+		{
+			int id = NextId(user);
+			var e = Row("index", id.ToString(), "id", id, "userEquipmentId", id, "gameuserId", Str(user, "gameuser_id"), "equipId", equipId, "mstId", equipId, "level", level, "exp", 0, "locked", false,
+				"createDate", Date(DateTime.Now), "updateDate", Date(DateTime.Now));
+			List(user, "equipment").Add(e);
+			if (!Items(List(user, "equip_library")).Any(i => i.ToString() == equipId.ToString())) List(user, "equip_library").Add(equipId);
+			return e;
+		}
+
+		static int NextId(JsonData user) { int id = Int(user, "next_id"); user["next_id"] = id + 1; return id; }
+
+		JsonData DeckRow(JsonData deck)
+		{
+			var d = Copy(deck);
+			d["strDeckData"] = string.Join(",", Items(deck["deckData"]).Select(i => i.ToString()));
+			return d;
+		}
+
+		void SetDeck(JsonData user, int deckId, List<int> monsters, List<int> equipment)
+		{
+			RemoveWhere(user, "decks", d => Int(d, "deckId") == deckId);
+			int slots = Int(seed, "deck_slots"), equipSlots = Int(seed, "deck_equip_slots");
+			var deck = Row("index", deckId.ToString(), "deckId", deckId,
+				"deckData", Arr(Enumerable.Range(0, slots).Select(i => (JsonData)(i < monsters.Count ? monsters[i] : 0))),
+				"equip_deck_data", Arr(Enumerable.Range(0, equipSlots).Select(i => (JsonData)(i < equipment.Count ? equipment[i] : 0))));
+			List(user, "decks").Add(deck);
+			user["decks"] = Arr(Items(user["decks"]).OrderBy(d => Int(d, "deckId")).ToList());
+		}
+
+		JsonData SetDeckData(Call c)
+		{
+			var monsters = c.Str("user_inventory_ids").Split(',').Select(s => { int v; int.TryParse(s, out v); return v; }).ToList();
+			var equipment = c.Str("user_equip_ids").Split(',').Select(s => { int v; int.TryParse(s, out v); return v; }).ToList();
+			foreach (var id in monsters.Where(i => i != 0)) Find(c.user, "monsters", "id", id);
+			SetDeck(c.user, c.Int("deck_id"), monsters, equipment);
+			return Obj();
+		}
+
+		/// <summary>
+		/// The materials go; the base gains a level for each of them, for a price for each.
+		/// </summary>
+		JsonData Combine(Call c, string list, string idName, string kindName)
+		{
+			var baseRow = Find(c.user, list, "id", c.Int("base_id"));
+			var materials = c.Ints("material_ids");
+			if (materials.Count == 0 || materials.Contains(c.Int("base_id"))) throw new ApiError(30000);
+			foreach (var m in materials) Find(c.user, list, "id", m);
+			int cost = Price("combine_per_material") * materials.Count;
+			if (Int(c.user, "money") < cost) throw new ApiError(119000);
+			Add(c.user, "money", -cost);
+			RemoveWhere(c.user, list, r => materials.Contains(Int(r, "id")));
+			int before = Int(baseRow, "level"), after = Math.Min(Int(seed, "level_max"), before + materials.Count);
+			baseRow["level"] = after;
+			return Row("index", "0", idName, Int(baseRow, "id"), kindName, Int(baseRow, kindName), "beforeLevel", before, "afterLevel", after,
+				"beforeExp", Int(baseRow, "exp"), "afterExp", Int(baseRow, "exp"), "addExp", 0, "cost", cost, "successType", 0);
+		}
+
+		JsonData EvolveInventory(Call c)
+		{
+			var m = Find(c.user, "monsters", "id", c.Int("base_id"));
+			string before = Str(m, "inventoryId");
+			if (!Has(seed["evolutions"], before)) throw new ApiError(119000);
+			int after = Int(seed["evolutions"], before);
+			m["inventoryId"] = after;
+			m["level"] = 1;
+			if (!Items(List(c.user, "library")).Any(i => i.ToString() == after.ToString())) List(c.user, "library").Add(after);
+			return Row("index", "0", "evolvedUserInventoryId", Int(m, "id"), "beforeInventoryId", int.Parse(before), "afterInventoryId", after, "cost", 0);
+		}
+
+		JsonData Sell(Call c, string list, string idsName, int price)
+		{
+			var ids = c.Ints(idsName);
+			foreach (var id in ids) if ((bool)Find(c.user, list, "id", id)["locked"]) throw new ApiError(139000);
+			RemoveWhere(c.user, list, r => ids.Contains(Int(r, "id")));
+			Add(c.user, "money", price * ids.Count);
+			return Row("index", "0", "sellCount", ids.Count, "getMoney", price * ids.Count, "money", Int(c.user, "money"));
+		}
+		#endregion
+
+		#region gacha and shop
+		JsonData GachaPrize(int gachaId)
+		{
+			var prizes = seed["gacha_prize"];
+			return Has(prizes, gachaId.ToString()) ? prizes[gachaId.ToString()] : prizes[prizes.Keys.First()];
+		}
+
+		JsonData GachaMain(Call c)
+		{
+			var gacha = Items(seed["gacha"]).FirstOrDefault(g => Int(g, "gachaId") == c.Int("gacha_id"));
+			if (gacha == null) { c.status = 211003; return Obj(); }
+			int count = Math.Max(1, Int(gacha, "dischargeNumber"));
+			if (List(c.user, "monsters").Count + count > Int(c.user, "maxInventry")) { c.status = 211001; return Obj(); }
+			if (!TryCost(c.user, Int(gacha, "costType"), Int(gacha, "cost"), Int(gacha, "itemId"))) { c.status = 211002; return Obj(); }
+			var prize = GachaPrize(c.Int("gacha_id"));
+			var results = Arr();
+			for (int i = 0; i < count; i++) {
+				int rarity = Pick(Items(prize["rarityInfo"]), "ratio", "rarity");
+				var info = Items(prize["prizeInfo"]).FirstOrDefault(p => Int(p, "rarity") == rarity) ?? prize["prizeInfo"][0];
+				int inventoryId = Pick(Items(info["ratioInfo"]), "ratio", "inventoryId");
+				bool isNew = !Items(List(c.user, "library")).Any(l => l.ToString() == inventoryId.ToString());
+				var m = NewMonster(c.user, inventoryId, 1);
+				results.Add(Row("inventoryId", inventoryId, "userInventoryId", Int(m, "id"), "newFlag", isNew));
+			}
+			return Row("index", "0", "gachaResult", results);
+		}
+
+		int Pick(IEnumerable<JsonData> rows, string weight, string value)
+		{
+			var list = rows.ToList();
+			int roll = random.Next(Math.Max(1, list.Sum(r => Int(r, weight))));
+			foreach (var r in list) { roll -= Int(r, weight); if (roll < 0) return Int(r, value); }
+			return list.Count > 0 ? Int(list[0], value) : 0;
+		}
+
+		JsonData BuyShopItem(Call c)
+		{
+			var product = seed["shops"].Keys.SelectMany(k => Items(seed["shops"][k])).FirstOrDefault(p => Int(p, "id") == c.Int("shop_product_id"));
+			if (product == null) throw new ApiError(30000);
+			if (!TryCost(c.user, Int(product, "costType"), Int(product, "price"), 0)) { c.status = 271011; return Obj(); }
+			Give(c.user, Int(product, "category"), Int(product, "itemId"), Int(product, "count"));
+			return Row("index", "0", "shopProductId", Int(product, "id"), "name", Str(product, "name"), "count", Int(product, "count"));
+		}
+
+		/// <summary>
+		/// costType 1: paid then free points; 0: friend points; 2: rare points; else the item itemId.
+		/// </summary>
+		bool TryCost(JsonData user, int costType, int cost, int itemId)
+		{
+			switch (costType) {
+			case 1:
+				if (Int(user, "paidPoint") + Int(user, "freePoint") < cost) return false;
+				int paid = Math.Min(cost, Int(user, "paidPoint"));
+				Add(user, "paidPoint", -paid); Add(user, "freePoint", -(cost - paid));
+				return true;
+			case 0: return Spend(user, "friendPoint", cost);
+			case 2: return Spend(user, "rarePoint", cost);
+			default:
+				var item = Items(List(user, "items")).FirstOrDefault(i => Int(i, "item_id") == itemId);
+				if (item == null || Int(item, "num") < cost) return false;
+				item["num"] = Int(item, "num") - cost;
+				return true;
+			}
+		}
+
+		static bool Spend(JsonData user, string key, int cost)
+		{
+			if (Int(user, key) < cost) return false;
+			Add(user, key, -cost);
+			return true;
+		}
+
+		void Pay(JsonData user, int cost)
+		{
+			if (!TryCost(user, 1, cost, 0)) throw new ApiError(119000);
+		}
+
+		/// <summary>
+		/// Gives a prize by the categories of PrizeData: 0 monster, 1/2 points, 3 money, 4 item,
+		/// 5 friend points, 6 equipment, 7 evolution material, 8 rare points.
+		/// </summary>
+		void Give(JsonData user, int category, int itemId, int count)
+		{
+			switch (category) {
+			case 0: for (int i = 0; i < count; i++) NewMonster(user, itemId, 1); break;
+			case 1: Add(user, "paidPoint", count); break;
+			case 2: Add(user, "freePoint", count); break;
+			case 3: Add(user, "money", count); break;
+			case 5: Add(user, "friendPoint", count); break;
+			case 6: for (int i = 0; i < count; i++) NewEquipment(user, itemId, 1); break;
+			case 8: Add(user, "rarePoint", count); break;
+			case 4: case 7:
+				string list = category == 4 ? "items" : "evo_materials", key = category == 4 ? "item_id" : "evolutionMaterialId";
+				var row = Items(List(user, list)).FirstOrDefault(i => Int(i, key) == itemId);
+				if (row == null) List(user, list).Add(row = Row("index", itemId.ToString(), key, itemId, "num", 0));
+				row["num"] = Int(row, "num") + count;
+				break;
+			}
+		}
+		#endregion
+
+		#region quests
+		/// <summary>
+		/// The seed's quests with the user's state: the first one and each after a cleared one are open.
+		/// </summary>
+		IEnumerable<JsonData> QuestRows(JsonData user)
+		{
+			bool open = true;
+			var challenges = Has(user, "challenges") ? user["challenges"] : Obj();
+			foreach (var q in Items(seed["quests"])) {
+				string key = QuestKey(q);
+				bool clear = Items(List(user, "cleared")).Any(k => k.ToString() == key);
+				var got = Has(challenges, key) ? Items(challenges[key]).Select(l => l.ToString()).ToList() : new List<string>();
+				yield return Row("index", key, "mapId", Str(q, "mapId"), "partId", Str(q, "partId"), "questId", Str(q, "questId"), "isEnabled", open, "clear", clear,
+					"challengeFlags", Row("bronze", got.Contains("1"), "silver", got.Contains("2"), "gold", got.Contains("3")));
+				open = clear;
+			}
+		}
+
+		static string QuestKey(JsonData q) { return Str(q, "mapId") + "-" + Str(q, "partId") + "-" + Str(q, "questId"); }
+		static string QuestKey(Call c) { return c.Str("map_id") + "-" + c.Str("part_id") + "-" + c.Str("quest_id"); }
+
+		JsonData Helper(JsonData h)
+		{
+			var leader = Row("index", "0", "id", 0, "inventoryId", Int(h, "inventoryId"), "level", Int(h, "monsterLevel"), "exp", 0, "limitbreakCount", 0, "locked", false);
+			return Row("index", Str(h, "gameuserId"), "gameuserId", Str(h, "gameuserId"), "nickname", Str(h, "nickname"), "level", Int(h, "level"), "flag", 0,
+				"inventoryLeader", leader, "lastLoginDate", Date(DateTime.Now), "type", 0, "point", Int(h, "point"), "enableRequestFriend", false, "userUid", Int(h, "userUid"));
+		}
+
+		JsonData QuestStart(Call c)
+		{
+			var quest = Items(seed["quests"]).FirstOrDefault(q => QuestKey(q) == QuestKey(c));
+			if (quest == null || !QuestRows(c.user).Any(q => Str(q, "index") == QuestKey(c) && (bool)q["isEnabled"])) throw new ApiError(30000);
+			if (!IsTutorial(c.user) && !Spend(c.user, "stamina", Int(quest, "stamina"))) throw new ApiError(119000);
+			string instance = Guid.NewGuid().ToString("N");
+			c.user["quest_instance"] = Row("instanceId", instance, "key", QuestKey(c));
+			c.user["last_quest"] = Row("index", "0", "mapId", c.Str("map_id"), "partId", c.Str("part_id"), "questId", c.Str("quest_id"));
+			var deck = Items(List(c.user, "decks")).FirstOrDefault(d => Int(d, "deckId") == c.Int("deck_id"));
+			var members = Arr();
+			int order = 0;
+			foreach (var id in deck == null ? new List<JsonData>() : Items(deck["deckData"]).ToList()) {
+				var m = Find(c.user, "monsters", "id", Num(id), false);
+				if (m != null) { var t = Copy(m); t["order"] = order; members.Add(t); }
+				order++;
+			}
+			return Row("index", "0", "instanceId", instance, "deckData", members, "raidStatus", Row("raidBattleId", c.Str("unique_id"), "raidBossMaxHp", 0, "raidBossBattleHp", 0, "fullAttackRate", 1));
+		}
+
+		/// <summary>
+		/// Tutorial quests cost no stamina.
+		/// </summary>
+		static bool IsTutorial(JsonData user) { return (bool)user["tutorial"]; }
+
+		JsonData QuestEnd(Call c)
+		{
+			if (!Has(c.user, "quest_instance") || Str(c.user["quest_instance"], "instanceId") != c.Str("instance_id")) throw new ApiError(30000);
+			string key = Str(c.user["quest_instance"], "key");
+			c.user.Remove("quest_instance");
+			var quest = Items(seed["quests"]).First(q => QuestKey(q) == key);
+			if (!Items(List(c.user, "cleared")).Any(k => k.ToString() == key)) List(c.user, "cleared").Add(key);
+			Add(c.user, "exp", Int(quest, "exp"));
+			Add(c.user, "money", Int(quest, "money"));
+			var already = Has(c.user, "challenges") && Has(c.user["challenges"], key) ? Items(c.user["challenges"][key]).Select(Num).ToList() : new List<int>();
+			return Row("index", "0", "challengeRewardList", Arr(), "alreadyChallengeList", Arr(already.Select(l => Row("level", l))));
+		}
+
+		JsonData ContinueQuest(Call c)
+		{
+			int cost = Price("continue");
+			if (!TryCost(c.user, 1, cost, 0)) { c.status = 160014; return Obj(); }
+			return Row("index", "0", "freePoint", Int(c.user, "freePoint"), "paidPoint", Int(c.user, "paidPoint"), "itemId", 0, "itemNum", 0, "cost", cost);
+		}
+		#endregion
+
+		#region friends
+		JsonData Other(string gameuserId)
+		{
+			JsonData other;
+			if (!users.TryGetValue(gameuserId ?? string.Empty, out other)) throw new ApiError(159989);
+			return other;
+		}
+
+		static int FriendState(JsonData user, JsonData other) { return Has(user, "friends") ? Int(user["friends"], Str(other, "gameuser_id")) : 0; }
+		static void SetFriend(JsonData user, JsonData other, int state)
+		{
+			if (!Has(user, "friends")) user["friends"] = Obj();
+			if (state == 0) user["friends"].Remove(Str(other, "gameuser_id")); else user["friends"][Str(other, "gameuser_id")] = state;
+		}
+		IEnumerable<JsonData> Friends(JsonData user, int state)
+		{
+			return Has(user, "friends") ? user["friends"].Keys.Where(k => Int(user["friends"], k) == state && users.ContainsKey(k)).Select(k => users[k]).ToList() : new List<JsonData>();
+		}
+
+		JsonData FriendRow(JsonData user)
+		{
+			var p = Profile(user);
+			return Row("index", Str(user, "gameuser_id"), "gameuserId", Str(user, "gameuser_id"), "nickname", Str(user, "nickname"), "level", Int(user, "level"), "flag", 0,
+				"inventoryLeader", Has(p, "inventoryLeader") ? p["inventoryLeader"] : Obj(), "lastLoginDate", Date(DateTime.Now));
+		}
+
+		JsonData GetFriendList(Call c)
+		{
+			var list = Friends(c.user, c.Int("friend_status")).Select(FriendRow).ToList();
+			return Row("index", "0", "friendNum", list.Count, "friendList", Arr(list));
+		}
+
+		JsonData RequestFriend(Call c)
+		{
+			var other = Other(c.Str("gameuser_id"));
+			if (other == c.user) throw new ApiError(159988);
+			int state = FriendState(c.user, other);
+			if (state == 1) { c.status = 150003; return Obj(); }
+			if (state == 2) { c.status = 150004; return Obj(); }
+			if (Friends(c.user, 1).Count() >= Int(c.user, "maxFriend")) { c.status = 150001; return Obj(); }
+			SetFriend(c.user, other, 2);
+			SetFriend(other, c.user, 3);
+			return Obj();
+		}
+
+		JsonData ReplyRequestFriend(Call c)
+		{
+			var other = Other(c.Str("gameuser_id"));
+			if (FriendState(c.user, other) != 3) throw new ApiError(150006);
+			if (c.Int("consent") == 1) {
+				if (Friends(c.user, 1).Count() >= Int(c.user, "maxFriend")) { c.status = 150001; return Obj(); }
+				if (Friends(other, 1).Count() >= Int(other, "maxFriend")) { c.status = 150002; return Obj(); }
+				SetFriend(c.user, other, 1); SetFriend(other, c.user, 1);
+			} else {
+				SetFriend(c.user, other, 0); SetFriend(other, c.user, 0);
+			}
+			return Obj();
+		}
+
+		JsonData SearchUserFromUid(Call c)
+		{
+			var other = users.Values.FirstOrDefault(u => Int(u, "userUid").ToString() == c.Str("user_uid") && u != c.user);
+			if (other == null) { c.status = 159989; return Obj(); }
+			int state = FriendState(c.user, other);
+			if (state == 1) c.status = 150003;
+			if (state == 2) c.status = 150004;
+			return FriendRow(other);
+		}
+
+		JsonData InviteUser(Call c)
+		{
+			var inviter = users.Values.FirstOrDefault(u => Int(u, "userUid").ToString() == c.Str("user_uid"));
+			if (inviter == null || inviter == c.user) { c.status = 159989; return Arr(); }
+			if (Has(c.user, "invited_by")) { c.status = 152002; return Arr(); }
+			c.user["invited_by"] = Str(inviter, "gameuser_id");
+			Add(inviter, "numInvite", 1);
+			return Arr(new[] { Row("index", "0", "gameuserId", Str(inviter, "gameuser_id"), "nickname", Str(inviter, "nickname")) });
+		}
+		#endregion
+
+		#region login bonus and raid
+		/// <summary>
+		/// Once a day: the next stamp of the sheet, and its prize given; nothing more that day.
+		/// </summary>
+		JsonData LoginBonus(Call c, string sheetName)
+		{
+			if (!Has(seed, sheetName)) return Arr();
+			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			if (Str(c.user, sheetName + "_date") == today) return Arr();
+			c.user[sheetName + "_date"] = today;
+			var sheet = seed[sheetName];
+			var prizes = Items(sheet["prizes"]).ToList();
+			int stamp = Int(c.user, sheetName + "_stamp") % Math.Max(1, prizes.Count) + 1;
+			c.user[sheetName + "_stamp"] = stamp;
+			var prize = prizes[stamp - 1];
+			Give(c.user, Int(prize, "category"), Int(prize, "itemId"), Int(prize, "count"));
+			return Row("index", "0", "bonusName", Str(sheet, "bonusName"), "stamp", stamp, "now_stamp_number", stamp, "next_stamp_number", stamp % prizes.Count + 1,
+				"bonus_prize_list", Arr(prizes.Select((p, i) => { var d = Copy(p); d["index"] = (i + 1).ToString(); d["stamp"] = i + 1; return d; })));
+		}
+
+		JsonData RaidUserData(Call c)
+		{
+			return Row("index", "0", "subdue", 0, "next", 0, "maxStamina", Int(c.user, "maxRaidStamina"), "stamina", Int(c.user, "raidStamina"), "recoverTime", 0, "recoverElapsedTime", 0,
+				"nowDataTime", Date(DateTime.Now), "nextPrize", Arr(), "ranking", Row("rank", 0, "point", 0));
+		}
+		#endregion
+
+		#region state helpers
+		int Price(string name) { return Int(seed["prices"], name); }
+		static void Add(JsonData user, string key, int v) { user[key] = Int(user, key) + v; }
+		static int Num(JsonData d) { int v; return d != null && int.TryParse(d.ToString(), out v) ? v : 0; }
+
+		static JsonData Find(JsonData user, string list, string key, int id, bool required = true)
+		{
+			var row = Items(List(user, list)).FirstOrDefault(r => Int(r, key) == id);
+			if (row == null && required) throw new ApiError(30000);
+			return row;
+		}
+
+		/// <summary>
+		/// An object of name, value pairs; null values are left out, as the client cannot read null.
+		/// </summary>
+		static JsonData Row(params object[] pairs)
+		{
+			var d = Obj();
+			for (int i = 0; i + 1 < pairs.Length; i += 2) {
+				object v = pairs[i + 1];
+				string k = (string)pairs[i];
+				if (v == null) continue;
+				if (v is JsonData) d[k] = (JsonData)v;
+				else if (v is int) d[k] = (int)v;
+				else if (v is bool) d[k] = (bool)v;
+				else if (v is long) d[k] = (long)v;
+				else if (v is double) d[k] = (double)v;
+				else d[k] = v.ToString();
+			}
+			return d;
+		}
+		#endregion
+	}
+}

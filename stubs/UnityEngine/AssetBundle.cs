@@ -1,0 +1,94 @@
+// Engine stand-in: UnityEngine.AssetBundle, its requests and Caching (art is a blank placeholder; a text asset is the bundle's bytes).
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+		public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
+	}
+
+	public sealed class AssetBundle : Object
+	{
+		byte[] m_data;
+		Object m_main;
+
+		internal AssetBundle(string name, byte[] data) { this.name = name; m_data = data; }
+
+		public static AssetBundle CreateFromFile(string path)
+		{
+			return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path)) : null;
+		}
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+		{
+			return new AssetBundleCreateRequest { assetBundle = binary == null || binary.Length == 0 ? null : new AssetBundle("", binary) };
+		}
+
+		public Object mainAsset
+		{
+			get
+			{
+				if (m_main == null) m_main = m_data != null && m_data.Length > 0 ? (Object)new TextAsset(name, m_data) : new GameObject(name, true);
+				return m_main;
+			}
+		}
+		public bool Contains(string name) { return true; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type)
+		{
+			if (type == typeof(TextAsset)) return m_data != null && m_data.Length > 0 ? new TextAsset(name, m_data) : null;
+			if (type.IsAssignableFrom(typeof(GameObject))) return new GameObject(name, true);
+			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(type))
+			{
+				var o = (Object)Activator.CreateInstance(type);
+				o.name = name;
+				return o;
+			}
+			return null;
+		}
+		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type) }; }
+		public Object[] LoadAll() { return new[] { mainAsset }; }
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects && m_main != null) m_main.m_destroyed = true;
+			m_destroyed = true;
+		}
+	}
+
+	public sealed class Caching
+	{
+		static string Dir { get { return Path.Combine(EngineHost.PersistentDataPath, "UnityCache"); } }
+		internal static string FileOf(string url, int version)
+		{
+			var h = SHA1.HashData(Encoding.UTF8.GetBytes(url.Split('?')[0]));
+			return Path.Combine(Dir, Convert.ToHexString(h) + "_" + version);
+		}
+		public static bool ready { get { return true; } }
+		public static int expirationDelay { get; set; } = 150 * 24 * 3600;
+		public static long maximumAvailableDiskSpace { get; set; } = 4L << 30;
+		public static long spaceOccupied { get { return Directory.Exists(Dir) ? new DirectoryInfo(Dir).GetFiles().Sum(f => f.Length) : 0L; } }
+		public static long spaceFree { get { return Math.Max(0L, maximumAvailableDiskSpace - spaceOccupied); } }
+		public static bool CleanCache()
+		{
+			if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
+			return true;
+		}
+		public static bool IsVersionCached(string url, int version) { return File.Exists(FileOf(url, version)); }
+		public static bool MarkAsUsed(string url, int version)
+		{
+			var f = FileOf(url, version);
+			if (!File.Exists(f)) return false;
+			File.SetLastWriteTimeUtc(f, DateTime.UtcNow);
+			return true;
+		}
+	}
+}

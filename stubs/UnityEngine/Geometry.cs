@@ -1,0 +1,68 @@
+// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: casts hit nothing), Random.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 m_center, m_extents;
+		public Bounds(Vector3 center, Vector3 size) { m_center = center; m_extents = size * 0.5f; }
+		public Vector3 center { get { return m_center; } set { m_center = value; } }
+		public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
+		public Vector3 min { get { return m_center - m_extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return m_center + m_extents; } set { SetMinMax(min, value); } }
+		void SetMinMax(Vector3 mn, Vector3 mx) { m_extents = (mx - mn) * 0.5f; m_center = mn + m_extents; }
+		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
+		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_center, m_extents); }
+	}
+
+	public struct Ray
+	{
+		Vector3 m_origin, m_direction;
+		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
+		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_origin, m_direction); }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+
+	public struct LayerMask
+	{
+		static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+		// Layers beyond the built-in ones are the project's: each new name takes the next free slot from 8, as in the editor's tag manager.
+		public static int NameToLayer(string name)
+		{
+			if (string.IsNullOrEmpty(name)) return -1;
+			int i = s_names.IndexOf(name);
+			if (i >= 0) return i;
+			if (s_names.Count >= 32) return -1;
+			s_names.Add(name);
+			return s_names.Count - 1;
+		}
+	}
+
+	public static class Physics
+	{
+		const int DefaultRaycastLayers = -5;
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
+		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
+	}
+
+	public static class Random
+	{
+		static readonly System.Random s_rng = new System.Random();
+		public static int Range(int min, int max) { return max <= min ? min : s_rng.Next(min, max); }
+		public static float Range(float min, float max) { return min + (float)s_rng.NextDouble() * (max - min); }
+	}
+}
