@@ -35,6 +35,7 @@ public static class FirstScene
 		go.AddComponent<OnBoot>();
 		foreach (var c in go.GetComponents<Component>()) { Deserialized(c, 0); }
 		loader.setting_AssetBundleLoad.USE_BACKGROUNDLOAD_ONBOOT = true;
+		loader.setting_AssetBundleLoad.KEEP_NOCACHEFILE = true;
 		go.SetActive(true);
 		return go;
 	}

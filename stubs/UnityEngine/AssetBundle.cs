@@ -69,7 +69,9 @@ namespace UnityEngine
 		static string Dir { get { return Path.Combine(EngineHost.PersistentDataPath, "UnityCache"); } }
 		internal static string FileOf(string url, int version)
 		{
-			var h = SHA1.HashData(Encoding.UTF8.GetBytes(url.Split('?')[0]));
+			// Keyed by the file name of the address, as the engine does: a file:// address and its
+			// plain path are the same entry.
+			var h = SHA1.HashData(Encoding.UTF8.GetBytes(url.Split('?')[0].Split('/').Last()));
 			return Path.Combine(Dir, Convert.ToHexString(h) + "_" + version);
 		}
 		public static bool ready { get { return true; } }
