@@ -136,7 +136,7 @@ public class MonsterHensei : MonsterMenuRoot
 	void AutoChoiceUnit(ref List<MonsterJoin> ChoiceList)
 	{
 		IEnumerable<MonsterJoin> ienumSortMonsters = MonsterManager.JoinOfHaving();
-		MonsterJoin[] sortMonsters = ienumSortMonsters.Where(c => c.mst.type == 0).ToArray();	// モンスターのみ
+		MonsterJoin[] sortMonsters = ienumSortMonsters.Where(c => c.mst.type == (int)UICardControll.CARD_TYPE.NORMAL).ToArray();	// モンスターのみ
 		// Sorts owned monster cards by calc_attack times the slayer attack rate, strongest first,
 		// so the greedy pick below takes the best cards first.
 		MonsterJoin[] sortTemp = sortMonsters.OrderByDescending(card => card.trn.calc_attack *APEvent_Lobby_DungeonRaidTop.getSlayerRateAttack (card.trn.inventoryId)).ToArray();

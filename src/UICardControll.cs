@@ -15,6 +15,9 @@ public class UICardControll : UIControllBase
 
     #endregion
 
+    // Kind of the card's master (MstMonster.type): 0 a monster, 1 an egg.
+    public enum CARD_TYPE { NORMAL, EGG }
+
     // 表示モード
     public enum ViewMode
     {
