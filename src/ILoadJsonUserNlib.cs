@@ -53,7 +53,7 @@ public abstract class ILoadJsonUserNlib<TJson, TItem> : ILoadJsonUser
 
 	/// <summary>
 	/// Reads the answer: an error code runs its recover action, a data status goes to OnDataStatus,
-	/// and each parsable row of data is added under its index or its position.
+	/// and each parsable row of data (an empty object is none) is added under its index or its position.
 	/// </summary>
 	public override void setParams<Tresult>(Tresult val){
 		JsonData root = val as JsonData;
@@ -93,7 +93,7 @@ public abstract class ILoadJsonUserNlib<TJson, TItem> : ILoadJsonUser
 				for (int i = 0; i < rows.Count; i++) {
 					addRow(rows[i]);
 				}
-			} else if (rows.IsObject) {
+			} else if (rows.IsObject && rows.Count > 0) {
 				addRow(rows);
 			}
 		}

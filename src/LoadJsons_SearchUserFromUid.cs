@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 
 /// <summary>
@@ -34,7 +35,7 @@ public class LoadJsons_SearchUserFromUid : ILoadJsonUserNlib<JsonData_SearchUser
 
 	public override void OnLoad()
 	{
-		var found = Get("0");
+		var found = data.Values.FirstOrDefault();
 		if (onFinish != null && found != null) onFinish(found);
 		base.OnLoad();
 	}

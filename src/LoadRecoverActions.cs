@@ -95,7 +95,8 @@ public static class LoadRecoverActions
 					LoadBase.isWaiting(false, info.GetHashCode());
 				};
 				LoadBase.isWaiting(true, info.GetHashCode());
-				BackGroundFrame.additive_state = loginCheck;
+				// An additive state is refused while the frame changes state: it waits for the change to end.
+				QueboxCollection.createQueboxAndAddQue("LoadRecoverActions.toLogin", () => !BackGroundFrame.isChangeLocation, () => BackGroundFrame.additive_state = loginCheck);
 			};
 
 	/// <summary>

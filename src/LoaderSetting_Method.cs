@@ -362,7 +362,8 @@ public class LoaderSetting_Method : MonoBehaviour
     {
         if (LoaderSetting.instance.USE_HASH_OF_FILEPATH)
         {
-            return i.GetHashCode().ToString();
+            // string.GetHashCode changes with every run on .NET; a saved file's name must not.
+            return i.Aggregate(17, (h, c) => unchecked(h * 31 + c)).ToString();
         }
         return i;
     }

@@ -20,6 +20,8 @@ public class Message_ja : ILanguage
 		loader.Load(name);
 	}
 
+	public bool isAlive { get { return loader != null; } }
+
 	public override bool isLoaded()
 	{
 		return loader != null && loader.isLoaded();

@@ -13,7 +13,8 @@ public static class Messages
 	public static ILanguage table(string name)
 	{
 		ILanguage t;
-		if (!tables.TryGetValue(name, out t)) {
+		// A table whose loader went with a reboot is read again.
+		if (!tables.TryGetValue(name, out t) || (t is Message_ja && !((Message_ja)t).isAlive)) {
 			t = new Message_ja(name);
 			tables[name] = t;
 		}

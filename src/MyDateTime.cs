@@ -36,6 +36,7 @@ public class MyDateTime
     public string timezone { get; set; }
 
 
+    [System.Xml.Serialization.XmlIgnore]
     public DateTime datetime { get; private set; }
 
 

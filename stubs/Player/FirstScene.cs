@@ -36,6 +36,18 @@ public static class FirstScene
 		foreach (var c in go.GetComponents<Component>()) { Deserialized(c, 0); }
 		loader.setting_AssetBundleLoad.USE_BACKGROUNDLOAD_ONBOOT = true;
 		loader.setting_AssetBundleLoad.KEEP_NOCACHEFILE = true;
+		loader.graphicPerformanceSettings = new[] {
+			new GraphicPerformanceSetting() { patform = LoaderSetting_Method.Platforms.WebPlayer },
+			new GraphicPerformanceSetting() { patform = LoaderSetting_Method.Platforms.Android },
+			new GraphicPerformanceSetting() { patform = LoaderSetting_Method.Platforms.iPhone },
+		};
+		var develop = go.GetComponent<DevelopPlayerSettings>();
+		develop.openingSetting.movie_bundle = "Opening";
+		develop.openingSetting.movie_resource = "OpeningMovie";
+		// One screen setting for each graphic quality: low, middle, high.
+		loader.ScreenResolutionSettings.Add(new ScreenResolution.Setting() { width = 960 });
+		loader.ScreenResolutionSettings.Add(new ScreenResolution.Setting() { width = 1280 });
+		loader.ScreenResolutionSettings.Add(new ScreenResolution.Setting() { width = 1920 });
 		go.SetActive(true);
 		return go;
 	}

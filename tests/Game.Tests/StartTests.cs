@@ -14,6 +14,8 @@ public class StartTests : IDisposable
 
 	public void Dispose()
 	{
+		// The account's save store lives as long as the process: the next test starts as a new player.
+		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { Account.DeleteAll(); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -25,5 +27,56 @@ public class StartTests : IDisposable
 		FirstScene.Build(server.Start(0), data);
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null, 600));
 		Assert.IsType<LLState_BootFrame>(LocationEntityBase<BackGroundFrame>.getInstance().state);
+	}
+
+	[Fact]
+	public void ReturningPlayerReachesTheLobbyHome()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		// What the tutorial's last scene does at its end (LLState_VSequence.Close): the tutorial is over.
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+
+		FirstScene.Build(url, data);
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		Assert.IsType<LLState_Lobby>(State());
+		Assert.NotNull(LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_Lobby_Home>());
+		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
+	}
+
+	[Fact]
+	public void ReturningPlayerWithTheServerGoneGetsTheLoginError()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		server.Stop();
+
+		FirstScene.Build(url, data);
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_LoginError, 900));
+	}
+
+	static ILocationLoaderOnState State()
+	{
+		return LocationEntityBase<BackGroundFrame>.getInstance().state;
+	}
+
+	static void TapTheTitle()
+	{
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
+		// Two seconds at the title, as a player: a returning player's relogin ends in that time.
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("BootFrame/TouchScreen");
+	}
+
+	/// <summary>A new player: the title, a new account on the server, and the tutorial's opening.</summary>
+	void NewPlayerUntilTheOpening(string url)
+	{
+		FirstScene.Build(url, data);
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 900));
+		Assert.True(Account.isAccount);
 	}
 }
