@@ -17,7 +17,7 @@ public class LoadJsons_FriendRelease : ILoadJsonUserNlib<JsonData_FriendRelease,
 
 	protected override Dictionary<string, object> getNlibPostParameter()
 	{
-		return new Dictionary<string, object>(){ {"gameuser_id", gameuser_id} };
+		return new Dictionary<string, object>(){ {"target_gameuser_id", gameuser_id} };
 	}
 
 	public override void OnLoad()

@@ -26,7 +26,7 @@ public class LoadJsons_ReplyRequestFriend : ILoadJsonUserNlib<JsonData_ReplyRequ
 	protected override Dictionary<string, object> getNlibPostParameter()
 	{
 		return new Dictionary<string, object>(){
-			{"gameuser_id", gameuser_id},
+			{"target_gameuser_id", gameuser_id},
 			{"consent", consent},
 		};
 	}

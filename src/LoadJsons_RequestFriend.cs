@@ -19,7 +19,7 @@ public class LoadJsons_RequestFriend : ILoadJsonUserNlib<JsonData_RequestFriend,
 
 	protected override Dictionary<string, object> getNlibPostParameter()
 	{
-		return new Dictionary<string, object>(){ {"gameuser_id", gameuser_id} };
+		return new Dictionary<string, object>(){ {"target_gameuser_id", gameuser_id} };
 	}
 
 	public override void OnDataStatus(int status)

@@ -78,15 +78,19 @@ public class OnBoot : MonoBehaviour
 			BackGroundFrame.isChangeLocation = false;
 			LLState_BootFrame.ExecBootInitial();
 			LLState_BootFrame.ClearBootLoacation();
+			var roots = new System.Collections.Generic.List<GameObject>();
 			foreach (var root in FindObjectsOfType<GameObject>()) {
 				if (root && root.transform.parent == null && root != gameObject && root != ApplicationThreadObject) {
+					// Inactive first, so their coroutines (a state change under way) stop now.
+					root.SetActive(false);
 					Destroy(root);
+					roots.Add(root);
 				}
 			}
 			LocationEntityBase<BackGroundFrame>.ClearLocation();
 			LoaderAttatch.Reset();
 			ApplicationAwakePrefab = null;
-			StartCoroutine(rebootNextFrame());
+			StartCoroutine(rebootAfterDestroy(roots));
 		};
 		if (wrap != null) {
 			wrap(exec);
@@ -95,9 +99,20 @@ public class OnBoot : MonoBehaviour
 		}
 	}
 
-	System.Collections.IEnumerator rebootNextFrame()
+	/// <summary>Boots once the old roots are gone: their OnDestroy clear the locations' statics (BackGroundFrame's, every instance).</summary>
+	System.Collections.IEnumerator rebootAfterDestroy(System.Collections.Generic.List<GameObject> roots)
 	{
-		yield return null;
+		while (roots.Exists(r => r)) {
+			yield return null;
+		}
 		Boot();
+		if (LoaderSetting.SkipBootFrame) {
+			// Asked to skip the boot frame: once it holds its skip loading, the login starts as a touch would.
+			while (!LoadBase._isLoading.ContainsKey(LLState_BootFrame.skiphundler)) {
+				yield return null;
+			}
+			LoaderSetting.SkipBootFrame = false;
+			APEvent_BootFrame.Event_The_Touch_Screen_Static();
+		}
 	}
 }

@@ -1,6 +1,8 @@
 // Host stand-in: the engine's player. It builds the first scene (FirstScene), starts the game server
 // stand-in on loopback unless given an address, runs frames and prints the log.
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
+// The persistent data folder is a new one for each run unless --data names one, as the server
+// stand-in starts from its seed each run.
 // A script has one command a line: wait N | tap PATH | type PATH TEXT | dump
 using System;
 using System.IO;
@@ -32,7 +34,7 @@ static class Program
 			server = stand_in.Start(port);
 			Console.WriteLine("server stand-in at {0}", server);
 		}
-		FirstScene.Build(server, data);
+		FirstScene.Build(server, data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
 		if (script == null) { EngineHost.RunFrames(frames); }
 		else { RunScript(File.ReadAllLines(script)); }
 		if (stand_in != null) { stand_in.Stop(); }

@@ -67,7 +67,7 @@ namespace GameServerStub
 				{"GetFriendList", GetFriendList},
 				{"RequestFriend", RequestFriend},
 				{"ReplyRequestFriend", ReplyRequestFriend},
-				{"FriendRelease", c => { var other = Other(c.Str("gameuser_id")); SetFriend(c.user, other, 0); SetFriend(other, c.user, 0); return Obj(); }},
+				{"FriendRelease", c => { var other = Other(c.Str("target_gameuser_id")); SetFriend(c.user, other, 0); SetFriend(other, c.user, 0); return Obj(); }},
 				{"SearchUserFromUid", SearchUserFromUid},
 				{"GetInviteTopData", c => Arr(new[] { Row("index", "0", "userUid", Int(c.user, "userUid"), "numInvite", Int(c.user, "numInvite")) })},
 				{"InviteUser", InviteUser},
@@ -495,7 +495,7 @@ namespace GameServerStub
 
 		JsonData RequestFriend(Call c)
 		{
-			var other = Other(c.Str("gameuser_id"));
+			var other = Other(c.Str("target_gameuser_id"));
 			if (other == c.user) throw new ApiError(159988);
 			int state = FriendState(c.user, other);
 			if (state == 1) { c.status = 150003; return Obj(); }
@@ -508,7 +508,7 @@ namespace GameServerStub
 
 		JsonData ReplyRequestFriend(Call c)
 		{
-			var other = Other(c.Str("gameuser_id"));
+			var other = Other(c.Str("target_gameuser_id"));
 			if (FriendState(c.user, other) != 3) throw new ApiError(150006);
 			if (c.Int("consent") == 1) {
 				if (Friends(c.user, 1).Count() >= Int(c.user, "maxFriend")) { c.status = 150001; return Obj(); }

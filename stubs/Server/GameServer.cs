@@ -186,7 +186,8 @@ namespace GameServerStub
 			if (items != null) foreach (var c in items) d.Add(c);
 			return d;
 		}
-		static JsonData Copy(JsonData d) { return JsonMapper.ToObject(d.ToJson()); }
+		// ToJson() gives a node's text as first written; a writer walks the tree as it is now.
+		static JsonData Copy(JsonData d) { var w = new JsonWriter(); d.ToJson(w); return JsonMapper.ToObject(w.ToString()); }
 		static bool Has(JsonData d, string key) { return d != null && d.IsObject && d.Keys.Contains(key); }
 		static string Str(JsonData d, string key) { return Has(d, key) && d[key] != null ? d[key].ToString() : string.Empty; }
 		static int Int(JsonData d, string key) { int v; return Has(d, key) && d[key] != null && int.TryParse(d[key].ToString(), out v) ? v : 0; }

@@ -35,7 +35,7 @@ public class ServerJobTests : IClassFixture<ServerSession>
 	{
 		var monsters = ServerSession.Monsters.Values.ToList();
 		Assert.Equal(new[] { 1, 2, 3 }, monsters.Take(3).Select(m => m.inventoryId));
-		Assert.Equal(3, ILoadJsonUserDefault<GetItemUserData>.GetInstance().GetAll().Values.Single(i => i.item_id == 1).num);
+		Assert.Equal(3, session.startItems[1]);
 		var main = Decks.Values.Single(d => d.deckId == Profile.mainDeckId);
 		Assert.Equal(monsters.Take(3).Select(m => m.id), main.deckData.Take(3));
 	}
@@ -92,10 +92,12 @@ public class ServerJobTests : IClassFixture<ServerSession>
 	public void BuyShopItemPaysAndGivesTheItemOrTellsThePointsAreShort()
 	{
 		int points = Profile.totalPaidPoint;
+		int potions = ILoadJsonUserDefault<GetItemUserData>.GetInstance().GetAll().Values.Single(i => i.item_id == 1).num;
 		var buy = ServerSession.Call<LoadJsons_BuyShopItem>(c => c.shop_product_id = 1);
 		ServerSession.Reload();
 		Assert.Equal("Stamina potion", buy.getResult().name);
 		Assert.Equal(points - 5, Profile.totalPaidPoint);
+		Assert.Equal(potions + 1, ILoadJsonUserDefault<GetItemUserData>.GetInstance().GetAll().Values.Single(i => i.item_id == 1).num);
 
 		var shortOf = ServerSession.Call<LoadJsons_BuyShopItem>(c => c.shop_product_id = 2);
 		Assert.Equal((int)BuyShopItemResult.data_status_id.cost_short, shortOf.data_status);
@@ -112,6 +114,7 @@ public class ServerJobTests : IClassFixture<ServerSession>
 		ServerSession.Reload();
 		Assert.True(refused);
 		Assert.Contains(monster.index, ServerSession.Monsters.Keys);
+		Assert.True(ServerSession.Monsters[monster.index].locked);
 
 		int money = Profile.money;
 		ServerSession.Call<LoadJsons_SetLockInventory>(c => { c.user_inventory_id = monster.id; c.lock_flag = 0; });
@@ -150,6 +153,24 @@ public class ServerJobTests : IClassFixture<ServerSession>
 		ServerSession.Call<LoadJsons_SearchUserFromUid>(c => { c.user_uid = 1; c.onNotFound = statuses.Add; c.onFinish = f => none = f; });
 		Assert.Equal(new[] { (int)LoadJsons_SearchUserFromUid.DataStatus.not_found }, statuses);
 		Assert.Null(none);
+	}
+
+	[Fact]
+	public void RequestFriendToAPlayerFoundByUidWhoAcceptsMakesThemFriends()
+	{
+		var other = session.Post("CreateAccount", "app_id", "friend");
+		string otherId = other["gameuser_id"].ToString();
+		string key = session.Post("Login", "gameuser_id", otherId, "password", other["password"].ToString())["session_key"].ToString();
+		FindFriendData found = null;
+		ServerSession.Call<LoadJsons_SearchUserFromUid>(c => { c.user_uid = 100000000 + int.Parse(otherId); c.onFinish = f => found = f; });
+		bool requested = false;
+		ServerSession.Call<LoadJsons_RequestFriend>(c => { c.gameuser_id = found.gameuserId; c.onFinish = () => requested = true; });
+		Assert.True(requested);
+
+		session.Post("ReplyRequestFriend", "gameuser_id", otherId, "session_key", key, "target_gameuser_id", Account.Param.gameuser_id, "consent", "1");
+		GetFriendList friends = null;
+		ServerSession.Call<LoadJsons_GetFriendList>(c => { c.friend_status = (int)FriendData.FriendStatus.FRIEND; c.onFinish = f => friends = f; });
+		Assert.Equal(new[] { otherId }, friends.friendList.Select(f => f.gameuserId));
 	}
 
 	[Fact]

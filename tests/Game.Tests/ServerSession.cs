@@ -15,12 +15,15 @@ public class ServerSession : IDisposable
 	public readonly string url;
 	public readonly List<string> log = new List<string>();
 	public readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	/// <summary>The user's item counts by item_id as the start loaded them (other tests change them later).</summary>
+	public readonly Dictionary<int, int> startItems;
 
 	public ServerSession()
 	{
 		url = server.Start(0);
 		EngineHost.Log = s => { log.Add(s); Console.WriteLine(s); };
 		Boot();
+		startItems = ILoadJsonUserDefault<GetItemUserData>.GetInstance().GetAll().Values.ToDictionary(i => i.item_id, i => i.num);
 	}
 
 	/// <summary>
