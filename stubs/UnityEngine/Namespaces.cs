@@ -1,2 +1,0 @@
-namespace UnityEngine { }
-namespace UnityEngine.SocialPlatforms { }
