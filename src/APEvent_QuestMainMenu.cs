@@ -139,7 +139,8 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	/// Waits until every character on the field has finished its setup.
 	/// </summary>
 	public static IEnumerator waitCharacterLoad (Action callback) {
-		while (ObjectCharacterBase.GetAllList ().Length == 0 ||
+		// GetAllList is null while no character is on the field yet.
+		while (ObjectCharacterBase.GetAllList () == null || ObjectCharacterBase.GetAllList ().Length == 0 ||
 			ObjectCharacterBase.GetAllList ().Any (o => o != null && ObjectCharacterTemp.GetTemp<CharacterCore> (o) != null && !ObjectCharacterTemp.GetTemp<CharacterCore> (o).IsSetup)) {
 			yield return true;
 		}

@@ -20,7 +20,8 @@ public class LLState_Base<T> : ILocationLoaderOnState where T : LocationEntityBa
 
 	public override void Close()
 	{
-		if (location_hundler != null && LocationEntityBase<T>.getInstance() == location_hundler as T) {
+		// A state whose own Execute opened T without recording it (LLState_VSequence) clears T too.
+		if (location_hundler == null && location_instance == null || location_hundler != null && LocationEntityBase<T>.getInstance() == location_hundler as T) {
 			LocationEntityBase<T>.ClearLocation();
 		} else if (location_instance) {
 			UnityEngine.Object.Destroy(location_instance);

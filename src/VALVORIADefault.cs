@@ -62,8 +62,9 @@ public class VALVORIADefault : ILoadPrefabsDecorator
 
 	protected virtual void AddComponentList()
 	{
-		AddComponentFixList();
+		// The NGUI wiring comes first: it adds the element's APEvent handler, which its SendMessage may name.
 		new LPDNGUI().Ready(parent_transform, element).Execute(newpref);
+		AddComponentFixList();
 	}
 
 	/// <summary>
