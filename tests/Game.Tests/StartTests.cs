@@ -58,6 +58,24 @@ public class StartTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_LoginError, 900));
 	}
 
+	/// <summary>The game's reboot (OnBoot.Reboot, as LoadRecoverActions calls it): back to the title, where the saved account logs in again.</summary>
+	[Fact]
+	public void RebootComesBackToTheTitleAndTheSavedAccountLogsInAgain()
+	{
+		NewPlayerUntilTheOpening(server.Start(0));
+		string user = Account.Param.gameuser_id;
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+
+		OnBoot.instance.Reboot((exec) => exec());
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance() != null && State() is LLState_BootFrame, 600));
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		Assert.IsType<LLState_Lobby>(State());
+		Assert.Equal(user, Account.Param.gameuser_id);
+		Assert.Equal(user, ParameterUserProfile.OwnerProfile.gameuserId);
+	}
+
 	static ILocationLoaderOnState State()
 	{
 		return LocationEntityBase<BackGroundFrame>.getInstance().state;
