@@ -81,7 +81,7 @@ public class StartTests : IDisposable
 		return LocationEntityBase<BackGroundFrame>.getInstance().state;
 	}
 
-	static void TapTheTitle()
+	internal static void TapTheTitle()
 	{
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
 		// Two seconds at the title, as a player: a returning player's relogin ends in that time.

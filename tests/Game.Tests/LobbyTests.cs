@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The lobby's jobs from its home, as a returning player's taps run them.</summary>
+public class LobbyTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A returning player (as in StartTests) at the lobby home, once its tabs have loaded and it takes taps.</summary>
+	public LobbyTests()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		// What APEvent_Lobby._EventNext waits for before a footer tap is taken.
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 900));
+	}
+
+	public void Dispose()
+	{
+		PaymentPlugin.TestReset();
+		if (Frame() != null) { Account.DeleteAll(); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+
+	/// <summary>A tap on a lobby footer button: its APEvent_Lobby (on the lobby's prefab, blank here) gets the button's event.</summary>
+	static void Footer(string eventName)
+	{
+		LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent("APEvent_Lobby").SendMessage(eventName);
+	}
+
+	[Fact]
+	public void TheGachaFooterTabOpensTheGachaAndHidesTheHome()
+	{
+		Footer("Event_Select_Gasha");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Gasha>.getInstance().gameObject.activeSelf, 60));
+		var gasha = Frame().getAdditionStateInstance<LLState_Lobby_Gasha>();
+		Assert.True(gasha.isActive && gasha.startMenu);
+		Assert.Equal(typeof(LLState_Lobby_Gasha), LLState_Base<Lobby>.currentChildState);
+		Assert.False(Frame().getAdditionStateInstance<LLState_Lobby_Home>().isActive);
+		Assert.False(LocationEntityBase<Lobby_Home>.getInstance().gameObject.activeSelf);
+	}
+
+	/// <summary>The lobby's purchase event, then a product's purchase as the product list starts it (OnStartPayment).</summary>
+	[Fact]
+	public void APurchaseWithTheUnpaidStoreNeverCompletesAndTheBuyerGetsNoPaidPoints()
+	{
+		// The birthday that the age screen saved on an earlier visit, so the product list opens at once.
+		var save = LocationDefault<BackGroundFrame>.getSaveInstance();
+		var settings = save.Read<Savedata_OtherSettings>() ?? new Savedata_OtherSettings();
+		settings.birthday = new DateTime(1990, 1, 1);
+		settings.isSaveBirthday = true;
+		save.Store<Savedata_OtherSettings>(settings);
+		int paid = ParameterUserProfile.OwnerProfile.paidPoint;
+
+		Footer("Evemt_Select_Purchese");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<PurchaseSelectProduct>.getInstance() != null && LocationEntityBase<PurchaseSelectProduct>.getInstance().gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 300));
+		Assert.Equal(typeof(LLState_Lobby_Shop), LLState_Base<Lobby>.currentChildState);
+		var payment = LocationEntityBase<Purchase>.getInstance().GetComponent<PaymentControll>();
+		Assert.Equal(PaymentControll.SelectAge.over20, payment.Age);
+
+		var product = new MstPaymentProduct.Data { product_id = "stone.1", price = 120, item_quantity = 1 };
+		LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+		EngineHost.RunFrames(60);
+		Assert.False(payment.IsProcessing);
+
+		// A store that takes the request (a test's own setting) still hands back no receipt: nothing is sent to the server.
+		PaymentPlugin.TestSetCanMakePurchases(true);
+		LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+		EngineHost.RunFrames(60);
+		Assert.True(payment.IsProcessing);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<LoadJsons_Payment>());
+
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(paid, ParameterUserProfile.OwnerProfile.paidPoint);
+	}
+}
