@@ -64,10 +64,12 @@ public class OwnerProfileManager : Lobby_Basic<OwnerProfileManager>
 	}
 
 	/// <summary>
-	/// Returns true when the list is empty, as it is before any reload.
+	/// Before any reload the list is empty: the loaders of the location's first load are checked.
+	/// A loader waiting on a relogin or a retry is not finished.
 	/// </summary>
 	public bool isFinishReload(){
-		return loader.All(c=>c.isLoaded());
+		var list = loader.Count == 0 ? getLSUserCollectionClass().List().Select(c => GetComponent(c) as ILoadStreamUser) : loader;
+		return list.All(c=>c != null && c.isLoaded() && c.isUnRecovering());
 	}
 
 	/// <summary>

@@ -436,9 +436,10 @@ public class MonsterManager : Lobby_Basic<MonsterManager>
     /// </summary>
     public bool isFinishReload()
     {
-        // All returns true for an empty list, so this reads as finished before any reload has been
-        // started.
-        return loader.All((c) => c.isLoaded());
+        // Before any reload the list is empty: the loaders of the location's first load are checked.
+        // A loader waiting on a relogin or a retry is not finished.
+        var list = loader.Count == 0 ? getLSUserCollectionClass().List().Select(c => GetComponent(c) as ILoadStreamUser) : loader;
+        return list.All((c) => c != null && c.isLoaded() && c.isUnRecovering());
     }
 
 

@@ -46,6 +46,22 @@ public class StartTests : IDisposable
 		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
 	}
 
+	/// <summary>A tap as soon as the title takes taps, while the relogin of the returning player's loads runs.</summary>
+	[Fact]
+	public void ReturningPlayerTappingAtOnceReachesTheLobbyHomeWithTheProfile()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+
+		FirstScene.Build(url, data);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
+		FirstScene.Tap("BootFrame/TouchScreen");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
+	}
+
 	[Fact]
 	public void ReturningPlayerWithTheServerGoneGetsTheLoginError()
 	{
