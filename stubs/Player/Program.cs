@@ -3,7 +3,8 @@
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
-// A script has one command a line: wait N | tap PATH | type PATH TEXT | dump
+// A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump
+// (back: the device's back key, down for one frame)
 using System;
 using System.IO;
 using UnityEngine;
@@ -53,6 +54,7 @@ static class Program
 			{
 				case "wait": EngineHost.RunFrames(int.Parse(part[1])); break;
 				case "dump": Console.WriteLine(EngineHost.Dump()); break;
+				case "back": EngineHost.PressKey(KeyCode.Escape); break;
 				case "tap": FirstScene.Tap(part[1]); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 ? part[2] : ""); break;
 				default: Console.WriteLine("unknown command {0}", part[0]); break;

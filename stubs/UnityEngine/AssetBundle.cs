@@ -1,4 +1,7 @@
 // Engine stand-in: UnityEngine.AssetBundle, its requests and Caching (art is a blank placeholder; a text asset is the bundle's bytes).
+// A placeholder bundle's file is its name on the first line, then a line for each model that holds
+// animation clips: "resource clip:length[:loop] ..." (blank clips: no curves, a length; the first is
+// the model's default clip and plays as the model becomes active).
 using System;
 using System.IO;
 using System.Linq;
@@ -46,7 +49,7 @@ namespace UnityEngine
 		public Object Load(string name, Type type)
 		{
 			if (type == typeof(TextAsset)) return m_data != null && m_data.Length > 0 ? new TextAsset(name, m_data) : null;
-			if (type.IsAssignableFrom(typeof(GameObject))) return new GameObject(name, true);
+			if (type.IsAssignableFrom(typeof(GameObject))) return Placeholder(name);
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(type))
 			{
 				var o = (Object)Activator.CreateInstance(type);
@@ -54,6 +57,22 @@ namespace UnityEngine
 				return o;
 			}
 			return null;
+		}
+		GameObject Placeholder(string resource)
+		{
+			var go = new GameObject(resource, true);
+			string text = m_data == null ? "" : Encoding.UTF8.GetString(m_data);
+			string[] line = text.Split('\n').Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)).FirstOrDefault(l => l.Length > 1 && l[0] == resource);
+			if (line == null) return go;
+			var anim = go.AddComponent<Animation>();
+			foreach (var c in line.Skip(1))
+			{
+				string[] p = c.Split(':');
+				var clip = new AnimationClip { name = p[0], length = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture), wrapMode = p.Length > 2 && p[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
+				anim.AddClip(clip, clip.name);
+				if (anim.clip == null) anim.clip = clip;
+			}
+			return go;
 		}
 		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type) }; }
 		public Object[] LoadAll() { return new[] { mainAsset }; }

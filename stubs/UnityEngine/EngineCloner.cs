@@ -79,6 +79,7 @@ namespace UnityEngine
 						EngineScene.Behaviours.Add(mb);
 						if (!mb.m_destroyed && !mb.m_awoken && ng.activeInHierarchy) EngineScene.Wake(mb);
 					}
+					else if (c is Animation anim && ng.activeInHierarchy) anim.OnActivated();
 			}
 			return root;
 		}

@@ -30,6 +30,7 @@ namespace UnityEngine
 		{
 			WWW.Poll(DeltaTime);
 			Time.Advance(DeltaTime);
+			Input.NextFrame();
 			foreach (var mb in EngineScene.Behaviours.ToArray()) if (mb.m_started && EngineScene.Runnable(mb)) EngineScene.Call(mb, "FixedUpdate");
 			EngineCoroutines.Run(EnginePhase.Fixed);
 			foreach (var mb in EngineScene.Behaviours.ToArray())
@@ -37,9 +38,17 @@ namespace UnityEngine
 			foreach (var mb in EngineScene.Behaviours.ToArray()) if (mb.m_started && EngineScene.Runnable(mb)) EngineScene.Call(mb, "Update");
 			EngineScene.RunInvokes();
 			EngineCoroutines.Run(EnginePhase.Update);
+			Animation.AdvanceAll(Time.deltaTime);
 			foreach (var mb in EngineScene.Behaviours.ToArray()) if (mb.m_started && EngineScene.Runnable(mb)) EngineScene.Call(mb, "LateUpdate");
 			EngineCoroutines.Run(EnginePhase.EndOfFrame);
 			EngineScene.RunPendingDestroys(false);
+		}
+
+		/// <summary>The device's key pressed down for the next frame alone (the back key is Escape), and that frame run.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			Input.Press(key);
+			Frame();
 		}
 
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -34,6 +34,7 @@ namespace UnityEngine
 				if (g.m_destroyed || now == kv.Value) continue;
 				foreach (var c in g.m_components.ToArray())
 				{
+					if (now && c is Animation anim) anim.OnActivated();
 					if (!(c is MonoBehaviour mb) || mb.m_destroyed) continue;
 					if (now)
 					{

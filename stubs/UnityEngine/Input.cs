@@ -1,4 +1,5 @@
-// Engine stand-in: Input, Touch and the touch keyboard. No device: no touches, no keys; taps reach the game as NGUI messages instead.
+// Engine stand-in: Input, Touch and the touch keyboard. No touches (taps reach the game as NGUI messages);
+// a key that the host presses (EngineHost.PressKey) is down for one frame.
 namespace UnityEngine
 {
 	public struct Touch
@@ -12,7 +13,10 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		static KeyCode s_pressed, s_down;
+		internal static void Press(KeyCode key) { s_pressed = key; }
+		internal static void NextFrame() { s_down = s_pressed; s_pressed = KeyCode.None; }
+		public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && key == s_down; }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }

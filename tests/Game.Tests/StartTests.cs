@@ -76,6 +76,19 @@ public class StartTests : IDisposable
 		Assert.Equal(user, ParameterUserProfile.OwnerProfile.gameuserId);
 	}
 
+	/// <summary>The opening's movie ends by itself, or the back key cuts it: the tutorial's quest check, then its battle.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheOpeningEndsIntoTheTutorialsQuest(bool back)
+	{
+		NewPlayerUntilTheOpening(server.Start(0));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Opening>.getInstance()?.checkAction != null, 600));
+		if (back) { EngineHost.PressKey(KeyCode.Escape); }
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_QuestCheck>() != null, back ? 10 : 300));
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_Quest, 300));
+	}
+
 	static ILocationLoaderOnState State()
 	{
 		return LocationEntityBase<BackGroundFrame>.getInstance().state;
