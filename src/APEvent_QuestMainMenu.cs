@@ -11,11 +11,12 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 
 	static QuestMainMenu menu { get { return LocationEntityBase<QuestMainMenu>.getInstance (); } }
 
-	static bool character_pause = true;
+	static bool character_pause;
 	static LLState_VSequence resumeSequence;
 
 	/// <summary>
-	/// True while the characters may act (battle time runs); productions clear it.
+	/// True while the characters may act (battle time runs); productions clear it, and it is clear
+	/// until the battle starts.
 	/// </summary>
 	public static bool Is_Character_Pause { get { return character_pause; } }
 
@@ -25,7 +26,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	public static bool Is_Character_Runing { get { return menu && menu.m_character_runing; } }
 
 	public static void Reset () {
-		character_pause = true;
+		character_pause = false;
 		resumeSequence = null;
 		if (menu) {
 			menu.m_character_runing = false;

@@ -494,6 +494,14 @@ public class StepLoaderController : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// The enemy box's prefab value: the first wave loads as the box starts.
+	/// </summary>
+	void Attach_BootStart(VALVORIASendMessageTelegram args)
+	{
+		isOnBootStart = true;
+	}
+
 	void Attach_WaveRoot(VALVORIASendMessageTelegram args)
 	{
 		Debug.Log("<color=#ff0000>steploader.Attach_WaveRoot</color>");

@@ -1,7 +1,8 @@
 // Engine stand-in: UnityEngine.AssetBundle, its requests and Caching (art is a blank placeholder; a text asset is the bundle's bytes).
 // A placeholder bundle's file is its name on the first line, then a line for each model that holds
 // animation clips: "resource clip:length[:loop] ..." (blank clips: no curves, a length; the first is
-// the model's default clip and plays as the model becomes active).
+// the model's default clip and plays as the model becomes active); a bare name is a joint, an empty
+// child of the model.
 using System;
 using System.IO;
 using System.Linq;
@@ -67,6 +68,8 @@ namespace UnityEngine
 			var anim = go.AddComponent<Animation>();
 			foreach (var c in line.Skip(1))
 			{
+				// A name without a length is a joint: an empty child of the model.
+				if (!c.Contains(':')) { new GameObject(c).transform.parent = go.transform; continue; }
 				string[] p = c.Split(':');
 				var clip = new AnimationClip { name = p[0], length = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture), wrapMode = p.Length > 2 && p[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
 				anim.AddClip(clip, clip.name);
