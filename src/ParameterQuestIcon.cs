@@ -186,7 +186,8 @@ public class ParameterQuestIcon : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts a copy of the HP gauge template over a character at the given offset.
+	/// Puts a copy of the HP gauge template over a character at the given offset: the character's
+	/// HP gauge.
 	/// </summary>
 	public static GameObject setGauge(GameObject character, GameObject gauge, Vector3 offset)
 	{
@@ -197,6 +198,11 @@ public class ParameterQuestIcon : MonoBehaviour
 		GameObject copy = FactoryPrefab.Create(gauge, character);
 		copy.transform.localPosition = offset;
 		copy.SetActive(true);
+		GaugeController controller = ObjectCharacterTemp.GetTemp<GaugeController>(character);
+		if (controller != null)
+		{
+			controller.AttachGauge(GaugeController.GaugeType.hp, copy);
+		}
 		return copy;
 	}
 }

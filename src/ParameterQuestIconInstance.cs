@@ -1,13 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Root of the battle icon plates; it keeps the enemy HP gauge template that enemies copy.
+/// Root of the battle icon plates; it keeps the HP gauge templates that enemies and players copy.
 /// </summary>
 public class ParameterQuestIconInstance : MonoBehaviour
 {
 	static ParameterQuestIconInstance instance;
 
 	public GameObject HealthGaugeEnm;
+	public GameObject HealthGaugePly;
 
 	public static ParameterQuestIconInstance getInstance()
 	{
@@ -31,5 +32,11 @@ public class ParameterQuestIconInstance : MonoBehaviour
 	{
 		HealthGaugeEnm = args.gameObject;
 		HealthGaugeEnm.SetActive(false);
+	}
+
+	void Attach_HealthGaugePly(VALVORIASendMessageTelegram args)
+	{
+		HealthGaugePly = args.gameObject;
+		HealthGaugePly.SetActive(false);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +29,25 @@ public class VALVORIAPlayer : VALVORIADefault
 			var core = newpref.AddComponent<CharacterCore> ();
 			core.SetupDeckInfo (deck);
 			core.UpdateSetupFlg ();
+			LocationEntityBase<Quest>.getInstance ().StartCoroutine (setStatus (newpref));
+		}
+	}
+
+	/// <summary>
+	/// Once the battle's status screen is built: the player's HP gauge, and the first free icon
+	/// plate takes the player's deck slot.
+	/// </summary>
+	static IEnumerator setStatus (GameObject player)
+	{
+		while (ParameterQuestIconInstance.getInstance () == null || ParameterQuestIconInstance.getInstance ().HealthGaugePly == null) {
+			yield return true;
+		}
+		ParameterQuestIcon.setGauge (player, ParameterQuestIconInstance.getInstance ().HealthGaugePly, new AttackMenusetting_Getter (null).player_health_gauge_offset);
+		foreach (var plate in LocationEntityBase<Quest>.getInstance ().IconComponents) {
+			if (string.IsNullOrEmpty (plate.currentCharacterIndex)) {
+				plate.CharacterInitialization (player.name, 0, null, true);
+				break;
+			}
 		}
 	}
 	

@@ -44,6 +44,8 @@ public static class FirstScene
 		var develop = go.GetComponent<DevelopPlayerSettings>();
 		develop.openingSetting.movie_bundle = "Opening";
 		develop.openingSetting.movie_resource = "OpeningMovie";
+		// One battle camera setting for each camera type: default, near, far.
+		foreach (var type in Enum.GetValues(typeof(BattleCameraSwitchSetting.Cameratype))) { develop.battleCameraSwitchSettings.Add(new BattleCameraSwitchSetting() { hpgauge_font_size = 20 }); }
 		// One screen setting for each graphic quality: low, middle, high.
 		loader.ScreenResolutionSettings.Add(new ScreenResolution.Setting() { width = 960 });
 		loader.ScreenResolutionSettings.Add(new ScreenResolution.Setting() { width = 1280 });
