@@ -127,6 +127,14 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 			yield return true;
 		}
 		LoadBase.isLoading (false, LLState_Quest.loadingkey);
+		// The camera wakes on the deck's first character, which the battle starts with selected.
+		GameObject first = ObjectPlayer.GetFirstCharacter ();
+		bool awake = false;
+		new CameraEntity_TargetTelegram ().SetCallback (() => awake = true).Set (CameraEntity_Default.CameraOrder.awake_player.ToString (), first);
+		while (!awake) {
+			yield return true;
+		}
+		FieldInterface.ChangePlayer (first.name);
 		menu.gameStartTelop (() => {
 			menu.isBattle = true;
 			menu.fieldInput = true;
@@ -294,12 +302,35 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		if (data == null || data.current < data.max) {
 			return false;
 		}
+		return isLastEnemy (core);
+	}
+
+	/// <summary>
+	/// True when this enemy was the last one alive (gimmicks aside) of a wave that is not the last,
+	/// and the wave loads no more enemies.
+	/// </summary>
+	public static bool CheckWaveClearStates (CharacterCore core) {
+		StepLoaderData data = StepLoaderController.instance == null ? null : StepLoaderController.instance.dataclass;
+		if (data == null || data.current >= data.max) {
+			return false;
+		}
+		return StepLoaderController.instance.GetComponentsInChildren<LoadPrefabs> ().All (l => l.processed) && isLastEnemy (core);
+	}
+
+	static bool isLastEnemy (CharacterCore core) {
 		GameObject[] enemies = ObjectEnemy.GetAllCharactersExceptGimmick ();
 		return enemies == null || enemies.All (e => {
 			if (e == null || e == core.gameObject) return true;
 			GaugeController gauge = ObjectCharacterTemp.GetTemp<GaugeController> (e);
 			return gauge == null || !gauge.isAlive ();
 		});
+	}
+
+	/// <summary>
+	/// The wave is cleared: the next wave loads.
+	/// </summary>
+	public static void Event_Load_Next_Wave () {
+		BattleTurnController.GetInstance ().LoadNewWave ();
 	}
 
 	public static void PlayClearProduction (CharacterCore core, bool is_skill_death, CharacterCore attacker) {

@@ -59,6 +59,10 @@ public partial class CharacterCore : MonoBehaviour
                 APEvent_QuestMainMenu.PlayClearProduction(this, is_skill_death, ObjectCharacterTemp.GetTemp<CharacterCore>(attacker));
                 yield break; 
             }
+            if (APEvent_QuestMainMenu.CheckWaveClearStates(this))
+            {
+                APEvent_QuestMainMenu.Event_Load_Next_Wave();
+            }
 
             if (character_setting.is_explosion_death)
             {

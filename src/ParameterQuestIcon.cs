@@ -89,6 +89,11 @@ public class ParameterQuestIcon : MonoBehaviour
 			UITexture texture = sprite == null ? null : sprite.GetComponent<UITexture>();
 			Texture tex = texture != null && texture.mainTexture != null ? texture.mainTexture
 				: (atlas != null && atlas.spriteMaterial != null ? atlas.spriteMaterial.mainTexture : null);
+			// Else the character's icon from the battle icon bundle.
+			if (tex == null && !string.IsNullOrEmpty(cs.icon_name))
+			{
+				tex = new FactoryAssetFromAssetBundle<Texture>().load(LoaderSetting.battleicon_asset, cs.icon_name);
+			}
 			if (tex != null)
 			{
 				quest.AddNewQuestIcon(this, tex);

@@ -1,8 +1,8 @@
 // Engine stand-in: UnityEngine.AssetBundle, its requests and Caching (art is a blank placeholder; a text asset is the bundle's bytes).
 // A placeholder bundle's file is its name on the first line, then a line for each model that holds
 // animation clips: "resource clip:length[:loop] ..." (blank clips: no curves, a length; the first is
-// the model's default clip and plays as the model becomes active); a bare name is a joint, an empty
-// child of the model.
+// the model's default clip and plays as the model becomes active); a bare name is a joint, a child
+// of the model ("name+Type" gives it that component); "+Type" a component of the model itself.
 using System;
 using System.IO;
 using System.Linq;
@@ -65,11 +65,19 @@ namespace UnityEngine
 			string text = m_data == null ? "" : Encoding.UTF8.GetString(m_data);
 			string[] line = text.Split('\n').Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)).FirstOrDefault(l => l.Length > 1 && l[0] == resource);
 			if (line == null) return go;
-			var anim = go.AddComponent<Animation>();
+			var anim = line.Skip(1).Any(c => c.Contains(':')) ? go.AddComponent<Animation>() : null;
 			foreach (var c in line.Skip(1))
 			{
-				// A name without a length is a joint: an empty child of the model.
-				if (!c.Contains(':')) { new GameObject(c).transform.parent = go.transform; continue; }
+				// A name without a length is a joint, a child of the model ("name+Type+..." with those
+				// components); "+Type" alone is a component of the model itself.
+				if (!c.Contains(':'))
+				{
+					string[] j = c.Split('+');
+					var joint = j[0].Length == 0 ? go : new GameObject(j[0]);
+					if (joint != go) joint.transform.parent = go.transform;
+					foreach (var type in j.Skip(1)) joint.AddComponent(type);
+					continue;
+				}
 				string[] p = c.Split(':');
 				var clip = new AnimationClip { name = p[0], length = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture), wrapMode = p.Length > 2 && p[2] == "loop" ? WrapMode.Loop : WrapMode.Default };
 				anim.AddClip(clip, clip.name);

@@ -1,4 +1,4 @@
-// Engine stand-in: audio, particle and collider components. They are devices: members keep their values, nothing sounds, emits or collides.
+// Engine stand-in: audio, particle and collider components. They are devices: members keep their values, nothing sounds or emits; colliders are found by Physics.OverlapSphere only.
 namespace UnityEngine
 {
 	public class AudioClip : Object

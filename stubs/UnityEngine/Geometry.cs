@@ -1,5 +1,6 @@
-// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: casts hit nothing), Random.
+// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: casts hit nothing; OverlapSphere tests the colliders' boxes), Random.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -56,7 +57,24 @@ namespace UnityEngine
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1) { return new Collider[0]; }
+		// The enabled colliders on active objects of the mask's layers whose box (the collider's size
+		// at the object's position and scale, unrotated) the sphere touches.
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
+		{
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && Touches(c, position, radius)).ToArray();
+		}
+		static bool Touches(Collider c, Vector3 p, float radius)
+		{
+			Vector3 center = Vector3.zero, size = Vector3.one;
+			var box = c as BoxCollider; var sphere = c as SphereCollider; var capsule = c as CapsuleCollider;
+			if (box != null) { center = box.center; size = box.size; }
+			if (sphere != null) { center = sphere.center; size = Vector3.one * sphere.radius * 2f; }
+			if (capsule != null) { center = capsule.center; size = new Vector3(capsule.radius * 2f, Mathf.Max(capsule.height, capsule.radius * 2f), capsule.radius * 2f); }
+			var t = c.transform;
+			var b = new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
+			Vector3 q = Vector3.Max(b.min, Vector3.Min(p, b.max));
+			return (q - p).sqrMagnitude <= radius * radius;
+		}
 	}
 
 	public static class Random
