@@ -95,6 +95,8 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator resultWindowCoroutine () {
+		// The step ends from a later frame: the result loop sets the Run state after this Ini call.
+		yield return true;
 		if (get (objectType.ResultWindow)) {
 			get (objectType.ResultWindow).SetActive (true);
 		}
