@@ -105,6 +105,30 @@ public class StartTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Quest, 300));
 	}
 
+	/// <summary>
+	/// A new player's way on: the tutorial's battle (its waves, the guide's page after the second,
+	/// turned by a tap), its clear, the last scene with InitGame, and the lobby home; on the server the
+	/// tutorial is over.
+	/// </summary>
+	[Fact]
+	public void NewPlayerFightsTheTutorialsBattleOnToTheLobbyHome()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
+		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
+		Assert.IsType<LLState_Lobby>(State());
+		Assert.False(Account.IsTutorial);
+		using (var http = new System.Net.Http.HttpClient())
+		{
+			var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gameuser_id", Account.Param.gameuser_id }, { "password", Account.Param.password } });
+			string answer = http.PostAsync(url + "index.php?api=Login", form).Result.Content.ReadAsStringAsync().Result;
+			Assert.False((bool)LitJson.JsonMapper.ToObject(answer)["data"]["tutorial"]);
+		}
+	}
+
 	static ILocationLoaderOnState State()
 	{
 		return LocationEntityBase<BackGroundFrame>.getInstance().state;
