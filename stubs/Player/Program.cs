@@ -3,7 +3,10 @@
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
-// A script has one command a line: wait N | tap PATH | type PATH TEXT | dump
+// A script has one command a line: wait N | tap PATH | type PATH TEXT | dump | restart | tutorial-end
+// restart: the app closed and opened again (the first scene built anew, same server and data folder).
+// tutorial-end: what the tutorial's last scene does at its close (Account.InitGame), until the
+// tutorial runs to its end by taps.
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,6 +14,8 @@ using GameServerStub;
 
 static class Program
 {
+	static string serverUrl, dataDir;
+
 	static int Main(string[] args)
 	{
 		int frames = 600, port = 0;
@@ -34,7 +39,9 @@ static class Program
 			server = stand_in.Start(port);
 			Console.WriteLine("server stand-in at {0}", server);
 		}
-		FirstScene.Build(server, data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N")));
+		serverUrl = server;
+		dataDir = data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+		FirstScene.Build(serverUrl, dataDir);
 		if (script == null) { EngineHost.RunFrames(frames); }
 		else { RunScript(File.ReadAllLines(script)); }
 		if (stand_in != null) { stand_in.Stop(); }
@@ -55,6 +62,8 @@ static class Program
 				case "dump": Console.WriteLine(EngineHost.Dump()); break;
 				case "tap": FirstScene.Tap(part[1]); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 ? part[2] : ""); break;
+				case "restart": FirstScene.Build(serverUrl, dataDir); break;
+				case "tutorial-end": Account.InitGame(); break;
 				default: Console.WriteLine("unknown command {0}", part[0]); break;
 			}
 		}

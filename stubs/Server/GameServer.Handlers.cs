@@ -27,7 +27,8 @@ namespace GameServerStub
 				{"SocialLinkage", c => { var d = Obj(); d["present"] = Arr(); return d; }},
 				{"GetResourceDownloadSignedUrl", c => { var d = Obj(); d["url"] = Str(seed, "signed_url_base") + c.Str("file_name"); return d; }},
 				{"Payment", c => { throw new ApiError(50002); }},
-				{"RecoveryEnergy", c => { Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
+				// A recovery item (item 1) when one is held, as the game offers it; else stones.
+				{"RecoveryEnergy", c => { if (!TryCost(c.user, 4, 1, 1)) Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
 				{"RecoveryEnergyRaid", c => { Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); return Profile(c.user); }},
 				// user data
 				{"GetAllUserDataList", AllUserData},

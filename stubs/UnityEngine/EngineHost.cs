@@ -60,7 +60,11 @@ namespace UnityEngine
 		{
 			var g = t.gameObject;
 			sb.Append(new string(' ', depth * 2)).Append(g.name).Append(g.activeSelf ? "" : " [inactive]").Append(" :");
-			foreach (var c in g.m_components) if (!(c is Transform)) sb.Append(' ').Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? "(disabled)" : "");
+			foreach (var c in g.m_components) if (!(c is Transform)) {
+				sb.Append(' ').Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? "(disabled)" : "");
+				// A widget's text (a label's), as the screen would show it.
+				if (c.GetType().GetProperty("text")?.GetValue(c) is string text && text.Length > 0) sb.Append("=\"").Append(text.Replace("\n", " ")).Append('"');
+			}
 			sb.AppendLine();
 			foreach (var ch in t.m_children.ToArray()) DumpTree(ch, depth + 1, sb);
 		}

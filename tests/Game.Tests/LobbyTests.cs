@@ -37,16 +37,10 @@ public class LobbyTests : IDisposable
 
 	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 
-	/// <summary>A tap on a lobby footer button: its APEvent_Lobby (on the lobby's prefab, blank here) gets the button's event.</summary>
-	static void Footer(string eventName)
-	{
-		LocationEntityBase<Lobby>.getInstance().gameObject.AddComponent("APEvent_Lobby").SendMessage(eventName);
-	}
-
 	[Fact]
 	public void TheGachaFooterTabOpensTheGachaAndHidesTheHome()
 	{
-		Footer("Event_Select_Gasha");
+		FirstScene.Tap("Lobby/Footer/Gasha");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Gasha>.getInstance().gameObject.activeSelf, 60));
 		var gasha = Frame().getAdditionStateInstance<LLState_Lobby_Gasha>();
 		Assert.True(gasha.isActive && gasha.startMenu);
@@ -67,7 +61,7 @@ public class LobbyTests : IDisposable
 		save.Store<Savedata_OtherSettings>(settings);
 		int paid = ParameterUserProfile.OwnerProfile.paidPoint;
 
-		Footer("Evemt_Select_Purchese");
+		FirstScene.Tap("Lobby/Header/Purchase");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<PurchaseSelectProduct>.getInstance() != null && LocationEntityBase<PurchaseSelectProduct>.getInstance().gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 300));
 		Assert.Equal(typeof(LLState_Lobby_Shop), LLState_Base<Lobby>.currentChildState);
 		var payment = LocationEntityBase<Purchase>.getInstance().GetComponent<PaymentControll>();
