@@ -47,6 +47,8 @@ namespace UnityEngine
 		{
 			if (type == typeof(TextAsset)) return m_data != null && m_data.Length > 0 ? new TextAsset(name, m_data) : null;
 			if (type.IsAssignableFrom(typeof(GameObject))) return new GameObject(name, true);
+			// A component (an atlas, a font): the one on the blank placeholder's root, as a prefab's.
+			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return new GameObject(name, true).AddComponent(type);
 			if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Component).IsAssignableFrom(type))
 			{
 				var o = (Object)Activator.CreateInstance(type);
