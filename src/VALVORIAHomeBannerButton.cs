@@ -25,11 +25,11 @@ public class VALVORIAHomeBannerButton : VALVORIADefault {
 	public override void PostAction(){
 		base.PostAction();
 		hundle = LocationEntityBase<Lobby>.getInstance();
-		// The template is stored on Lobby_Home and hidden once its own content is built (a hidden
-		// object's loaders don't run); only clones are shown.
+		// The template is stored on Lobby_Home and hidden; only clones are shown.
 		origin = newpref;
 		if(LocationEntityBase<Lobby_Home>.getInstance())
 			LocationEntityBase<Lobby_Home>.getInstance().bannergrid = newpref.GetComponentInParent<UIGrid>();
+		origin.SetActive(false);
 
 		LatePostAction();
 	}
@@ -92,7 +92,6 @@ public class VALVORIAHomeBannerButton : VALVORIADefault {
 		while(! isReady()){
 			yield return true;
 		}
-		origin.SetActive(false);
 
 		assetLoadMaxCount = LoadJsons_BannerList.getBanner().Where(c=>c.Value.Category == BannerList.CategoryEnum.Home.ToString() ).Count();
 
