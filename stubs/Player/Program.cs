@@ -3,8 +3,9 @@
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
-// A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump | restart | tutorial-end
+// A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID]
 // back: the device's back key, down for one frame.
+// server-user: the server stand-in's state of a user (by default the account of this device).
 // restart: the app closed and opened again (the first scene built anew, same server and data folder).
 // tutorial-end: what the tutorial's last scene does at its close (Account.InitGame), until the
 // tutorial runs to its end by taps.
@@ -16,6 +17,7 @@ using GameServerStub;
 static class Program
 {
 	static string serverUrl, dataDir;
+	static GameServer stand_in;
 
 	static int Main(string[] args)
 	{
@@ -33,7 +35,6 @@ static class Program
 				default: Console.Error.WriteLine("unknown option {0}", args[i]); return 2;
 			}
 		}
-		GameServer stand_in = null;
 		if (server == null)
 		{
 			stand_in = new GameServer();
@@ -66,6 +67,7 @@ static class Program
 				case "type": FirstScene.Type(part[1], part.Length > 2 ? part[2] : ""); break;
 				case "restart": FirstScene.Build(serverUrl, dataDir); break;
 				case "tutorial-end": Account.InitGame(); break;
+				case "server-user": Console.WriteLine(stand_in == null ? "no server stand-in" : stand_in.UserState(part.Length > 1 ? part[1] : Account.Param.gameuser_id)); break;
 				default: Console.WriteLine("unknown command {0}", part[0]); break;
 			}
 		}

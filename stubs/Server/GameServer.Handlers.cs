@@ -99,12 +99,32 @@ namespace GameServerStub
 		#region account
 		JsonData CreateAccount(Call c)
 		{
-			var user = Copy(seed["new_user"]);
 			int n = nextUser++;
-			string id = n.ToString("D8");
+			var user = NewUser(n.ToString("D8"), 100000000 + n, c.Str("app_id"));
+			// The seed's other players whom a new user has as friends or requests (friend states as GetFriendList's).
+			foreach (var k in Has(user, "friends") ? user["friends"].Keys.ToList() : new List<string>())
+				if (users.ContainsKey(k)) SetFriend(users[k], user, new[] { 0, 1, 3, 2 }[Int(user["friends"], k)]);
+			return Row("index", "0", "gameuser_id", Str(user, "gameuser_id"), "app_id", Str(user, "app_id"), "password", Str(user, "password"), "user_token", Str(user, "user_token"));
+		}
+
+		/// <summary>
+		/// The seed's other players (seed "players": a new user's data with their own fields), as accounts of other devices.
+		/// </summary>
+		void SeedPlayers()
+		{
+			foreach (var p in Items(Has(seed, "players") ? seed["players"] : null)) {
+				var user = NewUser(Str(p, "gameuser_id"), Int(p, "userUid"), string.Empty);
+				user.Remove("friends");
+				foreach (var k in p.Keys) user[k] = p[k];
+			}
+		}
+
+		JsonData NewUser(string id, int uid, string appId)
+		{
+			var user = Copy(seed["new_user"]);
 			user["gameuser_id"] = id;
-			user["userUid"] = 100000000 + n;
-			user["app_id"] = c.Str("app_id");
+			user["userUid"] = uid;
+			user["app_id"] = appId;
 			user["password"] = Guid.NewGuid().ToString("N");
 			user["user_token"] = Guid.NewGuid().ToString("N");
 			user["session_key"] = string.Empty;
@@ -119,7 +139,7 @@ namespace GameServerStub
 			for (int d = 1; d <= Int(seed, "deck_count"); d++) SetDeck(user, d, d == 1 ? first : new List<int>(), new List<int>());
 			user["mainDeckId"] = 1;
 			users[id] = user;
-			return Row("index", "0", "gameuser_id", id, "app_id", Str(user, "app_id"), "password", Str(user, "password"), "user_token", Str(user, "user_token"));
+			return user;
 		}
 
 		JsonData Login(Call c)

@@ -28,6 +28,7 @@ namespace GameServerStub
 			seedFile = seedFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 			seed = JsonMapper.ToObject(File.ReadAllText(seedFile));
 			handlers = Handlers();
+			SeedPlayers();
 		}
 
 		/// <summary>
@@ -53,6 +54,15 @@ namespace GameServerStub
 			loop = new Thread(Serve) { IsBackground = true, Name = "GameServerStub" };
 			loop.Start();
 			return url;
+		}
+
+		/// <summary>
+		/// The server's state of one user (for a look at what the calls changed), or null.
+		/// </summary>
+		public string UserState(string gameuserId)
+		{
+			JsonData user;
+			lock (gate) { return users.TryGetValue(gameuserId, out user) ? user.ToJson() : null; }
 		}
 
 		public void Stop()
