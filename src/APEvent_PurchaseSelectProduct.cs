@@ -10,6 +10,18 @@ public partial class APEvent_PurchaseSelectProduct : APEvent_PurchaseBase
 		backState();
 	}
 	
+	/// <summary>
+	/// A product's button, named after its product id: the product's purchase starts.
+	/// </summary>
+	void Event_Select_Product()
+	{
+		ProductID = gameObject.name;
+		var product = ILoadJsonUserDefault<MstPaymentProduct.Data>.GetInstance().Get(ProductID);
+		if (product != null) {
+			LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+		}
+	}
+
 	void Event_Select_Law()
 	{
 		changeState(typeof(LLState_PurchaseLaw));

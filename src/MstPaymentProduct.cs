@@ -6,7 +6,7 @@ using System;
 public static class MstPaymentProduct
 {
 	[Serializable]
-	public class Data
+	public class Data : ISetting
 	{
 		public string product_id;
 		public int price;

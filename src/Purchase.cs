@@ -183,6 +183,7 @@ public class LSUser_Purchase<T>: ILoadStreamUserCollection<T>
         return new System.Type[]
         {
             typeof(LoadJsons_PurchaseSetting),
+            typeof(LoadJsons_MstPaymentProduct),
         };
     }
 }

@@ -62,7 +62,10 @@ namespace GameServerStub
 		public string UserState(string gameuserId)
 		{
 			JsonData user;
-			lock (gate) { return users.TryGetValue(gameuserId, out user) ? user.ToJson() : null; }
+			// Written afresh (ToJson() keeps a text that later changes inside it leave stale).
+			var w = new JsonWriter();
+			lock (gate) { if (!users.TryGetValue(gameuserId, out user)) return null; user.ToJson(w); }
+			return w.ToString();
 		}
 
 		public void Stop()

@@ -1,0 +1,195 @@
+using System;
+using System.IO;
+using GameServerStub;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Friends, the shop, purchases, the present box and the missions, by a returning player's taps from the lobby.</summary>
+public class FriendShopTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A returning player (as in LobbyTests) at the lobby home, once it takes taps.</summary>
+	public FriendShopTests()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+	}
+
+	public void Dispose()
+	{
+		if (Frame() != null) { Account.DeleteAll(); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+
+	static void Tap(string path, int frames = 30)
+	{
+		FirstScene.Tap(path);
+		EngineHost.RunFrames(frames);
+	}
+
+	/// <summary>A tap that opens the screen T: until it shows and the lobby has finished loading.</summary>
+	static void Open<T>(string path) where T : class
+	{
+		FirstScene.Tap(path);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<T>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600), path);
+		EngineHost.RunFrames(30);
+	}
+
+	/// <summary>What the Other tab's Friend button does (the Other tab's layout is another issue's).</summary>
+	static void FriendTop()
+	{
+		APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Friend));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Friend>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
+	}
+
+	static string DialogText() { return EngineHost.FindPath("BackGroundFrame/DialogController/message").GetComponent<UILabel>().text; }
+
+	JsonData User(string id = null) { return JsonMapper.ToObject(server.UserState(id ?? Account.Param.gameuser_id)); }
+
+	static int Friend(JsonData user, string id) { return user.Keys.Contains("friends") && user["friends"].Keys.Contains(id) ? (int)user["friends"][id] : 0; }
+
+	[Fact]
+	public void ARequestAcceptedShowsInTheListAndItsReleaseEndsTheFriendship()
+	{
+		FriendTop();
+		Open<Lobby_FriendNotice>("Lobby_Friend/Notice");
+		Tap("Lobby_FriendNotice/FriendNotice/scroll_view/item_0000/btn_recognize");
+		Tap("BackGroundFrame/DialogController/Left");
+		Assert.Equal(1, Friend(User("90000001"), Account.Param.gameuser_id));
+		Tap("BackGroundFrame/DialogController/Center");
+		Assert.True(EngineHost.RunUntil(() => DialogText() == "No friend requests.", 300));
+		Tap("BackGroundFrame/DialogController/Center", 200);
+
+		Open<Lobby_FriendList>("Lobby_Friend/List");
+		Assert.Equal("Ren", EngineHost.FindPath("Lobby_FriendList/FriendList/scroll_view/item_0000/friend_name").GetComponent<UILabel>().text);
+		Tap("Lobby_FriendList/FriendList/scroll_view/item_0000/btn_release");
+		Tap("BackGroundFrame/DialogController/Left", 60);
+		Assert.Equal(0, Friend(User("90000001"), Account.Param.gameuser_id));
+	}
+
+	[Fact]
+	public void ASearchByUserIdFindsThePlayerAndSendsHimARequest()
+	{
+		FriendTop();
+		Open<Lobby_FriendSearch>("Lobby_Friend/Search");
+		FirstScene.Type("Lobby_FriendSearch/FriendSearch/field_id", "900000002");
+		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
+		Assert.Equal("Mio", EngineHost.FindPath("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)/friend_name").GetComponent<UILabel>().text);
+		Tap("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)/btn_yes");
+		Assert.Equal(3, Friend(User("90000002"), Account.Param.gameuser_id));
+	}
+
+	[Fact]
+	public void ASearchWithAnEmptyIdAsksNothingAndAnUnknownIdIsNotFound()
+	{
+		FriendTop();
+		Open<Lobby_FriendSearch>("Lobby_Friend/Search");
+		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
+		Assert.Null(LocationEntityBase<Lobby_FriendSearch>.getInstance().GetComponentInChildren<LoadJsons_SearchUserFromUid>());
+		FirstScene.Type("Lobby_FriendSearch/FriendSearch/field_id", "123");
+		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
+		Assert.Equal("No player has this ID.", DialogText());
+		Assert.Null(EngineHost.FindPath("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)"));
+	}
+
+	[Fact]
+	public void AnInviteCountsOnTheInviterOnlyOnce()
+	{
+		FriendTop();
+		Open<Lobby_FriendInvite>("Lobby_Friend/Invite");
+		FirstScene.Type("Lobby_FriendInvite/FriendInvite/field_id", "900000001");
+		Tap("Lobby_FriendInvite/FriendInvite/btn_send");
+		Tap("BackGroundFrame/DialogController/OK");
+		Tap("Lobby_FriendInvite/FriendInvite/btn_send");
+		Assert.Equal("You have already been invited.", DialogText());
+		Assert.Equal(1, (int)User("90000001")["numInvite"]);
+	}
+
+	[Fact]
+	public void AnItemBoughtInTheShopSpendsThePoints()
+	{
+		int free = (int)User()["freePoint"];
+		Open<Lobby_Shop>("Lobby/Footer/Shop");
+		Open<Lobby_ShopItem>("Lobby_Shop/Item");
+		Tap("Lobby_ShopItem/ShopList/scroll_view/list/item_0000/btn_buy", 90);
+		Assert.Equal("You bought Stamina potion.", DialogText());
+		Assert.Equal(free - 5, (int)User()["freePoint"]);
+		Assert.Equal(4, (int)User()["items"][0]["num"]);
+	}
+
+	[Fact]
+	public void TooFewRarePointsRefuseTheExchange()
+	{
+		int monsters = User()["monsters"].Count;
+		Open<Lobby_Shop>("Lobby/Footer/Shop");
+		Open<Lobby_ShopExchange>("Lobby_Shop/Exchange");
+		Tap("Lobby_ShopExchange/ShopList/scroll_view/list/item_0000/btn_buy", 90);
+		Assert.Equal("You have too few rare points.", DialogText());
+		Assert.Equal(monsters, User()["monsters"].Count);
+	}
+
+	/// <summary>The age screen: a short birthday is refused; a minor's, once confirmed, is saved and sets the age.</summary>
+	void MinorAtTheProducts()
+	{
+		Open<Lobby_Shop>("Lobby/Footer/Shop");
+		Open<PurchaseConfirmAge>("Lobby_Shop/Purchase");
+		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "2012");
+		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
+		Assert.True(EngineHost.FindPath("PurchaseConfirmAge/Age/popup_window/field_birthday/Label_warning").activeSelf);
+		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "20120615");
+		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
+		Open<PurchaseSelectProduct>("BackGroundFrame/DialogController/ok");
+		Assert.Equal(PaymentControll.SelectAge.under16, LocationEntityBase<Purchase>.getInstance().GetComponent<PaymentControll>().Age);
+	}
+
+	[Fact]
+	public void AMinorsProductPastTheMonthlyLimitIsRefusedAndTheUnpaidStoreRefusesTheOther()
+	{
+		MinorAtTheProducts();
+		Tap("PurchaseSelectProduct/stone.60");
+		Assert.StartsWith("You have spent 0 this month", DialogText());
+		Tap("BackGroundFrame/DialogController/yes");
+		Tap("PurchaseSelectProduct/stone.1");
+		Assert.Equal("The store cannot take purchases now.", DialogText());
+		Assert.Equal(0, (int)User()["paidPoint"]);
+	}
+
+	[Fact]
+	public void TheLawTheHistoryAndThePassBookOpenFromTheProductsAndGoBack()
+	{
+		MinorAtTheProducts();
+		foreach (var page in new[] { "Law", "History", "PassBookHistory" })
+		{
+			Tap("PurchaseSelectProduct/" + (page == "PassBookHistory" ? "PassBook" : page), 60);
+			Assert.True(EngineHost.FindPath("Purchase" + page).activeInHierarchy);
+			Tap("Purchase" + page + "/Back", 60);
+			Assert.True(LocationEntityBase<PurchaseSelectProduct>.getInstance().gameObject.activeInHierarchy);
+		}
+	}
+
+	[Fact]
+	public void ThePresentBoxAndTheMissionsOpenFromTheHome()
+	{
+		Open<Lobby_PresentBox>("Lobby_Home/Present");
+		Assert.NotNull(EngineHost.FindPath("Lobby_PresentBox/PresentBox").GetComponent<PresentBox>());
+		Open<Lobby_Home>("Lobby_PresentBox/Back");
+		// What the home's mission button does (the home's layout is another issue's).
+		APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_MissionList));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_MissionList>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
+		Assert.Equal("First quest", ILoadJsonUserDefault<MissionDetail>.GetInstance().Get("1").title);
+	}
+}
