@@ -73,6 +73,11 @@ public class FriendShopTests : IDisposable
 		Tap("BackGroundFrame/DialogController/Center");
 		Assert.True(EngineHost.RunUntil(() => DialogText() == "No friend requests.", 300));
 		Tap("BackGroundFrame/DialogController/Center", 200);
+		Open<Lobby_FriendSearch>("Lobby_Friend/Search");
+		Search("900000001");
+		Assert.Equal("This player is already your friend.", DialogText());
+		Tap("BackGroundFrame/DialogController/singleYesButton");
+		Open<Lobby_Friend>("Lobby_FriendSearch/Back");
 
 		Open<Lobby_FriendList>("Lobby_Friend/List");
 		Assert.Equal("Ren", EngineHost.FindPath("Lobby_FriendList/FriendList/scroll_view/item_0000/friend_name").GetComponent<UILabel>().text);
@@ -86,11 +91,19 @@ public class FriendShopTests : IDisposable
 	{
 		FriendTop();
 		Open<Lobby_FriendSearch>("Lobby_Friend/Search");
-		FirstScene.Type("Lobby_FriendSearch/FriendSearch/field_id", "900000002");
-		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
+		Search("900000002");
 		Assert.Equal("Mio", EngineHost.FindPath("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)/friend_name").GetComponent<UILabel>().text);
 		Tap("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)/btn_yes");
 		Assert.Equal(3, Friend(User("90000002"), Account.Param.gameuser_id));
+		Tap("BackGroundFrame/DialogController/singleYesButton");
+		Search("900000002");
+		Assert.Equal("You have already asked this player.", DialogText());
+	}
+
+	static void Search(string id)
+	{
+		FirstScene.Type("Lobby_FriendSearch/FriendSearch/field_id", id);
+		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
 	}
 
 	[Fact]
@@ -100,17 +113,20 @@ public class FriendShopTests : IDisposable
 		Open<Lobby_FriendSearch>("Lobby_Friend/Search");
 		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
 		Assert.Null(LocationEntityBase<Lobby_FriendSearch>.getInstance().GetComponentInChildren<LoadJsons_SearchUserFromUid>());
-		FirstScene.Type("Lobby_FriendSearch/FriendSearch/field_id", "123");
-		Tap("Lobby_FriendSearch/FriendSearch/btn_search");
+		Search("123");
 		Assert.Equal("No player has this ID.", DialogText());
 		Assert.Null(EngineHost.FindPath("Lobby_FriendSearch/FriendSearch/SearchResult(Clone)"));
 	}
 
 	[Fact]
-	public void AnInviteCountsOnTheInviterOnlyOnce()
+	public void AnInviteCountsOnTheInviterOnlyOnceAndAnUnknownIdIsRefused()
 	{
 		FriendTop();
 		Open<Lobby_FriendInvite>("Lobby_Friend/Invite");
+		FirstScene.Type("Lobby_FriendInvite/FriendInvite/field_id", "123");
+		Tap("Lobby_FriendInvite/FriendInvite/btn_send");
+		Assert.Equal("No player has this ID.", DialogText());
+		Tap("BackGroundFrame/DialogController/OK");
 		FirstScene.Type("Lobby_FriendInvite/FriendInvite/field_id", "900000001");
 		Tap("Lobby_FriendInvite/FriendInvite/btn_send");
 		Tap("BackGroundFrame/DialogController/OK");
@@ -142,7 +158,7 @@ public class FriendShopTests : IDisposable
 		Assert.Equal(monsters, User()["monsters"].Count);
 	}
 
-	/// <summary>The age screen: a short birthday is refused; a minor's, once confirmed, is saved and sets the age.</summary>
+	/// <summary>The age screen: a short, impossible or future birthday is refused; a minor's, once confirmed, is saved and sets the age.</summary>
 	void MinorAtTheProducts()
 	{
 		Open<Lobby_Shop>("Lobby/Footer/Shop");
@@ -150,6 +166,12 @@ public class FriendShopTests : IDisposable
 		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "2012");
 		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
 		Assert.True(EngineHost.FindPath("PurchaseConfirmAge/Age/popup_window/field_birthday/Label_warning").activeSelf);
+		foreach (var refused in new[] { "20121340", "20990101" })
+		{
+			FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", refused);
+			Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
+			Assert.Equal("", EngineHost.FindPath("PurchaseConfirmAge/Age/popup_window/field_birthday").GetComponent<UIInput>().value);
+		}
 		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "20120615");
 		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
 		Open<PurchaseSelectProduct>("BackGroundFrame/DialogController/ok");
