@@ -56,13 +56,13 @@ public class ServerJobTests : IClassFixture<ServerSession>
 	{
 		GachaMainResult drawn = null;
 		var warnings = new List<LoadJsons_GachaMain.DataStatus>();
-		ServerSession.Call<LoadJsons_GachaMain>(c => { c.gacha_id = 1; c.discharge_number = 1; c.onFinish = r => drawn = r; c.onWarning = warnings.Add; });
+		ServerSession.Call<LoadJsons_GachaMain>(c => { c.gacha_id = 301; c.discharge_number = 1; c.onFinish = r => drawn = r; c.onWarning = warnings.Add; });
 		ServerSession.Reload();
 		Assert.Empty(warnings);
 		Assert.Contains(drawn.gachaResult.Single().userInventoryId, ServerSession.Monsters.Values.Select(m => m.id));
 		Assert.Equal(0, Profile.friendPoint);
 
-		ServerSession.Call<LoadJsons_GachaMain>(c => { c.gacha_id = 1; c.discharge_number = 1; c.onWarning = warnings.Add; });
+		ServerSession.Call<LoadJsons_GachaMain>(c => { c.gacha_id = 301; c.discharge_number = 1; c.onWarning = warnings.Add; });
 		Assert.Equal(new[] { LoadJsons_GachaMain.DataStatus.cost_short }, warnings);
 	}
 
