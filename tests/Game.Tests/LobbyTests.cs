@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,74 @@ public class LobbyTests : IDisposable
 		Assert.Equal(typeof(LLState_Lobby_Gasha), LLState_Base<Lobby>.currentChildState);
 		Assert.False(Frame().getAdditionStateInstance<LLState_Lobby_Home>().isActive);
 		Assert.False(LocationEntityBase<Lobby_Home>.getInstance().gameObject.activeSelf);
+	}
+
+	const string Rare = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge";
+	const string Result = "Lobby_GachaResult/GachaResult/detail";
+
+	static string Label(string path) { return EngineHost.FindPath(path).GetComponent<UILabel>().text; }
+
+	static void Tap(string path, Func<bool> until)
+	{
+		FirstScene.Tap(path);
+		Assert.True(EngineHost.RunUntil(until, 600), path);
+	}
+
+	/// <summary>The gacha tab with its pages from GetGachaList, then a draw of the Rare gacha (stones) to its result.</summary>
+	static UICardControllBig DrawFromTheGachaTop()
+	{
+		Tap("Lobby/Footer/Gasha", () => EngineHost.FindPath(Rare) != null && Label(Rare + "/Label_title") == "Rare");
+		UICardControllBig card = null;
+		Tap(Rare + "/btn_once", () => (card = EngineHost.FindPath(Result + "/card_big")?.GetComponent<UICardControllBig>()) != null && card.CharaModel != null);
+		// The result then takes taps (GachaResult's step after the card is set).
+		EngineHost.RunFrames(5);
+		return card;
+	}
+
+	[Fact]
+	public void AGachaDrawShowsTheMonsterDrawnAndSpendsTheStones()
+	{
+		var before = ParameterUserProfile.OwnerProfile;
+		var card = DrawFromTheGachaTop();
+		Assert.Contains(card.monsterJoin.mst.index, new[] { "3", "4" });
+		Assert.Equal(before.totalPaidPoint - 50, ParameterUserProfile.OwnerProfile.totalPaidPoint);
+		Assert.Equal(before.InventryNum + 1, ParameterUserProfile.OwnerProfile.InventryNum);
+
+		Tap(Result + "/btn_back", () => LocationEntityBase<Lobby_GachaResult>.getInstance() == null && LocationEntityBase<Lobby_Gasha>.getInstance().gameObject.activeSelf);
+		Assert.Equal(typeof(LLState_Lobby_Gasha), LLState_Base<Lobby>.currentChildState);
+	}
+
+	/// <summary>A draw again from the result (with its confirm) spends the last stones; the gacha top then asks to buy stones and draws nothing.</summary>
+	[Fact]
+	public void WithTooFewStonesTheGachaAsksToBuyStonesAndDrawsNothing()
+	{
+		DrawFromTheGachaTop();
+		Tap(Result + "/page_charge/btn_once", () => EngineHost.FindPath("BackGroundFrame/DialogController/right") != null);
+		Tap("BackGroundFrame/DialogController/right", () => ParameterUserProfile.OwnerProfile.totalPaidPoint == 0 && EngineHost.FindPath(Result + "/card_big").GetComponent<UICardControllBig>().CharaModel != null);
+		EngineHost.RunFrames(5);
+		Tap(Result + "/btn_back", () => LocationEntityBase<Lobby_GachaResult>.getInstance() == null && EngineHost.FindPath(Rare) != null && Label(Rare + "/Label_token") == "0");
+		int monsters = ParameterUserProfile.OwnerProfile.InventryNum;
+
+		Tap(Rare + "/btn_once", () => EngineHost.FindPath("BackGroundFrame/DialogController").activeInHierarchy);
+		Assert.Equal(Messages.get(Frame().transform, "APEvent_Lobby_Gasha.Event_NotEnough_Stone").Split(',')[1], Label("BackGroundFrame/DialogController/message"));
+		EngineHost.RunFrames(60);
+		Assert.Null(LocationEntityBase<Lobby_GachaResult>.getInstance());
+		Assert.Equal(monsters, ParameterUserProfile.OwnerProfile.InventryNum);
+	}
+
+	/// <summary>The header's stamina: the confirm names the recovery item held; yes recovers the stamina from RecoveryEnergy.</summary>
+	[Fact]
+	public void TheStaminaButtonRecoversTheStaminaForARecoveryItem()
+	{
+		var before = ParameterUserProfile.OwnerProfile;
+		Func<int> potions = () => ParameterUserProfile.OwnerProfile.userItemList.Single(i => i.item_id == 1).num;
+		int held = potions();
+		Assert.True(before.stamina < before.maxStamina);
+		Tap("Lobby/Header/Stamina", () => EngineHost.FindPath("BackGroundFrame/DialogController/YES") != null);
+		Assert.Contains("Stamina potion", Label("BackGroundFrame/DialogController/message"));
+		Tap("BackGroundFrame/DialogController/YES", () => ParameterUserProfile.OwnerProfile.stamina == before.maxStamina && potions() == held - 1);
+		EngineHost.RunFrames(2);
+		Assert.Equal(before.maxStamina.ToString(), Label("Lobby/Header/Stamina"));
 	}
 
 	/// <summary>The lobby's purchase event, then a product's purchase as the product list starts it (OnStartPayment).</summary>
