@@ -180,7 +180,14 @@ public class UIDragScrollView : MonoBehaviour
 
 public class UIDraggableCamera : MonoBehaviour
 {
+	// Inspector values that a blank placeholder prefab lacks: the root it drags (its parent) and an orthographic UI camera.
 	public Transform rootForBounds;
+
+	void Awake()
+	{
+		if (rootForBounds == null) rootForBounds = transform.parent;
+		if (camera != null) camera.orthographic = true;
+	}
 
 	public Camera camera { get { return GetComponent<Camera>(); } }
 }
