@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Monster tab's screens, reached from the lobby by the footer's tap, as a returning player's taps run them.</summary>
+public class MonsterTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A returning player (as in LobbyTests) in the lobby, then the Monster tab's menu.</summary>
+	public MonsterTests()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+		FirstScene.Tap("Lobby/Footer/Monster");
+		Assert.True(EngineHost.RunUntil(() => LLState_Base<Lobby>.currentChildState == typeof(LLState_Lobby_Monster) && LocationEntityBase<Lobby_Monster>.getInstance().gameObject.activeSelf, 300));
+		EngineHost.RunFrames(200);
+	}
+
+	public void Dispose()
+	{
+		if (Frame() != null) { Account.DeleteAll(); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+
+	/// <summary>The team: deck 1's third member taken out by the list's remove button, OK: the server's deck 1 holds the other two.</summary>
+	[Fact]
+	public void ATeamMemberTakenOutIsSavedOnTheServer()
+	{
+		FirstScene.Tap("Lobby_Monster/Hensei");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_MonsterHensei>.getInstance() != null, 300));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/sub_01/card_prefab_link/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/remove_btn");
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
+		EngineHost.RunFrames(60);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		var deck = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll().Values.First(c => c.deckId == 1);
+		Assert.Equal(2, deck.deckData.Count(c => c != 0));
+		Assert.Equal(0, deck.deckData[2]);
+	}
+}
