@@ -42,8 +42,38 @@ public class MonsterTests : IDisposable
 	[Fact]
 	public void ATeamMemberTakenOutIsSavedOnTheServer()
 	{
+		TakeOutDeck1sThirdMember();
+		var deck = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll().Values.First(c => c.deckId == 1);
+		Assert.Equal(2, deck.deckData.Count(c => c != 0));
+		Assert.Equal(0, deck.deckData[2]);
+	}
+
+	/// <summary>Sale: the monster out of the decks sold for coins; a deck monster (every one at the start) can't be picked.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AMonsterOutOfTheDecksSellsForCoinsAndADeckMonsterIsRefused(bool outOfTheDecks)
+	{
+		if (outOfTheDecks) { TakeOutDeck1sThirdMember(); FirstScene.Tap("Lobby/Footer/Monster"); EngineHost.RunFrames(120); }
+		FirstScene.Tap("Lobby_Monster/Sale");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+		EngineHost.RunFrames(120);
+
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(outOfTheDecks ? 1100 : 1000, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
+	}
+
+	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
+	static void TakeOutDeck1sThirdMember()
+	{
 		FirstScene.Tap("Lobby_Monster/Hensei");
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_MonsterHensei>.getInstance() != null, 300));
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
 		EngineHost.RunFrames(30);
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/sub_01/card_prefab_link/UI_parts_card");
@@ -52,11 +82,7 @@ public class MonsterTests : IDisposable
 		EngineHost.RunFrames(10);
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
 		EngineHost.RunFrames(60);
-
 		MonsterManager.Reload();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
-		var deck = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll().Values.First(c => c.deckId == 1);
-		Assert.Equal(2, deck.deckData.Count(c => c != 0));
-		Assert.Equal(0, deck.deckData[2]);
 	}
 }
