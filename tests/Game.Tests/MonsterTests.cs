@@ -70,6 +70,38 @@ public class MonsterTests : IDisposable
 		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
+	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level; with no material OK sends nothing.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AStrengthenedMonsterGainsALevelAndNoMaterialIsRefused(bool material)
+	{
+		TakeOutDeck1sThirdMember();
+		FirstScene.Tap("Lobby/Footer/Monster");
+		EngineHost.RunFrames(120);
+		FirstScene.Tap("Lobby_Monster/Kyouka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(60);
+		if (material)
+		{
+			FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/chara_status_material/UI_parts_card");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+			FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/MaterialListButton(Clone)/btn_ok");
+			EngineHost.RunFrames(60);
+		}
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(120);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
+		Assert.Equal(material ? 2 : 3, owned.Count);
+		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
+	}
+
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
 	static void TakeOutDeck1sThirdMember()
 	{
