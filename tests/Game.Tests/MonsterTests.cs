@@ -102,6 +102,24 @@ public class MonsterTests : IDisposable
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
 	}
 
+	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one.</summary>
+	[Fact]
+	public void AMonsterEvolvesIntoItsEvolvedForm()
+	{
+		FirstScene.Tap("Lobby_Monster/Shinka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		Assert.Null(EngineHost.FindPath("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0001"));
+		FirstScene.Tap("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterShinka/MonsterEvolution/EvolutionExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(300);
+
+		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).Select(c => c.trn.inventoryId).ToList();
+		Assert.Contains(4, owned);
+		Assert.DoesNotContain(1, owned);
+	}
+
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
 	static void TakeOutDeck1sThirdMember()
 	{
