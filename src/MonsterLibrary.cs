@@ -85,6 +85,7 @@ public class MonsterLibrary : MonsterMenuRoot
 			UIControllBase.SetParent(equipFilterDialog.gameObject, transform);
 		}
 		SetViewMode(ViewMode.CardList);
+		libraryList.RestUpdateList(prefabCard);
 		LoadBase.isLoading(false, (object)"MonsterMenuLoading");
 	}
 

@@ -120,6 +120,22 @@ public class MonsterTests : IDisposable
 		Assert.DoesNotContain(1, owned);
 	}
 
+	/// <summary>The library: the monsters of GetLibraryList, a monster's detail, then the equipment of GetEquipLibrary.</summary>
+	[Fact]
+	public void TheLibraryShowsAMonstersDetailAndTheEquipment()
+	{
+		FirstScene.Tap("Lobby_Monster/Zukan");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterZukan/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterZukan/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		Assert.Equal("Monster 1", EngineHost.FindPath("Lobby_MonsterZukan/MonsterLibrary/NormalCardDetail(Clone)/card_information/chara_name").GetComponent<UILabel>().text);
+		FirstScene.Tap("Lobby_MonsterZukan/MonsterLibrary/NormalCardDetail(Clone)/btn_back");
+		FirstScene.Tap("Lobby_MonsterZukan/MonsterLibrary/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<EquipLibraryList>().GetComponentInChildren<UIEquipFrame>());
+	}
+
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
 	static void TakeOutDeck1sThirdMember()
 	{
