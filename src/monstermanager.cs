@@ -546,6 +546,8 @@ public class MonsterManager : Lobby_Basic<MonsterManager>
         {
             yield return true;
         }
+        // The cached library join is dropped, so the next join reads the data just fetched.
+        ResetLibraryCache();
         // Clearing isReloaded marks that the encyclopedia was fetched after the last Reload call.
         isReloaded = false;
         // callback must not be null, or Invoke throws after loading finishes.
