@@ -102,7 +102,7 @@ public class MonsterTests : IDisposable
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
 	}
 
-	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one.</summary>
+	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one, which its detail then locks.</summary>
 	[Fact]
 	public void AMonsterEvolvesIntoItsEvolvedForm()
 	{
@@ -118,6 +118,13 @@ public class MonsterTests : IDisposable
 		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).Select(c => c.trn.inventoryId).ToList();
 		Assert.Contains(4, owned);
 		Assert.DoesNotContain(1, owned);
+
+		// The evolved monster's detail: its lock (SetLockInventory).
+		FirstScene.Tap("Lobby_MonsterShinka/MonsterEvolution/NormalCardDetail(Clone)/favorites_btn");
+		EngineHost.RunFrames(60);
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.True(MonsterManager.JoinOfHaving().Single(c => c.trn != null && c.trn.inventoryId == 4).trn.locked);
 	}
 
 	/// <summary>The library: the monsters of GetLibraryList, a monster's detail, then the equipment of GetEquipLibrary.</summary>
@@ -134,6 +141,23 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterZukan/MonsterLibrary/TopMenu/btn_change");
 		EngineHost.RunFrames(60);
 		Assert.NotNull(UnityEngine.Object.FindObjectOfType<EquipLibraryList>().GetComponentInChildren<UIEquipFrame>());
+	}
+
+	/// <summary>The equipment box: a piece's detail, its lock toggle: the server's piece is locked.</summary>
+	[Fact]
+	public void APieceOfEquipmentIsLockedFromItsDetail()
+	{
+		FirstScene.Tap("Lobby_Monster/Equip");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterEquip/EquipBox/EquipDetail(Clone)/favorites_btn");
+		EngineHost.RunFrames(60);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.True(EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.locked);
 	}
 
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
