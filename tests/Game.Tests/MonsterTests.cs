@@ -102,7 +102,7 @@ public class MonsterTests : IDisposable
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
 	}
 
-	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one, which its detail then locks.</summary>
+	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one.</summary>
 	[Fact]
 	public void AMonsterEvolvesIntoItsEvolvedForm()
 	{
@@ -119,12 +119,6 @@ public class MonsterTests : IDisposable
 		Assert.Contains(4, owned);
 		Assert.DoesNotContain(1, owned);
 
-		// The evolved monster's detail: its lock (SetLockInventory).
-		FirstScene.Tap("Lobby_MonsterShinka/MonsterEvolution/NormalCardDetail(Clone)/favorites_btn");
-		EngineHost.RunFrames(60);
-		MonsterManager.Reload();
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
-		Assert.True(MonsterManager.JoinOfHaving().Single(c => c.trn != null && c.trn.inventoryId == 4).trn.locked);
 	}
 
 	/// <summary>The library: the monsters of GetLibraryList, a monster's detail, then the equipment of GetEquipLibrary.</summary>
@@ -158,6 +152,23 @@ public class MonsterTests : IDisposable
 		MonsterManager.Reload();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 		Assert.True(EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.locked);
+	}
+
+	/// <summary>The monster box: a card's detail, its lock toggle: the server's monster is locked.</summary>
+	[Fact]
+	public void TheMonsterBoxLocksAMonsterFromItsDetail()
+	{
+		FirstScene.Tap("Lobby_Monster/CardBox");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/favorites_btn");
+		EngineHost.RunFrames(60);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
