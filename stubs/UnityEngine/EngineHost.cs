@@ -78,14 +78,27 @@ namespace UnityEngine
 			foreach (var ch in t.m_children.ToArray()) DumpTree(ch, depth + 1, sb);
 		}
 
+		// Where siblings share a name (the lists a screen makes from one prefab), the first whose path goes on to the end.
 		public static GameObject FindPath(string path)
 		{
-			var parts = path.Trim('/').Split(new[] { '/' }, 2);
+			var parts = path.Trim('/').Split('/');
 			foreach (var r in EngineScene.Roots.ToArray())
 			{
 				if (r.name != parts[0]) continue;
-				var t = parts.Length == 1 ? r : r.Find(parts[1]);
+				var t = Resolve(r, parts, 1);
 				if (t != null) return t.gameObject;
+			}
+			return null;
+		}
+
+		static Transform Resolve(Transform t, string[] parts, int i)
+		{
+			if (i == parts.Length) return t;
+			foreach (var c in t.m_children.ToArray())
+			{
+				if (c.name != parts[i]) continue;
+				var found = Resolve(c, parts, i + 1);
+				if (found != null) return found;
 			}
 			return null;
 		}
