@@ -78,7 +78,7 @@ namespace UnityEngine
 			foreach (var ch in t.m_children.ToArray()) DumpTree(ch, depth + 1, sb);
 		}
 
-		// Where siblings share a name (the lists a screen makes from one prefab), the first whose path goes on to the end.
+		// Where siblings share a name (the lists a screen makes from one prefab), the first whose path goes on to the end, active ones first.
 		public static GameObject FindPath(string path)
 		{
 			var parts = path.Trim('/').Split('/');
@@ -94,7 +94,7 @@ namespace UnityEngine
 		static Transform Resolve(Transform t, string[] parts, int i)
 		{
 			if (i == parts.Length) return t;
-			foreach (var c in t.m_children.ToArray())
+			foreach (var c in t.m_children.OrderBy(c => !c.m_gameObject.activeSelf).ToArray())
 			{
 				if (c.name != parts[i]) continue;
 				var found = Resolve(c, parts, i + 1);
