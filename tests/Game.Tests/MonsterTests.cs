@@ -171,6 +171,16 @@ public class MonsterTests : IDisposable
 		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
+	/// <summary>The materials: a row for the evolution material the new user holds, its name and count.</summary>
+	[Fact]
+	public void TheMaterialsShowTheHeldEvolutionMaterials()
+	{
+		FirstScene.Tap("Lobby_Monster/Material");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01") != null, 300));
+		Assert.Equal("Material 1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_name").GetComponent<UILabel>().text);
+		Assert.Equal("1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_num").GetComponent<UILabel>().text);
+	}
+
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
 	static void TakeOutDeck1sThirdMember()
 	{
