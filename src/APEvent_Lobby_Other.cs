@@ -73,6 +73,32 @@ internal class APEvent_Lobby_Other : APEvent_Lobby_ChildBase
 		changeState( typeof(LLState_Lobby_OtherIdResult) ) ;
 	}
 
+	// 引き継ぎIDを発行して保存し、結果の画面でIDとパスワードを見せる
+	private void Event_Select_Id_Issue()
+	{
+		SaveIdIssue_Save( ()=>{
+			SetIdIssueLabels() ;
+			changeState( typeof(LLState_Lobby_OtherIdResult) ) ;
+		} ) ;
+	}
+
+	static List<UILabel> id_labels = new List<UILabel>() ;
+
+	// 保存した引き継ぎID (uid) かパスワード (code) を、その名のラベルに見せる
+	private void Attach_Id_Issue( VALVORIASendMessageTelegram args )
+	{
+		id_labels.RemoveAll( c => c == null ) ;
+		id_labels.Add( args.gameObject.GetComponent<UILabel>() ) ;
+		SetIdIssueLabels() ;
+	}
+
+	static void SetIdIssueLabels()
+	{
+		foreach( var label in id_labels.FindAll( c => c != null ) ){
+			label.text = ( id_issue == null ? null : label.name == "code" ? id_issue.code : id_issue.uid ) ?? "" ;
+		}
+	}
+
 	private void Event_Select_Name_Modify()
 	{
 		changeState( typeof(LLState_Lobby_OtherNameModify) ) ;

@@ -34,7 +34,12 @@ public class LLState_CreateAccount : LLState_Base<DummyLocation>
 		if (!Account.isCreatedTmp) {
 			Account.createTmp = new LoginCheckparams() { app_id = Guid.NewGuid().ToString("N") };
 		}
-		BackGroundFrame.next_state = new LLState_FixCreateAccount();
+		// A caller's action (the takeover, over the title) runs from the caller's screen, which stays.
+		if (onSuccessed != null) {
+			QueboxCollection.createQueboxAndAddQue("LLState_CreateAccount.create", () => !BackGroundFrame.isChangeLocation, () => BackGroundFrame.additive_state = new LLState_FixCreateAccount());
+		} else {
+			BackGroundFrame.next_state = new LLState_FixCreateAccount();
+		}
 	}
 
 	/// <summary>

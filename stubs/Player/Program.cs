@@ -8,6 +8,9 @@
 // restart: the app closed and opened again (the first scene built anew, same server and data folder).
 // tutorial-end: what the tutorial's last scene does at its close (Account.InitGame), until the
 // tutorial runs to its end by taps.
+// device: another device (a new data folder, nothing of this process's account store in memory)
+// against the same server. read NAME PATH: the player reads a label's text off the screen; a later
+// type's $NAME is that text.
 using System;
 using System.IO;
 using UnityEngine;
@@ -16,6 +19,7 @@ using GameServerStub;
 static class Program
 {
 	static string serverUrl, dataDir;
+	static readonly System.Collections.Generic.Dictionary<string, string> notes = new System.Collections.Generic.Dictionary<string, string>();
 
 	static int Main(string[] args)
 	{
@@ -63,7 +67,14 @@ static class Program
 				case "dump": Console.WriteLine(EngineHost.Dump()); break;
 				case "back": EngineHost.PressKey(KeyCode.Escape); break;
 				case "tap": FirstScene.Tap(part[1]); break;
-				case "type": FirstScene.Type(part[1], part.Length > 2 ? part[2] : ""); break;
+				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
+				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;
+				case "device":
+					dataDir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+					EngineHost.PersistentDataPath = dataDir;
+					if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { Account.DeleteAll(); }
+					FirstScene.Build(serverUrl, dataDir);
+					break;
 				case "restart": FirstScene.Build(serverUrl, dataDir); break;
 				case "tutorial-end": Account.InitGame(); break;
 				default: Console.WriteLine("unknown command {0}", part[0]); break;

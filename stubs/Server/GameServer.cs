@@ -91,7 +91,7 @@ namespace GameServerStub
 				lock (gate) {
 					var call = new Call(form);
 					try {
-						call.user = (api == "Login" || api == "CreateAccount") ? null : SessionUser(call);
+						call.user = (api == "Login" || api == "CreateAccount" || api == "TakeoverCheck") ? null : SessionUser(call);
 						answer = Envelope(0, call.status, handler(call) ?? Obj());
 						answer["data_status"] = call.status;
 					} catch (ApiError e) {
