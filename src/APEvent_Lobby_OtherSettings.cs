@@ -327,6 +327,8 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
     {
         settings.on_push = true;
         GrowthPush.SetTag("PushNotification", "ON");
+        // プッシュ通知の受け取りはサーバーにも伝える
+        gameObject.AddComponent<LoadJsons_GameSetting>().push_notification = "1";
         SaveSetting_Save();
     }
 
@@ -334,6 +336,8 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
     {
         settings.on_push = false;
         GrowthPush.SetTag("PushNotification", "OFF");
+        // プッシュ通知の受け取りはサーバーにも伝える
+        gameObject.AddComponent<LoadJsons_GameSetting>().push_notification = "0";
         SaveSetting_Save();
     }
     
