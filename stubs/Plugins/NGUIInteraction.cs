@@ -280,6 +280,8 @@ public class UIInput : MonoBehaviour
 			value = value ?? "";
 			if (mValue == value) return;
 			mValue = value;
+			// The prefab's input names its label; here that is the label on or under the input.
+			if (label == null) label = GetComponentInChildren<UILabel>();
 			if (label != null) label.text = value;
 			var prev = current;
 			current = this;
