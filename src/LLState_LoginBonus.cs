@@ -4,4 +4,9 @@
 public class LLState_LoginBonus : LLState_Base<LoginBonus> {
 	public LLState_LoginBonus() {
 	}
+
+	public override void Execute() {
+		ParameterUserProfile.StartDay();
+		base.Execute();
+	}
 }

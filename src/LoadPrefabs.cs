@@ -215,9 +215,9 @@ public class LoadPrefabs : LoadBase {
 						yield return true;
 					}
 					LoadPrefabs include = executeInclude (element, result, _instance.result);
-					// Waits until the included loader is finished or deactivated, so included
-					// content is built before the next sibling.
-					while (include.isProgressFinish == false && include.gameObject.activeSelf) {
+					// Waits until the included loader is finished (it has read its elements and built
+					// them) or gone or deactivated, so included content is built before the next sibling.
+					while (include != null && include.gameObject.activeSelf && (include.elements == null || include.isProgressFinish == false)) {
 						yield return true;
 					}
 				}

@@ -60,19 +60,28 @@ public class ParameterUserProfile : MonoBehaviour
 	}
 
 	/// <summary>
-	/// True once when the (Japan) day has changed since the last check, which sends the player back
-	/// through the title for the new day.
+	/// True when the (Japan) day has changed since the day last started (StartDay), which sends the
+	/// player back through the title for the new day; a device's first check starts its first day.
 	/// </summary>
 	public static bool isJumpToTitle()
 	{
-		var today = MyDateTime.GetJstTime(NowDateTime, NowDateTimeZone).ToString("yyyyMMdd");
 		var last = PlayerPrefs.GetString(lastDayKey, string.Empty);
-		if (last == today) {
+		if (string.IsNullOrEmpty(last)) {
+			StartDay();
 			return false;
 		}
-		PlayerPrefs.SetString(lastDayKey, today);
-		return !string.IsNullOrEmpty(last);
+		return last != Today;
 	}
+
+	/// <summary>
+	/// The new day is taken (the login bonus is entered): later checks that day are false.
+	/// </summary>
+	public static void StartDay()
+	{
+		PlayerPrefs.SetString(lastDayKey, Today);
+	}
+
+	static string Today { get { return MyDateTime.GetJstTime(NowDateTime, NowDateTimeZone).ToString("yyyyMMdd"); } }
 
 	public static void SetVisibilty(bool bl)
 	{

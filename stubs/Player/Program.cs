@@ -10,7 +10,7 @@
 // tutorial runs to its end by taps.
 // device: another device (a new data folder, nothing of this process's account store in memory)
 // against the same server. read NAME PATH: the player reads a label's text off the screen; a later
-// type's $NAME is that text.
+// type's $NAME is that text. next-day: the server stand-in's clock a day on (a new day starts).
 using System;
 using System.IO;
 using UnityEngine;
@@ -19,6 +19,7 @@ using GameServerStub;
 static class Program
 {
 	static string serverUrl, dataDir;
+	static GameServer stand_in;
 	static readonly System.Collections.Generic.Dictionary<string, string> notes = new System.Collections.Generic.Dictionary<string, string>();
 
 	static int Main(string[] args)
@@ -37,7 +38,7 @@ static class Program
 				default: Console.Error.WriteLine("unknown option {0}", args[i]); return 2;
 			}
 		}
-		GameServer stand_in = null;
+		stand_in = null;
 		if (server == null)
 		{
 			stand_in = new GameServer();
@@ -69,6 +70,7 @@ static class Program
 				case "tap": FirstScene.Tap(part[1]); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
 				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;
+				case "next-day": stand_in.Clock += TimeSpan.FromDays(1); break;
 				case "device":
 					dataDir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
 					EngineHost.PersistentDataPath = dataDir;

@@ -187,7 +187,7 @@ namespace GameServerStub
 			if (leader != null) p["inventoryLeader"] = Copy(leader);
 			p["userItemList"] = Copy(List(user, "items"));
 			p["achieveStates"] = Copy(List(user, "achieveStates"));
-			p["nowDate"] = Date(DateTime.Now);
+			p["nowDate"] = Date(DateTime.Now + Clock);
 			return p;
 		}
 		#endregion
@@ -549,7 +549,7 @@ namespace GameServerStub
 		JsonData LoginBonus(Call c, string sheetName)
 		{
 			if (!Has(seed, sheetName)) return Arr();
-			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			string today = (DateTime.Now + Clock).ToString("yyyy-MM-dd");
 			if (Str(c.user, sheetName + "_date") == today) return Arr();
 			c.user[sheetName + "_date"] = today;
 			var sheet = seed[sheetName];

@@ -23,6 +23,11 @@ namespace GameServerStub
 		readonly Random random = new Random(1);
 		int nextUser = 1;
 
+		/// <summary>
+		/// How far the server's clock runs ahead of the machine's: a host's setting, so that a new day starts.
+		/// </summary>
+		public TimeSpan Clock;
+
 		public GameServer(string seedFile = null)
 		{
 			seedFile = seedFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
