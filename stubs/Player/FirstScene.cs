@@ -88,7 +88,9 @@ public static class FirstScene
 	{
 		var go = EngineHost.FindPath(path);
 		var input = go == null ? null : go.GetComponent<UIInput>();
-		if (input == null) { Debug.Log("type: no input at {0}", path); return; }
-		input.value = text;
+		// A popup list takes the entry that the player picks.
+		var popup = go == null ? null : go.GetComponent<UIPopupList>();
+		if (input == null && popup == null) { Debug.Log("type: no input at {0}", path); return; }
+		if (input != null) { input.value = text; } else { popup.value = text; }
 	}
 }
