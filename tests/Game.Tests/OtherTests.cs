@@ -173,6 +173,13 @@ public class OtherTests : IDisposable
 		Assert.True(Until(() => EngineHost.FindPath("LoginNotice/btn_close") != null));
 		FirstScene.Tap("LoginNotice/btn_close");
 		Assert.True(Until(() => LocationEntityBase<Lobby_Home>.getInstance() != null && ParameterUserProfile.OwnerProfile.money == money + 1000, 900));
+
+		// Another day starts in the lobby: its check (every ten minutes) sends the player through the title.
+		server.Clock = TimeSpan.FromDays(2);
+		Assert.True(Until(() => Dialog() == "A new day has begun. Return to the title.", 20000));
+		FirstScene.Tap("BackGroundFrame/DialogController/yes");
+		Assert.True(Until(() => EngineHost.FindPath("LoginBonus/window/btn_ok") != null, 900));
+		Assert.Equal("Stones x5", Text("LoginBonus/window/item01"));
 	}
 
 	[Theory]
