@@ -23,6 +23,7 @@ public static class PluginInterface
 
 	public static void ScheduleLocalNotification(AndroidNotification unit)
 	{
+		Debug.Log("local notification {0} at {1}: {2}", unit.tag, new System.DateTime(1970, 1, 1).AddMilliseconds(unit.alarmEpochTime), unit.message);
 		scheduled[unit.id] = unit;
 	}
 

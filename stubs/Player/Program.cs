@@ -4,7 +4,9 @@
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
 // A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID] |
-// device | read NAME PATH | next-day
+// device | read NAME PATH | next-day | pause | resume
+// pause / resume: the app sent to the background and brought back (the engine's OnApplicationPause);
+// the run's end closes the app (OnApplicationQuit).
 // back: the device's back key, down for one frame.
 // server-user: the server stand-in's state of a user (by default the account of this device).
 // restart: the app closed and opened again (the first scene built anew, same server and data folder).
@@ -52,6 +54,7 @@ static class Program
 		FirstScene.Build(serverUrl, dataDir);
 		if (script == null) { EngineHost.RunFrames(frames); }
 		else { RunScript(File.ReadAllLines(script)); }
+		EngineHost.Quit();
 		if (stand_in != null) { stand_in.Stop(); }
 		return 0;
 	}
@@ -69,6 +72,8 @@ static class Program
 				case "wait": EngineHost.RunFrames(int.Parse(part[1])); break;
 				case "dump": Console.WriteLine(EngineHost.Dump()); break;
 				case "back": EngineHost.PressKey(KeyCode.Escape); break;
+				case "pause": EngineHost.ApplicationPause(true); break;
+				case "resume": EngineHost.ApplicationPause(false); break;
 				case "tap": FirstScene.Tap(part[1]); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
 				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;

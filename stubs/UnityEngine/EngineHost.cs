@@ -51,6 +51,26 @@ namespace UnityEngine
 			Frame();
 		}
 
+		/// <summary>The app sent to the background (paused) or back: each running script's OnApplicationFocus and OnApplicationPause, in the device's order.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (var name in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })
+				SendToAll(name, name == "OnApplicationPause" ? paused : !paused);
+		}
+
+		/// <summary>The app closed: each running script's OnApplicationQuit.</summary>
+		public static void Quit() { SendToAll("OnApplicationQuit", null); }
+
+		static void SendToAll(string name, object value)
+		{
+			foreach (var mb in EngineScene.Behaviours.ToArray())
+			{
+				if (!EngineScene.Runnable(mb)) continue;
+				var m = EngineMessages.Find(mb.GetType(), name, 1);
+				if (m != null) EngineMessages.Invoke(mb, m, value);
+			}
+		}
+
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
 		public static bool RunUntil(Func<bool> done, int maxFrames)

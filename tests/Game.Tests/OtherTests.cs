@@ -74,6 +74,10 @@ public class OtherTests : IDisposable
 	public void SettingsSwitchTheSoundOffAndTellTheServerThatPushNotificationsAreOff()
 	{
 		OtherScreen("Settings", "Lobby_OtherSettings/btn_push_off");
+		// With push on, the app sent to the background sets the login reminders (LocalPush); with it off, none.
+		EngineHost.ApplicationPause(true);
+		Assert.True(PluginInterface.CheckScheduledNotification("notLoginOneDayNotifyKey", 1));
+		EngineHost.ApplicationPause(false);
 		Assert.True(Until(() => LocationEntityBase<Lobby_OtherSettings>.getInstance().m_toggle_list.ContainsKey("btn_bgm")));
 		FirstScene.Tap("Lobby_OtherSettings/btn_bgm");
 		FirstScene.Tap("Lobby_OtherSettings/btn_push_off");
@@ -84,6 +88,8 @@ public class OtherTests : IDisposable
 		Assert.False(saved.on_bgm);
 		Assert.Equal(0f, saved.bgm_volume);
 		Assert.False(saved.on_push);
+		EngineHost.ApplicationPause(true);
+		Assert.False(PluginInterface.CheckScheduledNotification("notLoginOneDayNotifyKey", 1));
 	}
 
 	[Fact]
