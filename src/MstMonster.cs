@@ -9,8 +9,9 @@ using LitJson;
 [Serializable]
 public class MstMonster : ISetting
 {
-	public string inventory_id;
 	public string inventoryId;
+	// The key under the name that the develop viewer reads.
+	public string inventory_id { get { return inventoryId; } }
 	public string name;
 	public string abbreviation;
 	public int type;
