@@ -31,6 +31,7 @@ public class LPDNGUI : ILoadPrefabsDecorator
     	// the buttons, panels and colliders added above.
     	Attach_UIPanel();
         Attach_UIButton();
+        Attach_UIToggle();
         Attach_UIButtonMessage();
         Attach_UILabel();
         Attach_UIAnchor();
@@ -241,6 +242,19 @@ public class LPDNGUI : ILoadPrefabsDecorator
 	                toggle.onChange.Add(new EventDelegate(){ methodName=element.UIButton_ToggleChange, target=objAP });
 	            }
 	        }
+        }
+    }
+
+    void Attach_UIToggle()
+    {
+        // The toggle's group: of the toggles in one group only one is on.
+        if (element.UIToggle_group != null)
+        {
+            var toggle = GetComponentInChildren<UIToggle>();
+            if (toggle == null){
+                toggle = this.AddComponent<UIToggle>();
+            }
+            toggle.group = int.Parse(element.UIToggle_group);
         }
     }
 

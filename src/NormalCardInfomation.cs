@@ -219,6 +219,13 @@ public class NormalCardInfomation : CardInfomationBase
 		}
 		// Hidden by default; SetMonsterJoin turns it on for qualifying cards.
 		SetProfileButtonEnable(false);
+		// The cooperation slots' cards pass their tap here with the slot's number.
+		for (int i = 1; i <= 2; ++i) {
+			UICardControll cooperation = findMonoBehaviour<UICardControll>(string.Format("cooperation_{0}", i));
+			if (cooperation != null) {
+				cooperation.SetButtonMethod(gameObject, string.Format("OnCooperation{0}Click", i), string.Empty);
+			}
+		}
 		chara_detail_detail		= getWidget<UILabel>("chara_detail_detail");
 	}
 

@@ -141,6 +141,11 @@ public class UriElementBase : IUriElement
     public string UIButton_isEnabled { get; set; }
 
     /// <summary>
+    /// トグルのグループ（同じグループのトグルは一つだけオン）
+    /// </summary>
+    public string UIToggle_group { get; set; }
+
+    /// <summary>
     /// 縦方向横方向の変更
     /// </summary>
     public string UIGrid_Arrangement { get; set; }

@@ -84,6 +84,17 @@ public static class FirstScene
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>What NGUI does for a held touch: OnPress(true), the frames of the hold, OnPress(false), then OnClick on release.</summary>
+	public static void Hold(string path, float seconds)
+	{
+		var go = EngineHost.FindPath(path);
+		if (go == null) { Debug.Log("hold: no object {0}", path); return; }
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrames(Mathf.CeilToInt(seconds / EngineHost.DeltaTime));
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
 	public static void Type(string path, string text)
 	{
 		var go = EngineHost.FindPath(path);

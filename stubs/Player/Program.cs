@@ -3,8 +3,9 @@
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
-// A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID]
+// A script has one command a line: wait N | tap PATH | hold PATH SECONDS | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID]
 // back: the device's back key, down for one frame.
+// hold: a touch held for SECONDS, then let go (a long press).
 // server-user: the server stand-in's state of a user (by default the account of this device).
 // restart: the app closed and opened again (the first scene built anew, same server and data folder).
 // tutorial-end: what the tutorial's last scene does at its close (Account.InitGame), until the
@@ -64,6 +65,7 @@ static class Program
 				case "dump": Console.WriteLine(EngineHost.Dump()); break;
 				case "back": EngineHost.PressKey(KeyCode.Escape); break;
 				case "tap": FirstScene.Tap(part[1]); break;
+				case "hold": FirstScene.Hold(part[1], float.Parse(part[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 ? part[2] : ""); break;
 				case "restart": FirstScene.Build(serverUrl, dataDir); break;
 				case "tutorial-end": Account.InitGame(); break;

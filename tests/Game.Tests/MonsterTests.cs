@@ -151,7 +151,7 @@ public class MonsterTests : IDisposable
 
 		MonsterManager.Reload();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
-		Assert.True(EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.locked);
+		Assert.Single(EquipManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
 	/// <summary>The monster box: a card's detail, its lock toggle: the server's monster is locked.</summary>
@@ -179,6 +179,65 @@ public class MonsterTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01") != null, 300));
 		Assert.Equal("Material 1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_name").GetComponent<UILabel>().text);
 		Assert.Equal("1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_num").GetComponent<UILabel>().text);
+	}
+
+	/// <summary>The cooperation: a long press on deck 1's leader, its detail's first cooperation slot, the monster out of the decks: the leader's follower; removed again.</summary>
+	[Fact]
+	public void ALongPressedLeaderTakesAFollowerFromItsDetail()
+	{
+		TakeOutDeck1sThirdMember();
+		var leader = EngineHost.FindPath("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/1st/card_prefab_link/UI_parts_card");
+		leader.SendMessage("OnPress", true);
+		EngineHost.RunFrames(30);
+		leader.SendMessage("OnPress", false);
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		EngineHost.RunFrames(60);
+		Assert.True(LoadJsons_SetCooperation.IsCooperationInventory(3));
+		Assert.True(LoadJsons_SetCooperation.IsHaveCooperationInventoryData(1));
+		// The slot again, the list's remove button: no follower (the cooperations are kept for the next tests' same ids).
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/remove_btn");
+		EngineHost.RunFrames(60);
+		Assert.False(LoadJsons_SetCooperation.IsCooperationInventory(3));
+	}
+
+	/// <summary>The monster box's sort: the dialog, a choice by its toggle: the list's sort is that one.</summary>
+	[Fact]
+	public void TheMonsterBoxSortsByTheChosenToggle()
+	{
+		FirstScene.Tap("Lobby_Monster/CardBox");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/UI_btn_01");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/SortScroll/sortbutton02");
+		EngineHost.RunFrames(30);
+		Assert.Equal(Define.SortType.Level, UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().NowSortType);
+	}
+
+	/// <summary>Equipment strengthening: a base piece, the other by the auto choice, OK: the server's base at level 2, the material gone.</summary>
+	[Fact]
+	public void APieceOfEquipmentIsStrengthenedByTheOther()
+	{
+		FirstScene.Tap("Lobby_Monster/Kyouka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/chara_status_material/btn_auto");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(100);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(2, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
 	}
 
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
