@@ -241,7 +241,14 @@ public class EquipListBase : ListGridControll
 	IEnumerator buildList(UnityEngine.Object prefabEquip)
 	{
 		if (prefabEquip) prefabLast = prefabEquip; else prefabEquip = prefabLast;
-		SetVisibleAll(false);
+		// Every frame hidden first (SetVisibleAll is the cards' own); the filled ones are shown again below.
+		if (itemBases != null) {
+			itemBases.ForEach(obj => {
+				obj.baseVisible = false;
+				EquipObjBase hide = obj as EquipObjBase;
+				if (hide != null) hide.SetCardView(false);
+			});
+		}
 		InitCameraPosition();
 		var ejs = SortedEquipJoins();
 		for (int i = 0; i < ejs.Count; i++) {

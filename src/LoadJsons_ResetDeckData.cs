@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
 
 /// <summary>
@@ -22,6 +23,15 @@ public class LoadJsons_ResetDeckData : ILoadJsonUserNlib<JsonData_ResetDeckData,
 
 	public override void OnLoad()
 	{
+		if (isSucceeded) {
+			// The deck held since GetDeckDataAll is emptied as the server's is.
+			var all = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll();
+			DeckData deck = all == null ? null : all.Values.FirstOrDefault(c => c.deckId == deck_id);
+			if (deck != null) {
+				Array.Clear(deck.deckData, 0, deck.deckData.Length);
+				Array.Clear(deck.equip_deck_data, 0, deck.equip_deck_data.Length);
+			}
+		}
 		if (onFinish != null) onFinish();
 		base.OnLoad();
 	}

@@ -70,6 +70,44 @@ public class MonsterTests : IDisposable
 		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
+	/// <summary>Equipment sale: a free piece sold for coins through the equipment's own confirm; a piece set in deck 1 can't be picked.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void APieceOfEquipmentSellsForCoinsAndADeckPieceIsRefused(bool inDeck)
+	{
+		if (inDeck)
+		{
+			FirstScene.Tap("Lobby_Monster/Hensei");
+			Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
+			EngineHost.RunFrames(30);
+			FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/item_1");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+			EngineHost.RunFrames(30);
+			FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby/Footer/Monster");
+			EngineHost.RunFrames(120);
+		}
+		FirstScene.Tap("Lobby_Monster/Sale");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(120);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+		EngineHost.RunFrames(120);
+
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(inDeck ? 1000 : 1050, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
+	}
+
 	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level; with no material OK sends nothing.</summary>
 	[Theory]
 	[InlineData(true)]
