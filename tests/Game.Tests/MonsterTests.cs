@@ -224,10 +224,7 @@ public class MonsterTests : IDisposable
 	public void ALongPressedLeaderTakesAFollowerFromItsDetail()
 	{
 		TakeOutDeck1sThirdMember();
-		var leader = EngineHost.FindPath("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/1st/card_prefab_link/UI_parts_card");
-		leader.SendMessage("OnPress", true);
-		EngineHost.RunFrames(30);
-		leader.SendMessage("OnPress", false);
+		FirstScene.Hold("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/1st/card_prefab_link/UI_parts_card", 1f);
 		EngineHost.RunFrames(30);
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
 		EngineHost.RunFrames(60);
