@@ -3,11 +3,12 @@
 // Usage: Player [--frames N] [--script FILE] [--server URL] [--port N] [--data DIR]
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
-// A script has one command a line: wait N | tap PATH | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID] |
+// A script has one command a line: wait N | tap PATH | hold PATH SECONDS | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID] |
 // device | read NAME PATH | next-day | pause | resume
 // pause / resume: the app sent to the background and brought back (the engine's OnApplicationPause);
 // the run's end closes the app (OnApplicationQuit).
 // back: the device's back key, down for one frame.
+// hold: a touch held for SECONDS, then let go (a long press).
 // server-user: the server stand-in's state of a user (by default the account of this device).
 // restart: the app closed and opened again (the first scene built anew, same server and data folder).
 // tutorial-end: what the tutorial's last scene does at its close (Account.InitGame), until the
@@ -75,6 +76,7 @@ static class Program
 				case "pause": EngineHost.ApplicationPause(true); break;
 				case "resume": EngineHost.ApplicationPause(false); break;
 				case "tap": FirstScene.Tap(part[1]); break;
+				case "hold": FirstScene.Hold(part[1], float.Parse(part[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
 				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;
 				case "next-day": stand_in.Clock += TimeSpan.FromDays(1); break;
