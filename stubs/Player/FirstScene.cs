@@ -86,11 +86,24 @@ public static class FirstScene
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>What NGUI does for a held touch: OnPress(true), the frames of the hold, OnPress(false), then OnClick on release.</summary>
+	public static void Hold(string path, float seconds)
+	{
+		var go = EngineHost.FindPath(path);
+		if (go == null) { Debug.Log("hold: no object {0}", path); return; }
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrames(Mathf.CeilToInt(seconds / EngineHost.DeltaTime));
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+	}
+
 	public static void Type(string path, string text)
 	{
 		var go = EngineHost.FindPath(path);
 		var input = go == null ? null : go.GetComponent<UIInput>();
-		if (input == null) { Debug.Log("type: no input at {0}", path); return; }
-		input.value = text;
+		// A popup list takes the entry that the player picks.
+		var popup = go == null ? null : go.GetComponent<UIPopupList>();
+		if (input == null && popup == null) { Debug.Log("type: no input at {0}", path); return; }
+		if (input != null) { input.value = text; } else { popup.value = text; }
 	}
 }

@@ -27,7 +27,8 @@ namespace GameServerStub
 				{"SocialLinkage", c => { var d = Obj(); d["present"] = Arr(); return d; }},
 				{"GetResourceDownloadSignedUrl", c => { var d = Obj(); d["url"] = Str(seed, "signed_url_base") + c.Str("file_name"); return d; }},
 				{"Payment", c => { throw new ApiError(50002); }},
-				{"RecoveryEnergy", c => { Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
+				// A recovery item (item 1) when one is held, as the game offers it; else stones.
+				{"RecoveryEnergy", c => { if (!TryCost(c.user, 4, 1, 1)) Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
 				{"RecoveryEnergyRaid", c => { Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); return Profile(c.user); }},
 				// user data
 				{"GetAllUserDataList", AllUserData},
@@ -98,12 +99,32 @@ namespace GameServerStub
 		#region account
 		JsonData CreateAccount(Call c)
 		{
-			var user = Copy(seed["new_user"]);
 			int n = nextUser++;
-			string id = n.ToString("D8");
+			var user = NewUser(n.ToString("D8"), 100000000 + n, c.Str("app_id"));
+			// The seed's other players whom a new user has as friends or requests (friend states as GetFriendList's).
+			foreach (var k in Has(user, "friends") ? user["friends"].Keys.ToList() : new List<string>())
+				if (users.ContainsKey(k)) SetFriend(users[k], user, new[] { 0, 1, 3, 2 }[Int(user["friends"], k)]);
+			return Row("index", "0", "gameuser_id", Str(user, "gameuser_id"), "app_id", Str(user, "app_id"), "password", Str(user, "password"), "user_token", Str(user, "user_token"));
+		}
+
+		/// <summary>
+		/// The seed's other players (seed "players": a new user's data with their own fields), as accounts of other devices.
+		/// </summary>
+		void SeedPlayers()
+		{
+			foreach (var p in Items(Has(seed, "players") ? seed["players"] : null)) {
+				var user = NewUser(Str(p, "gameuser_id"), Int(p, "userUid"), string.Empty);
+				user.Remove("friends");
+				foreach (var k in p.Keys) user[k] = p[k];
+			}
+		}
+
+		JsonData NewUser(string id, int uid, string appId)
+		{
+			var user = Copy(seed["new_user"]);
 			user["gameuser_id"] = id;
-			user["userUid"] = 100000000 + n;
-			user["app_id"] = c.Str("app_id");
+			user["userUid"] = uid;
+			user["app_id"] = appId;
 			user["password"] = Guid.NewGuid().ToString("N");
 			user["user_token"] = Guid.NewGuid().ToString("N");
 			user["session_key"] = string.Empty;
@@ -118,7 +139,7 @@ namespace GameServerStub
 			for (int d = 1; d <= Int(seed, "deck_count"); d++) SetDeck(user, d, d == 1 ? first : new List<int>(), new List<int>());
 			user["mainDeckId"] = 1;
 			users[id] = user;
-			return Row("index", "0", "gameuser_id", id, "app_id", Str(user, "app_id"), "password", Str(user, "password"), "user_token", Str(user, "user_token"));
+			return user;
 		}
 
 		JsonData Login(Call c)
@@ -186,7 +207,7 @@ namespace GameServerStub
 			if (leader != null) p["inventoryLeader"] = Copy(leader);
 			p["userItemList"] = Copy(List(user, "items"));
 			p["achieveStates"] = Copy(List(user, "achieveStates"));
-			p["nowDate"] = Date(DateTime.Now);
+			p["nowDate"] = Date(DateTime.Now + Clock);
 			return p;
 		}
 		#endregion
@@ -548,7 +569,7 @@ namespace GameServerStub
 		JsonData LoginBonus(Call c, string sheetName)
 		{
 			if (!Has(seed, sheetName)) return Arr();
-			string today = DateTime.Now.ToString("yyyy-MM-dd");
+			string today = (DateTime.Now + Clock).ToString("yyyy-MM-dd");
 			if (Str(c.user, sheetName + "_date") == today) return Arr();
 			c.user[sheetName + "_date"] = today;
 			var sheet = seed[sheetName];

@@ -23,11 +23,17 @@ namespace GameServerStub
 		readonly Random random = new Random(1);
 		int nextUser = 1;
 
+		/// <summary>
+		/// How far the server's clock runs ahead of the machine's: a host's setting, so that a new day starts.
+		/// </summary>
+		public TimeSpan Clock;
+
 		public GameServer(string seedFile = null)
 		{
 			seedFile = seedFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
 			seed = JsonMapper.ToObject(File.ReadAllText(seedFile));
 			handlers = Handlers();
+			SeedPlayers();
 		}
 
 		/// <summary>
@@ -53,6 +59,18 @@ namespace GameServerStub
 			loop = new Thread(Serve) { IsBackground = true, Name = "GameServerStub" };
 			loop.Start();
 			return url;
+		}
+
+		/// <summary>
+		/// The server's state of one user (for a look at what the calls changed), or null.
+		/// </summary>
+		public string UserState(string gameuserId)
+		{
+			JsonData user;
+			// Written afresh (ToJson() keeps a text that later changes inside it leave stale).
+			var w = new JsonWriter();
+			lock (gate) { if (!users.TryGetValue(gameuserId, out user)) return null; user.ToJson(w); }
+			return w.ToString();
 		}
 
 		public void Stop()
@@ -91,7 +109,7 @@ namespace GameServerStub
 				lock (gate) {
 					var call = new Call(form);
 					try {
-						call.user = (api == "Login" || api == "CreateAccount") ? null : SessionUser(call);
+						call.user = (api == "Login" || api == "CreateAccount" || api == "TakeoverCheck") ? null : SessionUser(call);
 						answer = Envelope(0, call.status, handler(call) ?? Obj());
 						answer["data_status"] = call.status;
 					} catch (ApiError e) {

@@ -51,6 +51,26 @@ namespace UnityEngine
 			Frame();
 		}
 
+		/// <summary>The app sent to the background (paused) or back: each running script's OnApplicationFocus and OnApplicationPause, in the device's order.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (var name in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })
+				SendToAll(name, name == "OnApplicationPause" ? paused : !paused);
+		}
+
+		/// <summary>The app closed: each running script's OnApplicationQuit.</summary>
+		public static void Quit() { SendToAll("OnApplicationQuit", null); }
+
+		static void SendToAll(string name, object value)
+		{
+			foreach (var mb in EngineScene.Behaviours.ToArray())
+			{
+				if (!EngineScene.Runnable(mb)) continue;
+				var m = EngineMessages.Find(mb.GetType(), name, 1);
+				if (m != null) EngineMessages.Invoke(mb, m, value);
+			}
+		}
+
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
 		public static bool RunUntil(Func<bool> done, int maxFrames)
@@ -69,19 +89,36 @@ namespace UnityEngine
 		{
 			var g = t.gameObject;
 			sb.Append(new string(' ', depth * 2)).Append(g.name).Append(g.activeSelf ? "" : " [inactive]").Append(" :");
-			foreach (var c in g.m_components) if (!(c is Transform)) sb.Append(' ').Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? "(disabled)" : "");
+			foreach (var c in g.m_components) if (!(c is Transform)) {
+				sb.Append(' ').Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? "(disabled)" : "");
+				// A widget's text (a label's), as the screen would show it.
+				if (c.GetType().GetProperty("text")?.GetValue(c) is string text && text.Length > 0) sb.Append("=\"").Append(text.Replace("\n", " ")).Append('"');
+			}
 			sb.AppendLine();
 			foreach (var ch in t.m_children.ToArray()) DumpTree(ch, depth + 1, sb);
 		}
 
+		// Where siblings share a name (the lists a screen makes from one prefab), the first whose path goes on to the end, active ones first.
 		public static GameObject FindPath(string path)
 		{
-			var parts = path.Trim('/').Split(new[] { '/' }, 2);
+			var parts = path.Trim('/').Split('/');
 			foreach (var r in EngineScene.Roots.ToArray())
 			{
 				if (r.name != parts[0]) continue;
-				var t = parts.Length == 1 ? r : r.Find(parts[1]);
+				var t = Resolve(r, parts, 1);
 				if (t != null) return t.gameObject;
+			}
+			return null;
+		}
+
+		static Transform Resolve(Transform t, string[] parts, int i)
+		{
+			if (i == parts.Length) return t;
+			foreach (var c in t.m_children.OrderBy(c => !c.m_gameObject.activeSelf).ToArray())
+			{
+				if (c.name != parts[i]) continue;
+				var found = Resolve(c, parts, i + 1);
+				if (found != null) return found;
 			}
 			return null;
 		}

@@ -1,0 +1,293 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Monster tab's screens, reached from the lobby by the footer's tap, as a returning player's taps run them.</summary>
+public class MonsterTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A returning player (as in LobbyTests) in the lobby, then the Monster tab's menu.</summary>
+	public MonsterTests()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+		FirstScene.Tap("Lobby/Footer/Monster");
+		Assert.True(EngineHost.RunUntil(() => LLState_Base<Lobby>.currentChildState == typeof(LLState_Lobby_Monster) && LocationEntityBase<Lobby_Monster>.getInstance().gameObject.activeSelf, 300));
+		EngineHost.RunFrames(200);
+	}
+
+	public void Dispose()
+	{
+		if (Frame() != null) { Account.DeleteAll(); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+
+	/// <summary>The team: deck 1's third member taken out by the list's remove button, OK: the server's deck 1 holds the other two.</summary>
+	[Fact]
+	public void ATeamMemberTakenOutIsSavedOnTheServer()
+	{
+		TakeOutDeck1sThirdMember();
+		var deck = ILoadJsonUserNlib<JsonData_GetDeckDataAll, DeckData>.GetAll().Values.First(c => c.deckId == 1);
+		Assert.Equal(2, deck.deckData.Count(c => c != 0));
+		Assert.Equal(0, deck.deckData[2]);
+	}
+
+	/// <summary>Sale: the monster out of the decks sold for coins; a deck monster (every one at the start) can't be picked.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void AMonsterOutOfTheDecksSellsForCoinsAndADeckMonsterIsRefused(bool outOfTheDecks)
+	{
+		if (outOfTheDecks) { TakeOutDeck1sThirdMember(); FirstScene.Tap("Lobby/Footer/Monster"); EngineHost.RunFrames(120); }
+		FirstScene.Tap("Lobby_Monster/Sale");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+		EngineHost.RunFrames(120);
+
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(outOfTheDecks ? 1100 : 1000, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
+	}
+
+	/// <summary>Equipment sale: a free piece sold for coins through the equipment's own confirm; a piece set in deck 1 can't be picked.</summary>
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void APieceOfEquipmentSellsForCoinsAndADeckPieceIsRefused(bool inDeck)
+	{
+		if (inDeck)
+		{
+			FirstScene.Tap("Lobby_Monster/Hensei");
+			Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
+			EngineHost.RunFrames(30);
+			FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/item_1");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+			EngineHost.RunFrames(30);
+			FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby/Footer/Monster");
+			EngineHost.RunFrames(120);
+		}
+		FirstScene.Tap("Lobby_Monster/Sale");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(120);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+		EngineHost.RunFrames(120);
+
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(inDeck ? 1000 : 1050, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
+	}
+
+	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level; with no material OK sends nothing.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void AStrengthenedMonsterGainsALevelAndNoMaterialIsRefused(bool material)
+	{
+		TakeOutDeck1sThirdMember();
+		FirstScene.Tap("Lobby/Footer/Monster");
+		EngineHost.RunFrames(120);
+		FirstScene.Tap("Lobby_Monster/Kyouka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(60);
+		if (material)
+		{
+			FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/chara_status_material/UI_parts_card");
+			EngineHost.RunFrames(60);
+			FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+			FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/MaterialListButton(Clone)/btn_ok");
+			EngineHost.RunFrames(60);
+		}
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(120);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
+		Assert.Equal(material ? 2 : 3, owned.Count);
+		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
+	}
+
+	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one.</summary>
+	[Fact]
+	public void AMonsterEvolvesIntoItsEvolvedForm()
+	{
+		FirstScene.Tap("Lobby_Monster/Shinka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		Assert.Null(EngineHost.FindPath("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0001"));
+		FirstScene.Tap("Lobby_MonsterShinka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterShinka/MonsterEvolution/EvolutionExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(300);
+
+		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).Select(c => c.trn.inventoryId).ToList();
+		Assert.Contains(4, owned);
+		Assert.DoesNotContain(1, owned);
+
+	}
+
+	/// <summary>The library: the monsters of GetLibraryList, a monster's detail, then the equipment of GetEquipLibrary.</summary>
+	[Fact]
+	public void TheLibraryShowsAMonstersDetailAndTheEquipment()
+	{
+		FirstScene.Tap("Lobby_Monster/Zukan");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterZukan/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterZukan/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		Assert.Equal("Monster 1", EngineHost.FindPath("Lobby_MonsterZukan/MonsterLibrary/NormalCardDetail(Clone)/card_information/chara_name").GetComponent<UILabel>().text);
+		FirstScene.Tap("Lobby_MonsterZukan/MonsterLibrary/NormalCardDetail(Clone)/btn_back");
+		FirstScene.Tap("Lobby_MonsterZukan/MonsterLibrary/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<EquipLibraryList>().GetComponentInChildren<UIEquipFrame>());
+	}
+
+	/// <summary>The equipment box: a piece's detail, its lock toggle: the server's piece is locked.</summary>
+	[Fact]
+	public void APieceOfEquipmentIsLockedFromItsDetail()
+	{
+		FirstScene.Tap("Lobby_Monster/Equip");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterEquip/EquipBox/EquipDetail(Clone)/favorites_btn");
+		EngineHost.RunFrames(60);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.Single(EquipManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
+	}
+
+	/// <summary>The monster box: a card's detail, its lock toggle: the server's monster is locked.</summary>
+	[Fact]
+	public void TheMonsterBoxLocksAMonsterFromItsDetail()
+	{
+		FirstScene.Tap("Lobby_Monster/CardBox");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/favorites_btn");
+		EngineHost.RunFrames(60);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
+	}
+
+	/// <summary>The materials: a row for the evolution material the new user holds, its name and count.</summary>
+	[Fact]
+	public void TheMaterialsShowTheHeldEvolutionMaterials()
+	{
+		FirstScene.Tap("Lobby_Monster/Material");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01") != null, 300));
+		Assert.Equal("Material 1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_name").GetComponent<UILabel>().text);
+		Assert.Equal("1", EngineHost.FindPath("Lobby_MonsterMaterial/MonsterMaterial/grid/material_01/Label_num").GetComponent<UILabel>().text);
+	}
+
+	/// <summary>The cooperation: a long press on deck 1's leader, its detail's first cooperation slot, the monster out of the decks: the leader's follower; removed again.</summary>
+	[Fact]
+	public void ALongPressedLeaderTakesAFollowerFromItsDetail()
+	{
+		TakeOutDeck1sThirdMember();
+		FirstScene.Hold("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/1st/card_prefab_link/UI_parts_card", 1f);
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		EngineHost.RunFrames(60);
+		Assert.True(LoadJsons_SetCooperation.IsCooperationInventory(3));
+		Assert.True(LoadJsons_SetCooperation.IsHaveCooperationInventoryData(1));
+		// The slot again, the list's remove button: no follower (the cooperations are kept for the next tests' same ids).
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/remove_btn");
+		EngineHost.RunFrames(60);
+		Assert.False(LoadJsons_SetCooperation.IsCooperationInventory(3));
+	}
+
+	/// <summary>The monster box's sort: the dialog, a choice by its toggle: the list's sort is that one.</summary>
+	[Fact]
+	public void TheMonsterBoxSortsByTheChosenToggle()
+	{
+		FirstScene.Tap("Lobby_Monster/CardBox");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/UI_btn_01");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/SortScroll/sortbutton02");
+		EngineHost.RunFrames(30);
+		Assert.Equal(Define.SortType.Level, UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().NowSortType);
+	}
+
+	/// <summary>Equipment strengthening: a base piece, the other by the auto choice, OK: the server's base at level 2, the material gone.</summary>
+	[Fact]
+	public void APieceOfEquipmentIsStrengthenedByTheOther()
+	{
+		FirstScene.Tap("Lobby_Monster/Kyouka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/TopMenu/btn_change");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/chara_status_material/btn_auto");
+		EngineHost.RunFrames(60);
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/btn_ok");
+		EngineHost.RunFrames(100);
+
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(2, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
+	}
+
+	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
+	static void TakeOutDeck1sThirdMember()
+	{
+		FirstScene.Tap("Lobby_Monster/Hensei");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/sub_01/card_prefab_link/UI_parts_card");
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/remove_btn");
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
+		EngineHost.RunFrames(60);
+		MonsterManager.Reload();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+	}
+}
