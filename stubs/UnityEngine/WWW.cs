@@ -108,7 +108,7 @@ namespace UnityEngine
 				{
 					string path = url.StartsWith("file://") ? Uri.UnescapeDataString(url.Substring(7)) : url;
 					if (!File.Exists(path)) return Tuple.Create((byte[])null, "Couldn't open file " + path, h);
-					return Tuple.Create(await File.ReadAllBytesAsync(path, ct), (string)null, h);
+					return Tuple.Create(await File.ReadAllBytesAsync(path, ct).ConfigureAwait(false), (string)null, h);
 				}
 				var req = new HttpRequestMessage(post != null ? HttpMethod.Post : HttpMethod.Get, url);
 				if (post != null) req.Content = new ByteArrayContent(post);
@@ -119,11 +119,11 @@ namespace UnityEngine
 							req.Content.Headers.Remove(kv.Key);
 							req.Content.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
 						}
-				using (var res = await s_http.SendAsync(req, ct))
+				using (var res = await s_http.SendAsync(req, ct).ConfigureAwait(false))
 				{
 					h["STATUS"] = "HTTP/" + res.Version + " " + (int)res.StatusCode + " " + res.ReasonPhrase;
 					foreach (var kv in res.Headers.Concat(res.Content.Headers)) h[kv.Key.ToUpperInvariant()] = string.Join(", ", kv.Value);
-					var body = await res.Content.ReadAsByteArrayAsync(ct);
+					var body = await res.Content.ReadAsByteArrayAsync(ct).ConfigureAwait(false);
 					string err = res.IsSuccessStatusCode ? null : (int)res.StatusCode + " " + res.ReasonPhrase;
 					return Tuple.Create(body, err, h);
 				}
