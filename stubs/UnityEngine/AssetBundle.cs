@@ -2,7 +2,8 @@
 // A placeholder bundle's file is its name on the first line, then a line for each model that holds
 // animation clips: "resource clip:length[:loop] ..." (blank clips: no curves, a length; the first is
 // the model's default clip and plays as the model becomes active); a bare name is a joint, a child
-// of the model ("name+Type" gives it that component); "+Type" a component of the model itself.
+// of the model ("a/b" a chain of them, "name+Type" with that component); "+Type" a component of the
+// model itself.
 using System;
 using System.IO;
 using System.Linq;
@@ -75,8 +76,14 @@ namespace UnityEngine
 				if (!c.Contains(':'))
 				{
 					string[] j = c.Split('+');
-					var joint = j[0].Length == 0 ? go : new GameObject(j[0]);
-					if (joint != go) joint.transform.parent = go.transform;
+					var joint = go;
+					// A path ("a/b/c") is a chain of joints.
+					foreach (var part in j[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+					{
+						var t = joint.transform.Find(part);
+						if (t == null) { t = new GameObject(part).transform; t.parent = joint.transform; }
+						joint = t.gameObject;
+					}
 					foreach (var type in j.Skip(1)) joint.AddComponent(type);
 					continue;
 				}
