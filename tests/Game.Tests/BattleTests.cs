@@ -55,8 +55,11 @@ public class BattleTests : IDisposable
 	public void AHitsDamageAndTheWaveChange()
 	{
 		FirstScene.Build(server.Start(0), data);
+		// A new player: the account that an earlier test left in the process-wide save cache goes.
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
+		Account.DeleteAll();
 		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 2400));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 2400), LocationEntityBase<BackGroundFrame>.getInstance().state.ToString());
 		GameObject player = FieldInterface.TargetPlayer, enemy = ObjectEnemy.GetCharacters().Single();
 		var core = ObjectCharacterTemp.GetTemp<CharacterCore>(player);
 		int attack = core.GaugeController.element.st_offence.Param, defence = ObjectCharacterTemp.GetTemp<CharacterCore>(enemy).GaugeController.element.st_defence.Param;
