@@ -12,6 +12,13 @@ public static class FirstScene
 	/// <summary>Resets the engine, points its folders at the shipped data and builds the scene.</summary>
 	public static GameObject Build(string server, string data = null)
 	{
+		GameObject scene = null;
+		EngineHost.OnMainThread(() => scene = BuildOnMainThread(server, data));
+		return scene;
+	}
+
+	static GameObject BuildOnMainThread(string server, string data)
+	{
 		EngineHost.Reset();
 		EngineHost.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 		EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -77,7 +84,9 @@ public static class FirstScene
 	}
 
 	/// <summary>What NGUI does for a touch: the object's OnClick message (a UIButton runs its onClick).</summary>
-	public static void Tap(string path)
+	public static void Tap(string path) { EngineHost.OnMainThread(() => TapOnMainThread(path)); }
+
+	static void TapOnMainThread(string path)
 	{
 		var go = EngineHost.FindPath(path);
 		if (go == null) { Debug.Log("tap: no object {0}", path); return; }
@@ -85,7 +94,9 @@ public static class FirstScene
 	}
 
 	/// <summary>What NGUI does for a held touch: OnPress(true), the frames of the hold, OnPress(false), then OnClick on release.</summary>
-	public static void Hold(string path, float seconds)
+	public static void Hold(string path, float seconds) { EngineHost.OnMainThread(() => HoldOnMainThread(path, seconds)); }
+
+	static void HoldOnMainThread(string path, float seconds)
 	{
 		var go = EngineHost.FindPath(path);
 		if (go == null) { Debug.Log("hold: no object {0}", path); return; }
@@ -95,7 +106,9 @@ public static class FirstScene
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
-	public static void Type(string path, string text)
+	public static void Type(string path, string text) { EngineHost.OnMainThread(() => TypeOnMainThread(path, text)); }
+
+	static void TypeOnMainThread(string path, string text)
 	{
 		var go = EngineHost.FindPath(path);
 		var input = go == null ? null : go.GetComponent<UIInput>();

@@ -52,10 +52,14 @@ static class Program
 		}
 		serverUrl = server;
 		dataDir = data ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
-		FirstScene.Build(serverUrl, dataDir);
-		if (script == null) { EngineHost.RunFrames(frames); }
-		else { RunScript(File.ReadAllLines(script)); }
-		EngineHost.Quit();
+		// The whole run on the engine's main thread, as the scripts' calls into the game are.
+		EngineHost.OnMainThread(() =>
+		{
+			FirstScene.Build(serverUrl, dataDir);
+			if (script == null) { EngineHost.RunFrames(frames); }
+			else { RunScript(File.ReadAllLines(script)); }
+			EngineHost.Quit();
+		});
 		if (stand_in != null) { stand_in.Stop(); }
 		return 0;
 	}

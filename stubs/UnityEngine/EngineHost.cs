@@ -20,13 +20,47 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			EngineScene.Clear();
-			EngineCoroutines.Clear();
-			WWW.AbortAll();
-			Time.Reset();
+			OnMainThread(() =>
+			{
+				EngineScene.Clear();
+				EngineCoroutines.Clear();
+				WWW.AbortAll();
+				Time.Reset();
+			});
 		}
 
-		public static void Frame()
+		// The engine runs every script on its one main thread (a coroutine may hold a lock across
+		// frames): the host's calls run there, whichever thread makes them.
+		static readonly System.Collections.Concurrent.BlockingCollection<Action> s_work = new System.Collections.Concurrent.BlockingCollection<Action>();
+		static System.Threading.Thread s_main;
+		public static void OnMainThread(Action action)
+		{
+			if (System.Threading.Thread.CurrentThread == s_main) { action(); return; }
+			lock (s_work)
+			{
+				if (s_main == null)
+				{
+					s_main = new System.Threading.Thread(() => { foreach (var a in s_work.GetConsumingEnumerable()) a(); }, 64 << 20) { IsBackground = true, Name = "Engine main thread" };
+					s_main.Start();
+				}
+			}
+			System.Runtime.ExceptionServices.ExceptionDispatchInfo failed = null;
+			using (var done = new System.Threading.ManualResetEventSlim())
+			{
+				s_work.Add(() =>
+				{
+					try { action(); }
+					catch (Exception e) { failed = System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e); }
+					finally { done.Set(); }
+				});
+				done.Wait();
+			}
+			failed?.Throw();
+		}
+
+		public static void Frame() { OnMainThread(FrameOnMainThread); }
+
+		static void FrameOnMainThread()
 		{
 			WWW.Poll(DeltaTime);
 			Time.Advance(DeltaTime);
@@ -54,12 +88,13 @@ namespace UnityEngine
 		/// <summary>The app sent to the background (paused) or back: each running script's OnApplicationFocus and OnApplicationPause, in the device's order.</summary>
 		public static void ApplicationPause(bool paused)
 		{
+			if (System.Threading.Thread.CurrentThread != s_main) { OnMainThread(() => ApplicationPause(paused)); return; }
 			foreach (var name in paused ? new[] { "OnApplicationFocus", "OnApplicationPause" } : new[] { "OnApplicationPause", "OnApplicationFocus" })
 				SendToAll(name, name == "OnApplicationPause" ? paused : !paused);
 		}
 
 		/// <summary>The app closed: each running script's OnApplicationQuit.</summary>
-		public static void Quit() { SendToAll("OnApplicationQuit", null); }
+		public static void Quit() { OnMainThread(() => SendToAll("OnApplicationQuit", null)); }
 
 		static void SendToAll(string name, object value)
 		{

@@ -18,7 +18,7 @@ public class FriendShopTests : IDisposable
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
@@ -27,7 +27,7 @@ public class FriendShopTests : IDisposable
 
 	public void Dispose()
 	{
-		if (Frame() != null) { Account.DeleteAll(); }
+		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -52,7 +52,7 @@ public class FriendShopTests : IDisposable
 	/// <summary>What the Other tab's Friend button does (the Other tab's layout is another issue's).</summary>
 	static void FriendTop()
 	{
-		APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Friend));
+		EngineHost.OnMainThread(() => APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Friend)));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Friend>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
 	}
 
@@ -210,7 +210,7 @@ public class FriendShopTests : IDisposable
 		Assert.NotNull(EngineHost.FindPath("Lobby_PresentBox/PresentBox").GetComponent<PresentBox>());
 		Open<Lobby_Home>("Lobby_PresentBox/Back");
 		// What the home's mission button does (the home's layout is another issue's).
-		APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_MissionList));
+		EngineHost.OnMainThread(() => APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_MissionList)));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_MissionList>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
 		Assert.Equal("First quest", ILoadJsonUserDefault<MissionDetail>.GetInstance().Get("1").title);
 	}

@@ -18,7 +18,7 @@ public class LobbyTests : IDisposable
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
@@ -30,7 +30,7 @@ public class LobbyTests : IDisposable
 	public void Dispose()
 	{
 		PaymentPlugin.TestReset();
-		if (Frame() != null) { Account.DeleteAll(); }
+		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -137,18 +137,18 @@ public class LobbyTests : IDisposable
 		Assert.Equal(PaymentControll.SelectAge.over20, payment.Age);
 
 		var product = new MstPaymentProduct.Data { product_id = "stone.1", price = 120, item_quantity = 1 };
-		LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+		EngineHost.OnMainThread(() => LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product));
 		EngineHost.RunFrames(60);
 		Assert.False(payment.IsProcessing);
 
 		// A store that takes the request (a test's own setting) still hands back no receipt: nothing is sent to the server.
 		PaymentPlugin.TestSetCanMakePurchases(true);
-		LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+		EngineHost.OnMainThread(() => LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product));
 		EngineHost.RunFrames(60);
 		Assert.True(payment.IsProcessing);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<LoadJsons_Payment>());
 
-		OwnerProfileManager.Reload(false);
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 		Assert.Equal(paid, ParameterUserProfile.OwnerProfile.paidPoint);
 	}

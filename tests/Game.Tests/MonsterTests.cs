@@ -18,7 +18,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
@@ -30,7 +30,7 @@ public class MonsterTests : IDisposable
 
 	public void Dispose()
 	{
-		if (Frame() != null) { Account.DeleteAll(); }
+		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -64,7 +64,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
 		EngineHost.RunFrames(120);
 
-		OwnerProfileManager.Reload(false);
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 		Assert.Equal(outOfTheDecks ? 1100 : 1000, ParameterUserProfile.OwnerProfile.money);
 		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
@@ -102,7 +102,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
 		EngineHost.RunFrames(120);
 
-		OwnerProfileManager.Reload(false);
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 		Assert.Equal(inDeck ? 1000 : 1050, ParameterUserProfile.OwnerProfile.money);
 		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
@@ -133,7 +133,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/btn_ok");
 		EngineHost.RunFrames(120);
 
-		MonsterManager.Reload();
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
 		Assert.Equal(material ? 2 : 3, owned.Count);
@@ -187,7 +187,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterEquip/EquipBox/EquipDetail(Clone)/favorites_btn");
 		EngineHost.RunFrames(60);
 
-		MonsterManager.Reload();
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 		Assert.Single(EquipManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
@@ -204,7 +204,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/favorites_btn");
 		EngineHost.RunFrames(60);
 
-		MonsterManager.Reload();
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
@@ -270,7 +270,7 @@ public class MonsterTests : IDisposable
 		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/btn_ok");
 		EngineHost.RunFrames(100);
 
-		MonsterManager.Reload();
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 		Assert.Equal(2, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
 	}
@@ -287,7 +287,7 @@ public class MonsterTests : IDisposable
 		EngineHost.RunFrames(10);
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
 		EngineHost.RunFrames(60);
-		MonsterManager.Reload();
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 	}
 }

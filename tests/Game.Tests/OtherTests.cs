@@ -19,14 +19,14 @@ public class OtherTests : IDisposable
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(Until(() => Frame().state is LLState_Opening, 900));
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 		FirstScene.Build(url, data);
 	}
 
 	public void Dispose()
 	{
-		if (Frame() != null) { Account.DeleteAll(); }
+		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		foreach (var d in new[] { data, other }) { if (Directory.Exists(d)) { Directory.Delete(d, true); } }
@@ -108,7 +108,7 @@ public class OtherTests : IDisposable
 		FirstScene.Type("Lobby_OtherNameModify/field_name", " ");
 		TapUntilDialog("Lobby_OtherNameModify/Submit", "Enter a name.");
 
-		OwnerProfileManager.Reload(false);
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
 		Assert.True(Until(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 		Assert.Equal("Alice", ParameterUserProfile.OwnerProfile.nickname);
 	}
@@ -126,7 +126,7 @@ public class OtherTests : IDisposable
 		string uid = Text("Lobby_OtherIdResult/uid"), code = Text("Lobby_OtherIdResult/code"), user = Account.Param.gameuser_id;
 
 		EngineHost.PersistentDataPath = other;
-		Account.DeleteAll();
+		EngineHost.OnMainThread(() => Account.DeleteAll());
 		FirstScene.Build(url, other);
 		AtTheTitle();
 		FirstScene.Tap("BackGroundFrame/DialogController/mini");

@@ -34,7 +34,7 @@ public class ServerSession : IDisposable
 	{
 		FirstScene.Build(url, data);
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady && EngineHost.FindPath("BootFrame/TouchScreen") != null, 2000));
-		Account.DeleteAll();
+		EngineHost.OnMainThread(() => Account.DeleteAll());
 		FirstScene.Tap("BootFrame/TouchScreen");
 		Assert.True(EngineHost.RunUntil(() => Account.isLogin && ParameterUserProfile.OwnerProfile != null && ParameterUserProfile.OwnerProfile.gameuserId == Account.Param.gameuser_id && LocationEntityBase<MonsterManager>.getInstance() != null, 3000));
 		EngineHost.RunFrames(30);
@@ -43,8 +43,8 @@ public class ServerSession : IDisposable
 	/// <summary>A loader added as the screens add it, its fields set, run until it has loaded.</summary>
 	public static T Call<T>(Action<T> set = null) where T : ILoadStreamUser
 	{
-		var c = new GameObject("test." + typeof(T).Name).AddComponent<T>();
-		if (set != null) { set(c); }
+		T c = null;
+		EngineHost.OnMainThread(() => { c = new GameObject("test." + typeof(T).Name).AddComponent<T>(); if (set != null) { set(c); } });
 		Assert.True(EngineHost.RunUntil(() => c.isLoaded(), 600), typeof(T).Name + " did not load");
 		EngineHost.RunFrames(2);
 		return c;
@@ -53,8 +53,8 @@ public class ServerSession : IDisposable
 	/// <summary>The screens' re-read of the user's data (MonsterManager) and profile (OwnerProfileManager).</summary>
 	public static void Reload()
 	{
-		MonsterManager.Reload(true);
-		OwnerProfileManager.Reload(false);
+		EngineHost.OnMainThread(() => MonsterManager.Reload(true));
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload() && LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 		EngineHost.RunFrames(2);
 	}
@@ -76,7 +76,7 @@ public class ServerSession : IDisposable
 	public void Dispose()
 	{
 		EngineHost.Log = Console.WriteLine;
-		Account.DeleteAll();
+		EngineHost.OnMainThread(() => Account.DeleteAll());
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }

@@ -15,7 +15,7 @@ public class StartTests : IDisposable
 	public void Dispose()
 	{
 		// The account's save store lives as long as the process: the next test starts as a new player.
-		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { Account.DeleteAll(); }
+		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -35,7 +35,7 @@ public class StartTests : IDisposable
 		string url = server.Start(0);
 		NewPlayerUntilTheOpening(url);
 		// What the tutorial's last scene does at its end (LLState_VSequence.Close): the tutorial is over.
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 
 		FirstScene.Build(url, data);
@@ -64,10 +64,10 @@ public class StartTests : IDisposable
 	{
 		NewPlayerUntilTheOpening(server.Start(0));
 		string user = Account.Param.gameuser_id;
-		Account.InitGame();
+		EngineHost.OnMainThread(() => Account.InitGame());
 		EngineHost.RunFrames(30);
 
-		OnBoot.instance.Reboot((exec) => exec());
+		EngineHost.OnMainThread(() => OnBoot.instance.Reboot((exec) => exec()));
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance() != null && State() is LLState_BootFrame, 600));
 		TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
