@@ -29,7 +29,7 @@ namespace GameServerStub
 				{"Payment", c => { throw new ApiError(50002); }},
 				// A recovery item (item 1) when one is held, as the game offers it; else stones.
 				{"RecoveryEnergy", c => { if (!TryCost(c.user, 4, 1, 1)) Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
-				{"RecoveryEnergyRaid", c => { Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); return Profile(c.user); }},
+				{"RecoveryEnergyRaid", c => { if (!TryCost(c.user, 4, 1, 50)) Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); c.user["raidStaminaDate"] = Now(); return Profile(c.user); }},
 				// user data
 				{"GetAllUserDataList", AllUserData},
 				{"GetDeckDataAll", c => Arr(Items(List(c.user, "decks")).Select(DeckRow))},
@@ -77,10 +77,10 @@ namespace GameServerStub
 				{"GetEventLoginBonus", c => LoginBonus(c, "event_login_bonus")},
 				// raid
 				{"GetRaidUserData", RaidUserData},
-				{"GetRaidBossList", c => { c.status = 320005; return Arr(); }},
-				{"GetRaidBattlePartUser", c => { c.status = 320011; return Arr(); }},
-				{"GetRaidRankingList", c => Row("rankingNum", 0, "rankingList", Arr())},
-				{"SendRaidHelper", c => Row("state", c.Int("send"))},
+				{"GetRaidBossList", GetRaidBossList},
+				{"GetRaidBattlePartUser", GetRaidBattlePartUser},
+				{"GetRaidRankingList", GetRaidRankingList},
+				{"SendRaidHelper", c => { Raid(c.Str("unique_id"))["help"] = c.Int("send") != 0; return Row("index", "0", "state", c.Int("send")); }},
 				// debug
 				{"SetPoint", c => { Add(c.user, "paidPoint", c.Int("set_paid")); Add(c.user, "friendPoint", c.Int("set_friend")); Add(c.user, "rarePoint", c.Int("set_rare")); Add(c.user, "money", c.Int("set_money")); return Obj(); }},
 				{"SetUserLevel", c => { c.user["level"] = Math.Max(1, c.Int("level")); return Obj(); }},
@@ -419,6 +419,7 @@ namespace GameServerStub
 
 		JsonData QuestStart(Call c)
 		{
+			if (c.Str("unique_id") != string.Empty) return RaidStart(c);
 			var quest = Items(seed["quests"]).FirstOrDefault(q => QuestKey(q) == QuestKey(c));
 			if (quest == null || !QuestRows(c.user).Any(q => Str(q, "index") == QuestKey(c) && (bool)q["isEnabled"])) throw new ApiError(30000);
 			if (!IsTutorial(c.user) && !Spend(c.user, "stamina", Int(quest, "stamina"))) throw new ApiError(119000);
@@ -444,6 +445,7 @@ namespace GameServerStub
 		JsonData QuestEnd(Call c)
 		{
 			if (!Has(c.user, "quest_instance") || Str(c.user["quest_instance"], "instanceId") != c.Str("instance_id")) throw new ApiError(30000);
+			if (Has(c.user["quest_instance"], "raid")) return RaidEnd(c);
 			string key = Str(c.user["quest_instance"], "key");
 			c.user.Remove("quest_instance");
 			var quest = Items(seed["quests"]).First(q => QuestKey(q) == key);
@@ -562,10 +564,162 @@ namespace GameServerStub
 				"bonus_prize_list", Arr(prizes.Select((p, i) => { var d = Copy(p); d["index"] = (i + 1).ToString(); d["stamp"] = i + 1; return d; })));
 		}
 
+		/// <summary>
+		/// The raid stamina, one point back each raid_recover_seconds up to its maximum.
+		/// </summary>
+		int RaidStamina(JsonData user)
+		{
+			int max = Int(user, "maxRaidStamina"), every = Math.Max(1, Int(seed, "raid_recover_seconds"));
+			DateTime since;
+			if (!DateTime.TryParse(Str(user, "raidStaminaDate"), out since) || Int(user, "raidStamina") >= max) since = DateTime.Now;
+			int back = (int)(DateTime.Now - since).TotalSeconds / every;
+			user["raidStamina"] = Math.Min(max, Int(user, "raidStamina") + back);
+			user["raidStaminaDate"] = since.AddSeconds(back * every).ToString("yyyy-MM-dd HH:mm:ss");
+			return Int(user, "raidStamina");
+		}
+
 		JsonData RaidUserData(Call c)
 		{
-			return Row("index", "0", "subdue", 0, "next", 0, "maxStamina", Int(c.user, "maxRaidStamina"), "stamina", Int(c.user, "raidStamina"), "recoverTime", 0, "recoverElapsedTime", 0,
-				"nowDataTime", Date(DateTime.Now), "nextPrize", Arr(), "ranking", Row("rank", 0, "point", 0));
+			int subdue = Int(c.user, "raidSubdue"), every = Math.Max(1, Int(seed, "raid_prize_every")), stamina = RaidStamina(c.user);
+			var rank = RaidRanks().FirstOrDefault(r => Str(r, "gameuserId") == Str(c.user, "gameuser_id"));
+			return Row("index", "0", "subdue", subdue, "next", every - subdue % every, "maxStamina", Int(c.user, "maxRaidStamina"), "stamina", stamina,
+				"recoverTime", Math.Max(1, Int(seed, "raid_recover_seconds")), "recoverElapsedTime", 0, "lastUpdateStaminaDate", Date(DateTime.Parse(Str(c.user, "raidStaminaDate"))),
+				"nowDataTime", Date(DateTime.Now), "nextPrize", Arr(new[] { Copy(seed["raid_prize"]) }), "ranking", Row("rank", rank == null ? 0 : Int(rank, "rank"), "point", Int(c.user, "raidPoint")));
+		}
+
+		/// <summary>
+		/// The raids, seeded once: each ends at its time limit; its damage by player and who asked for help.
+		/// </summary>
+		JsonData raids;
+		IEnumerable<JsonData> Raids()
+		{
+			if (raids == null) {
+				raids = Arr();
+				foreach (var r in Items(seed["raids"])) {
+					var d = Copy(r);
+					d["nowHp"] = Int(r, "maxHp");
+					d["date"] = Now();
+					d["limit"] = DateTime.Now.AddMinutes(Int(r, "minutes")).ToString("yyyy-MM-dd HH:mm:ss");
+					d["damage"] = Obj();
+					raids.Add(d);
+				}
+			}
+			return Items(raids);
+		}
+
+		JsonData Raid(string uniqueId)
+		{
+			var raid = Raids().FirstOrDefault(r => Str(r, "uniqueId") == uniqueId);
+			if (raid == null) throw new ApiError(30000);
+			return raid;
+		}
+
+		static bool RaidOpen(JsonData r) { return Int(r, "nowHp") > 0 && DateTime.Parse(Str(r, "limit")) > DateTime.Now; }
+
+		/// <summary>
+		/// mode 1: the raids still open; else (history) those over that the user fought in.
+		/// </summary>
+		JsonData GetRaidBossList(Call c)
+		{
+			string me = Str(c.user, "gameuser_id");
+			var list = Raids().Where(r => c.Int("mode") == 1 ? RaidOpen(r) : !RaidOpen(r) && Has(r["damage"], me)).ToList();
+			if (list.Count == 0) { c.status = c.Int("mode") == 1 ? 320005 : 320006; return Arr(); }
+			return Arr(list.Select(r => Row("index", Str(r, "uniqueId"), "uniqueId", Str(r, "uniqueId"), "bossId", Int(r, "bossId"), "name", Str(r, "name"), "rarity", Str(r, "rarity"),
+				"level", Int(r, "level"), "maxHp", Int(r, "maxHp"), "nowHp", Math.Max(0, Int(r, "nowHp")), "questId", Str(r, "questId"), "limitdate", Date(DateTime.Parse(Str(r, "limit"))),
+				"discover", Str(r, "discover") == me ? "あなた" : Nickname(Str(r, "discover")), "participant", r["damage"].Count, "date", Date(DateTime.Parse(Str(r, "date"))),
+				"first_attack", Has(r, "first") && Str(r, "first") == me)));
+		}
+
+		string Nickname(string gameuserId)
+		{
+			JsonData u;
+			if (users.TryGetValue(gameuserId, out u)) return Str(u, "nickname");
+			var h = Items(seed["helpers"]).FirstOrDefault(x => Str(x, "gameuserId") == gameuserId);
+			return h == null ? gameuserId : Str(h, "nickname");
+		}
+
+		JsonData GetRaidBattlePartUser(Call c)
+		{
+			var raid = Raid(c.Str("unique_id"));
+			var rows = raid["damage"].Keys.Where(users.ContainsKey).Select(k => users[k]).OrderByDescending(u => Int(raid["damage"], Str(u, "gameuser_id"))).ToList();
+			if (rows.Count == 0) { c.status = 320011; return Arr(); }
+			return Arr(rows.Select((u, i) => {
+				var p = Profile(u);
+				var leader = Has(p, "inventoryLeader") ? p["inventoryLeader"] : Obj();
+				return Row("index", Str(u, "gameuser_id"), "gameuserId", Str(u, "gameuser_id"), "userUid", Int(u, "userUid"), "nickname", Str(u, "nickname"), "level", Int(u, "level"),
+					"damage", Int(raid["damage"], Str(u, "gameuser_id")), "userType", Str(raid, "discover") == Str(u, "gameuser_id") ? "discover" : "helper", "rank", i + 1,
+					"inventoryLeader", Row("inventoryId", Int(leader, "inventoryId"), "level", Int(leader, "level"), "exp", Int(leader, "exp"), "attack", 0, "hitPoint", 0));
+			}));
+		}
+
+		/// <summary>
+		/// The players with raid points, by points.
+		/// </summary>
+		List<JsonData> RaidRanks()
+		{
+			return users.Values.Where(u => Int(u, "raidPoint") > 0).OrderByDescending(u => Int(u, "raidPoint")).Select((u, i) => {
+				var p = Profile(u);
+				return Row("gameuserId", Str(u, "gameuser_id"), "nickname", Str(u, "nickname"), "level", Int(u, "level"), "rank", i + 1, "point", Int(u, "raidPoint"),
+					"inventoryLeader", Row("inventoryId", Has(p, "inventoryLeader") ? Int(p["inventoryLeader"], "inventoryId") : 0));
+			}).ToList();
+		}
+
+		/// <summary>
+		/// mode 1: the ranks around the user's own (none before the user has points); else the top ones.
+		/// </summary>
+		JsonData GetRaidRankingList(Call c)
+		{
+			var ranks = RaidRanks();
+			int size = Math.Max(1, Int(seed, "raid_ranking_size"));
+			int mine = ranks.FindIndex(r => Str(r, "gameuserId") == Str(c.user, "gameuser_id"));
+			var list = c.Int("mode") == 1 ? (mine < 0 ? new List<JsonData>() : ranks.Skip(Math.Max(0, mine - size / 2)).Take(size).ToList()) : ranks.Take(size).ToList();
+			if (list.Count == 0) { c.status = 320010; return Obj(); }
+			return Row("index", "0", "rankingNum", ranks.Count, "rankingList", Arr(list));
+		}
+
+		/// <summary>
+		/// A raid battle: the raid stamina that the player chose, against an open raid's boss as it is now.
+		/// </summary>
+		JsonData RaidStart(Call c)
+		{
+			var raid = Raid(c.Str("unique_id"));
+			if (!RaidOpen(raid)) { c.status = 320005; return Obj(); }
+			RaidStamina(c.user);
+			if (!Spend(c.user, "raidStamina", Math.Max(1, c.Int("use_point")))) throw new ApiError(119000);
+			string instance = Guid.NewGuid().ToString("N"), battle = Guid.NewGuid().ToString("N");
+			c.user["quest_instance"] = Row("instanceId", instance, "key", QuestKey(c), "battle", battle, "raid", Str(raid, "uniqueId"), "use_point", Math.Max(1, c.Int("use_point")));
+			var deck = Items(List(c.user, "decks")).FirstOrDefault(d => Int(d, "deckId") == c.Int("deck_id"));
+			var members = Arr();
+			int order = 0;
+			foreach (var id in deck == null ? new List<JsonData>() : Items(deck["deckData"]).ToList()) {
+				var m = Find(c.user, "monsters", "id", Num(id), false);
+				if (m != null) { var t = Copy(m); t["order"] = order; members.Add(t); }
+				order++;
+			}
+			return Row("index", "0", "instanceId", instance, "deckData", members, "raidStatus", Row("raidBattleId", battle, "raidBossMaxHp", Int(raid, "maxHp"), "raidBossBattleHp", Int(raid, "nowHp"),
+				"fullAttackRate", c.Int("use_point") >= 3 ? 4 : 1));
+		}
+
+		/// <summary>
+		/// The boss takes the battle's damage; the player gains as many raid points; a boss brought down counts to the player's subdue.
+		/// </summary>
+		JsonData RaidEnd(Call c)
+		{
+			var raid = Raid(Str(c.user["quest_instance"], "raid"));
+			c.user.Remove("quest_instance");
+			string me = Str(c.user, "gameuser_id");
+			int damage = Math.Max(0, Math.Min(c.Int("boss_damage"), Int(raid, "nowHp")));
+			raid["damage"][me] = Int(raid["damage"], me) + damage;
+			raid["nowHp"] = Int(raid, "nowHp") - damage;
+			Add(c.user, "raidPoint", damage);
+			if (Int(raid, "nowHp") <= 0 && !Has(raid, "first")) {
+				raid["first"] = me;
+				Add(c.user, "raidSubdue", 1);
+				if (Int(c.user, "raidSubdue") % Math.Max(1, Int(seed, "raid_prize_every")) == 0) Give(c.user, Int(seed["raid_prize"], "category"), Int(seed["raid_prize"], "itemId"), Int(seed["raid_prize"], "count"));
+			}
+			Add(c.user, "exp", Int(raid, "exp"));
+			Add(c.user, "money", Int(raid, "money"));
+			return Row("index", "0", "challengeRewardList", Arr(), "alreadyChallengeList", Arr());
 		}
 		#endregion
 
