@@ -339,7 +339,7 @@ public class APEvent_Lobby_Dungeon : IAPEvent_Lobby_Dungeon {
 			if (container.ErrAction != null) container.ErrAction ();
 			return;
 		}
-		int deck = current == null ? 1 : current.current_deck;
+		int deck = QuestTeamSelectRoot.instance != null ? QuestTeamSelectRoot.instance.nowDeckId : 1;
 		QuestCooper helper = current_cooper ?? new QuestCooper { inventoryLeader = new TrnMonster () };
 		BackGroundFrame.additive_state = new LLState_RaidCheck (boss.uniqueId, container.Stamina, int.Parse (boss.questId), boss.level, helper, deck, container.ErrAction);
 	}

@@ -64,6 +64,13 @@ public class Lobby : LocationDefault<Lobby>
 
 
 		QueboxCollection.createQueboxAndAddQue(key,isEnd, endAc);
+		// A raid is held while its event banner is up: the raid's data loads for the raid screens.
+		QueboxCollection.createQueboxAndAddQue(key + ".raid", () => checkReadRaidList () != ChechRaidResponse.wait, () => {
+			APEvent_Lobby_DungeonRaidTop.mIsRaidExec = checkReadRaidList () == ChechRaidResponse.open;
+			if (APEvent_Lobby_DungeonRaidTop.mIsRaidExec) {
+				addJsons_RaidInfo ();
+			}
+		});
 		
 
 		base.AutoComponentPostAction ();
