@@ -318,6 +318,10 @@ public class APEvent_Lobby_Dungeon : IAPEvent_Lobby_Dungeon {
 		APEvent_Lobby_Home.Event_Select_Bannar_Static (myBanner, Lobby_Dungeon.getInstance ().gameObject);
 	}
 
+	void Event_Select_Menu () {
+		changeDungeonState (typeof(LLState_Lobby_DungeonMenu), true);
+	}
+
 	void Load_Coop (object from) {
 		changeDungeonState (typeof(LLState_Lobby_DungeonCoop), true);
 	}
