@@ -319,7 +319,7 @@ public class APEvent_Lobby_Dungeon : IAPEvent_Lobby_Dungeon {
 	}
 
 	void Event_Select_Menu () {
-		changeDungeonState (typeof(LLState_Lobby_DungeonMenu), true);
+		changeDungeonState (typeof(LLState_Lobby_DungeonMenu), false);
 	}
 
 	void Load_Coop (object from) {

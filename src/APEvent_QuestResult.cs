@@ -23,7 +23,7 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	static APEvent_QuestResult instance;
-	Dictionary<objectType, GameObject> listObject = new Dictionary<objectType, GameObject> ();
+	static Dictionary<objectType, GameObject> listObject = new Dictionary<objectType, GameObject> ();
 
 	public float treasure_interval = 0.3f;
 	public float raidboss_window_time = 2f;

@@ -6,7 +6,7 @@ using System.Linq;
 
 /// <summary>
 /// Each closed type T keeps its own static instance list, and getInstance returns the first
-/// registered instance.
+/// registered instance that is not destroyed.
 /// </summary>
 public abstract class LocationEntityBase<T> : LocationEntityBaseProc where T : class
 {
@@ -89,7 +89,9 @@ public abstract class LocationEntityBase<T> : LocationEntityBaseProc where T : c
 		}
 	}
 	public static T getInstance() {
-		return  instances.Count > 0 ? instances.ElementAt(0) : (T)(object)null;
+		// A destroyed location is passed over: a subclass's own OnDestroy (Quest, Lobby_Dungeon) hides
+		// the one above that takes it off the list.
+		return instances.FirstOrDefault(c => (c as UnityEngine.Object) != null);
 	}
 	public static void ClearLocation() {
 		if(getInstance() != null && (getInstance () as MonoBehaviour).gameObject) {
