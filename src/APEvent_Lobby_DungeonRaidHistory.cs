@@ -137,6 +137,19 @@ internal class APEvent_Lobby_DungeonRaidHistory : IAPEvent_Lobby_Dungeon
 			gameObject.GetComponentInChildren<UILabel>().text = func(raidBossHistoryList.participant).ToString();
 			break;
 
+		case APEvent_Lobby_DungeonRaidHistory.objectType.RaidHistory:
+			// The list: one copy of the item per boss of the history, under the window; none warns and goes back.
+			APEvent_Lobby_Dungeon.CreateListItems(new extraPanel_container<RaidBossHistoryList> {
+				loaditem = APEvent_Lobby_DungeonRaidHistory.objectType.RaidHistory_Item,
+				apevent = typeof(APEvent_Lobby_DungeonRaidHistory),
+				loadtarget = "SetTarget_RaidHistoryList",
+				list_root_object = getListObject(APEvent_Lobby_DungeonRaidHistory.objectType.RaidHistory_Window),
+				origin_item_object = getListObject(APEvent_Lobby_DungeonRaidHistory.objectType.RaidHistory_Item),
+				getCollection = LoadJsons_RaidBossHistoryList.getList,
+			});
+			IsBackCheck_RaidHistory();
+			break;
+
 		case APEvent_Lobby_DungeonRaidHistory.objectType.RaidHistory_MaxCount:
 			// Shows the history count against a fixed cap of 20; for example 7 entries give " 7 /
 			// 20".

@@ -135,6 +135,15 @@ internal class APEvent_Lobby_DungeonRaidRanking : IAPEvent_Lobby_Dungeon
 					EventDelegate.Add(mRankingTopToggle.onChange, new EventDelegate.Callback(BtnEvent_Change_Top));
 				}
 				break;
+			case "item_top" :
+				// The plate that each top rank copies; the ranks load at the toggle's next change.
+				mRankingItem_Top = gameObject;
+				mRankingTopReload = true;
+				break;
+			case "item_current" :
+				mRankingItem_Current = gameObject;
+				mRankingCurrentReload = true;
+				break;
 			case "toggle_current" :
 				mRankingCurrentToggle = gameObject.GetComponent<UIToggle>();
 				if (mRankingCurrentToggle) {

@@ -1,28 +1,27 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// "Everyone's status" window of the raid history: the chosen boss's name, finder and number of
-/// participants.
+/// participants, and the players who fought it (GetRaidBattlePartUser) by their damage.
 /// </summary>
 public class RaidParticipantController : SystemBase<RaidParticipantController>
 {
-	UILabel[] labels;
-	GameObject window;
+	/// <summary>
+	/// The child named Window; it and its labels are looked up when used, as the layout builds
+	/// them after this component.
+	/// </summary>
+	GameObject window { get { Transform t = transform.Find("Window"); return t == null ? null : t.gameObject; } }
 
-	void Awake()
+	void Start()
 	{
-		labels = GetComponentsInChildren<UILabel>(true);
-		window = transform.childCount > 0 ? transform.GetChild(0).gameObject : null;
-		if (window != null)
-		{
-			window.SetActive(false);
-		}
+		CloseWindow();
 	}
 
 	UILabel label(string name)
 	{
-		return labels.FirstOrDefault(c => c.name == name);
+		return GetComponentsInChildren<UILabel>(true).FirstOrDefault(c => c.name == name);
 	}
 
 	void setLabel(string name, object value)
@@ -55,10 +54,25 @@ public class RaidParticipantController : SystemBase<RaidParticipantController>
 			setLabel("discover", boss.discover);
 			setLabel("participate", boss.participant);
 		}
+		setLabel("members", string.Empty);
+		var loader = gameObject.AddComponent<LoadJsons_GetRaidBattlePartUser>();
+		loader.unique_id = unique_id;
+		StartCoroutine(showMembers(loader));
 		if (window != null)
 		{
 			window.SetActive(true);
 		}
+	}
+
+	IEnumerator showMembers(LoadJsons_GetRaidBattlePartUser loader)
+	{
+		while (!loader.isLoaded())
+		{
+			yield return true;
+		}
+		setLabel("members", string.Join("\n", LoadJsons_GetRaidBattlePartUser.getRaidBattlePartUser().Values.OrderBy(c => c.rank)
+			.Select(c => string.Format("{0}. {1} Lv{2} {3}", c.rank, c.nickname, c.level, c.damage)).ToArray()));
+		Destroy(loader);
 	}
 
 	void CloseWindow()
