@@ -391,7 +391,8 @@ namespace GameServerStub
 
 		#region quests
 		/// <summary>
-		/// The seed's quests with the user's state: the first one and each after a cleared one are open.
+		/// The seed's quests with the user's state: the first one and each after a cleared one are open;
+		/// an event quest (daily, advent) is always open and opens none.
 		/// </summary>
 		IEnumerable<JsonData> QuestRows(JsonData user)
 		{
@@ -401,9 +402,10 @@ namespace GameServerStub
 				string key = QuestKey(q);
 				bool clear = Items(List(user, "cleared")).Any(k => k.ToString() == key);
 				var got = Has(challenges, key) ? Items(challenges[key]).Select(l => l.ToString()).ToList() : new List<string>();
-				yield return Row("index", key, "mapId", Str(q, "mapId"), "partId", Str(q, "partId"), "questId", Str(q, "questId"), "isEnabled", open, "clear", clear,
+				bool isEvent = Has(q, "event");
+				yield return Row("index", key, "mapId", Str(q, "mapId"), "partId", Str(q, "partId"), "questId", Str(q, "questId"), "isEnabled", open || isEvent, "clear", clear,
 					"challengeFlags", Row("bronze", got.Contains("1"), "silver", got.Contains("2"), "gold", got.Contains("3")));
-				open = clear;
+				if (!isEvent) open = clear;
 			}
 		}
 
