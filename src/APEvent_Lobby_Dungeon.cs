@@ -107,7 +107,38 @@ public class APEvent_Lobby_Dungeon : IAPEvent_Lobby_Dungeon {
 			lobby.GetComponent<LoadJsons_QuestList> ().setCategory (combine);
 		if (lobby.GetComponent<LoadJsons_QuestListSub> ())
 			lobby.GetComponent<LoadJsons_QuestListSub> ().setCategory (combine);
-		APEvent_QuestMap.LoadQuestMap ();
+		// The user's parts and quests are those of one map: they load anew for the category, then the map shows them.
+		if (lobby.GetComponent<LoadJsons_QuestListTrn> ())
+			GameObject.DestroyImmediate (lobby.GetComponent<LoadJsons_QuestListTrn> ());
+		if (lobby.GetComponent<LoadJsons_QuestListSubTrn> ())
+			GameObject.DestroyImmediate (lobby.GetComponent<LoadJsons_QuestListSubTrn> ());
+		var parts = lobby.AddComponent<LoadJsons_QuestListTrn> ().setCategory (combine);
+		var quests = lobby.AddComponent<LoadJsons_QuestListSubTrn> ().setCategory (combine);
+		QueboxCollection.createQueboxAndAddQue ("Event_Select_ChangeCategory." + categ.mapId + "." + Time.frameCount, () => parts.isLoaded () && quests.isLoaded (), () => {
+			if (current != null) {
+				current.reload_quest_list = false;
+			}
+			APEvent_QuestMap.LoadQuestMap ();
+		});
+	}
+
+	/// <summary>
+	/// The map of the first event category of the type (1 daily, 2 advent) becomes the dungeon's,
+	/// as a picked area does, and the map is shown under the panel (the menu hid it).
+	/// </summary>
+	public static void ShowEventCategory (int type) {
+		Dictionary<string, QuestCategList> events = QuestCategTrn.getEventCategory ();
+		QuestCategList categ = events == null ? null : events.Values.FirstOrDefault (c => c.type == type);
+		LLState_Lobby_Dungeon dungeon = LocationEntityBase<BackGroundFrame>.getInstance ().getAdditionStateInstance<LLState_Lobby_Dungeon> ();
+		if (categ == null || current == null || dungeon == null) {
+			return;
+		}
+		dungeon.callActive ();
+		current.current_categ_index = categ.mapId;
+		if (current.current_categ_button) {
+			current.current_categ_button.text = categ.name;
+		}
+		Event_Select_ChangeCategory ();
 	}
 
 	/// <summary>
