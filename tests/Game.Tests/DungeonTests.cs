@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The dungeon tab's raid and daily dungeons, as a returning player's taps run them.</summary>
+public class DungeonTests : IDisposable
+{
+	readonly GameServer server = new GameServer();
+	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>A returning player (as in QuestTests) taps the dungeon tab and its menu.</summary>
+	public DungeonTests()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
+		Account.InitGame();
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null, 900));
+		Tap("Lobby/Footer/Dungeon");
+		Tap("Lobby_Dungeon/Menu");
+	}
+
+	public void Dispose()
+	{
+		if (Frame() != null) { Account.DeleteAll(); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+	static string Label(string path) { return EngineHost.FindPath(path).GetComponent<UILabel>().text; }
+
+	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>
+	static void Tap(string path)
+	{
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
+		FirstScene.Tap(path);
+		EngineHost.RunFrames(60);
+	}
+
+	/// <summary>The raid top, a boss and its helper: the raid team select.</summary>
+	static void ToTheRaidTeamSelect()
+	{
+		Tap("Lobby_DungeonMenu/Btn_Raid");
+		Tap("Lobby_DungeonRaidTop/RaidMenu_Window/RaidMenu_Item.0000");
+		Tap("Lobby_DungeonCoop/Coop_List/Coop_Item.helper01");
+	}
+
+	[Fact]
+	public void ARaidBattleStartsOnABossOfTheRaidTopAndSpendsRaidStamina()
+	{
+		ToTheRaidTeamSelect();
+		Assert.Equal("Raid boss", Label("Lobby_DungeonRaidTop/RaidMenu_Window/RaidMenu_Item.0000/boss_name"));
+		Assert.Equal("次の報酬まで3体", Label("Lobby_DungeonRaidTop/Info/Info_Next"));
+		Tap("Lobby_DungeonRaidTeamSelect/Btn_One");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
+		var telegram = LocationEntityBase<Quest>.getInstance().questtelegram;
+		Assert.Equal("1", telegram.unique_id);
+		Assert.Equal(3000, telegram.QuestStartResultData.raidStatus.raidBossBattleHp);
+
+		var info = new GameObject().AddComponent<LoadJsons_RaidInfo>();
+		Assert.True(EngineHost.RunUntil(() => info.isLoaded(), 300));
+		Assert.Equal(2, LoadJsons_RaidInfo.getInfo()["0"].stamina);
+	}
+
+	[Fact]
+	public void TooLittleRaidStaminaOffersItsRecoveryForStones()
+	{
+		// Two raid stamina, as the raid top counts them from the user's raid data.
+		LoadJsons_RaidInfo.getInfo()["0"].stamina = 2;
+		ToTheRaidTeamSelect();
+		int stones = ParameterUserProfile.OwnerProfile.totalPaidPoint;
+		Tap("Lobby_DungeonRaidTeamSelect/Btn_Three");
+		Assert.Null(Frame().getAdditionStateInstance<LLState_RaidCheck>());
+		Assert.Equal("Not enough raid stamina", Label("BackGroundFrame/DialogController/title"));
+		Tap("BackGroundFrame/DialogController/yes");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/ok") != null, 300));
+		Assert.Equal("Your raid stamina has recovered.", Label("BackGroundFrame/DialogController/message"));
+		OwnerProfileManager.Reload(false);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		Assert.Equal(stones - 1, ParameterUserProfile.OwnerProfile.totalPaidPoint);
+	}
+
+	[Fact]
+	public void WithNoRaidFoughtTheHistoryWarnsAndGoesBackAndTheRankingIsEmpty()
+	{
+		Tap("Lobby_DungeonMenu/Btn_Raid");
+		Tap("Lobby_DungeonRaidTop/History");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/OK") != null, 300));
+		Assert.Equal("You have fought no raid boss yet.", Label("BackGroundFrame/DialogController/message"));
+		Tap("BackGroundFrame/DialogController/OK");
+		Assert.Equal(typeof(LLState_Lobby_DungeonRaidTop), Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>().currentLobbyState);
+
+		Tap("Lobby_DungeonRaidTop/Ranking");
+		Tap("Lobby_DungeonRaidRanking/Top");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/OK") != null, 300));
+		Assert.Equal("There is no ranking yet.", Label("BackGroundFrame/DialogController/message"));
+	}
+
+	[Fact]
+	public void ADailyQuestStartsFromTheDailyDungeonsMap()
+	{
+		Tap("Lobby_DungeonMenu/Btn_Daily");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.3-1") != null, 300));
+		Assert.Equal("Daily", Label("Lobby_Dungeon/Category"));
+		Tap("Lobby_Dungeon/Map/QuestIcon.3-1");
+		Tap("Lobby_DungeonSubMenu/Quest_List/Quest_Item.3-1-1");
+		Tap("Lobby_DungeonCoop/Coop_List/Coop_Item.helper01");
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
+		Assert.Equal(3, LocationEntityBase<Quest>.getInstance().questtelegram.mapid);
+	}
+}
