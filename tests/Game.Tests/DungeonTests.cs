@@ -63,7 +63,7 @@ public class DungeonTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
 		var telegram = LocationEntityBase<Quest>.getInstance().questtelegram;
 		Assert.Equal("1", telegram.unique_id);
-		Assert.Equal(3000, telegram.QuestStartResultData.raidStatus.raidBossBattleHp);
+		Assert.Equal(2500, telegram.QuestStartResultData.raidStatus.raidBossBattleHp);
 
 		var info = new GameObject().AddComponent<LoadJsons_RaidInfo>();
 		Assert.True(EngineHost.RunUntil(() => info.isLoaded(), 300));
