@@ -149,9 +149,9 @@ public class LoadPrefabs : LoadBase {
 		}
 	}
 	IEnumerator Execute (UriElement[] values) {
-		// Yielding inside this lock body does not hold a monitor across frames; the lock gives no
-		// serialization between loaders.
-		lock (hundler) {
+		// No lock here: a monitor taken in a coroutine stays held across its frames, and a loader
+		// left unfinished (its screen gone) held it for good against a host on another thread.
+		{
 			while (! FactoryPrefabFromUriElement.isReady) {
 				Debug.Log ("....FactoryPrefabFromUriElement.isReady @ {0}", LoadUri.getUriName (transform));
 				yield return true;
