@@ -53,6 +53,14 @@ public class QuestCoopList : FriendListBase<QuestCoopItem>
         this.detail.transform.parent = detail_anchor.transform;
     }
 
+	/// <summary>
+	/// A tap on an entry's card (its SelectDetail message) opens that entry's detail.
+	/// </summary>
+	void SelectDetail(GameObject item)
+	{
+		item.SendMessage(QuestCoopItem.method_createDetail);
+	}
+
 	public static void setPrefab(FriendItemTelegram args)
 	{
         instance.prefabCard = args.prefabCard;
