@@ -89,6 +89,11 @@ public class ParameterQuestIcon : MonoBehaviour
 			UITexture texture = sprite == null ? null : sprite.GetComponent<UITexture>();
 			Texture tex = texture != null && texture.mainTexture != null ? texture.mainTexture
 				: (atlas != null && atlas.spriteMaterial != null ? atlas.spriteMaterial.mainTexture : null);
+			// Else the character's icon from the battle icon bundle.
+			if (tex == null && !string.IsNullOrEmpty(cs.icon_name))
+			{
+				tex = new FactoryAssetFromAssetBundle<Texture>().load(LoaderSetting.battleicon_asset, cs.icon_name);
+			}
 			if (tex != null)
 			{
 				quest.AddNewQuestIcon(this, tex);
@@ -186,7 +191,8 @@ public class ParameterQuestIcon : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts a copy of the HP gauge template over a character at the given offset.
+	/// Puts a copy of the HP gauge template over a character at the given offset: the character's
+	/// HP gauge.
 	/// </summary>
 	public static GameObject setGauge(GameObject character, GameObject gauge, Vector3 offset)
 	{
@@ -197,6 +203,11 @@ public class ParameterQuestIcon : MonoBehaviour
 		GameObject copy = FactoryPrefab.Create(gauge, character);
 		copy.transform.localPosition = offset;
 		copy.SetActive(true);
+		GaugeController controller = ObjectCharacterTemp.GetTemp<GaugeController>(character);
+		if (controller != null)
+		{
+			controller.AttachGauge(GaugeController.GaugeType.hp, copy);
+		}
 		return copy;
 	}
 }
