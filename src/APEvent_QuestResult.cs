@@ -95,6 +95,8 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator resultWindowCoroutine () {
+		// The step ends a frame later at the earliest: the result flow sets its Run step after the Ini call.
+		yield return null;
 		if (get (objectType.ResultWindow)) {
 			get (objectType.ResultWindow).SetActive (true);
 		}
@@ -166,6 +168,7 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator raidBossCoroutine () {
+		yield return null;
 		GameObject window = get (objectType.RaidBossWindow);
 		if (window != null) {
 			if (telegram != null) {
