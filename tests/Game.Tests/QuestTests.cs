@@ -9,11 +9,12 @@ public class QuestTests : IDisposable
 {
 	readonly GameServer server = new GameServer();
 	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	readonly string url;
 
 	/// <summary>A returning player (as in LobbyTests) taps the dungeon tab, quest 1-1-1 and the helper: the team select.</summary>
 	public QuestTests()
 	{
-		string url = server.Start(0);
+		url = server.Start(0);
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
@@ -63,5 +64,20 @@ public class QuestTests : IDisposable
 		Tap("BackGroundFrame/DialogController/MU");
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
+	}
+
+	/// <summary>The app closed in the quest and opened again: the title offers the quest (the resume save), and yes plays it.</summary>
+	[Fact]
+	public void AQuestLeftByClosingTheAppIsOfferedAgainAtTheTitle()
+	{
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
+		FirstScene.Build(url, data);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/title") != null && EngineHost.FindPath("BackGroundFrame/DialogController/title").GetComponent<UILabel>().text == "Resume", 900));
+		FirstScene.Tap("BackGroundFrame/DialogController/left");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest && LocationEntityBase<Quest>.getInstance() != null, 300));
+		QuestCheckTelegram quest = LocationEntityBase<Quest>.getInstance().questtelegram;
+		Assert.Equal("1-1-1", quest.mapid + "-" + quest.partid + "-" + quest.questid);
+		Assert.Equal(3, quest.QuestStartResultData.deckData.Length);
 	}
 }
