@@ -168,6 +168,7 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator raidBossCoroutine () {
+		yield return null;
 		GameObject window = get (objectType.RaidBossWindow);
 		if (window != null) {
 			if (telegram != null) {
