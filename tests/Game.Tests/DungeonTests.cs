@@ -105,13 +105,17 @@ public class DungeonTests : IDisposable
 	}
 
 	[Fact]
-	public void ADailyQuestStartsFromTheDailyDungeonsMap()
+	public void ADailyQuestStartsFromTheDailyDungeonsMapWithAHelperSeenInDetail()
 	{
 		Tap("Lobby_DungeonMenu/Btn_Daily");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.3-1") != null, 300));
 		Assert.Equal("Daily", Label("Lobby_Dungeon/Category"));
 		Tap("Lobby_Dungeon/Map/QuestIcon.3-1");
 		Tap("Lobby_DungeonSubMenu/Quest_List/Quest_Item.3-1-1");
+		// The helper's card opens its detail; back to the helpers.
+		Tap("Lobby_DungeonCoop/PrefabCard/UI_parts_card");
+		Assert.Equal(typeof(LLState_Lobby_DungeonCoopDetail), Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>().currentLobbyState);
+		Tap("Lobby_DungeonCoopDetail/Detail/PrefabDetail(Clone)/btn_back");
 		Tap("Lobby_DungeonCoop/Coop_List/Coop_Item.helper01");
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
