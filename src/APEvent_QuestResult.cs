@@ -23,7 +23,7 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	static APEvent_QuestResult instance;
-	Dictionary<objectType, GameObject> listObject = new Dictionary<objectType, GameObject> ();
+	static Dictionary<objectType, GameObject> listObject = new Dictionary<objectType, GameObject> ();
 
 	public float treasure_interval = 0.3f;
 	public float raidboss_window_time = 2f;
@@ -95,6 +95,8 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator resultWindowCoroutine () {
+		// The step ends from a later frame: the result loop sets the Run state after this Ini call.
+		yield return true;
 		if (get (objectType.ResultWindow)) {
 			get (objectType.ResultWindow).SetActive (true);
 		}
@@ -166,6 +168,7 @@ public class APEvent_QuestResult : AttachPrefabEvent_Base {
 	}
 
 	IEnumerator raidBossCoroutine () {
+		yield return null;
 		GameObject window = get (objectType.RaidBossWindow);
 		if (window != null) {
 			if (telegram != null) {

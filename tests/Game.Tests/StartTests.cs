@@ -46,6 +46,22 @@ public class StartTests : IDisposable
 		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
 	}
 
+	/// <summary>A tap as soon as the title takes taps, while the relogin of the returning player's loads runs.</summary>
+	[Fact]
+	public void ReturningPlayerTappingAtOnceReachesTheLobbyHomeWithTheProfile()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		EngineHost.OnMainThread(() => Account.InitGame());
+		EngineHost.RunFrames(30);
+
+		FirstScene.Build(url, data);
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
+		FirstScene.Tap("BootFrame/TouchScreen");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
+	}
+
 	[Fact]
 	public void ReturningPlayerWithTheServerGoneGetsTheLoginError()
 	{
@@ -87,6 +103,30 @@ public class StartTests : IDisposable
 		if (back) { EngineHost.PressKey(KeyCode.Escape); }
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_QuestCheck>() != null, back ? 10 : 300));
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Quest, 300));
+	}
+
+	/// <summary>
+	/// A new player's way on: the tutorial's battle (its waves, the guide's page after the second,
+	/// turned by a tap), its clear, the last scene with InitGame, and the lobby home; on the server the
+	/// tutorial is over.
+	/// </summary>
+	[Fact]
+	public void NewPlayerFightsTheTutorialsBattleOnToTheLobbyHome()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
+		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
+		Assert.IsType<LLState_Lobby>(State());
+		Assert.False(Account.IsTutorial);
+		using (var http = new System.Net.Http.HttpClient())
+		{
+			var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gameuser_id", Account.Param.gameuser_id }, { "password", Account.Param.password } });
+			string answer = http.PostAsync(url + "index.php?api=Login", form).Result.Content.ReadAsStringAsync().Result;
+			Assert.False((bool)LitJson.JsonMapper.ToObject(answer)["data"]["tutorial"]);
+		}
 	}
 
 	static ILocationLoaderOnState State()
