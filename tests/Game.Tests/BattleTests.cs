@@ -13,7 +13,7 @@ public class BattleTests : IDisposable
 
 	public void Dispose()
 	{
-		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { Account.DeleteAll(); }
+		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
@@ -26,21 +26,21 @@ public class BattleTests : IDisposable
 	public void TurnsAlternateAndEachActionRunsAtTheNextChange()
 	{
 		EngineHost.Reset();
-		var turns = new GameObject("turns").AddComponent<BattleTurnController>();
-		turns.SetTurnMax(2);
+		BattleTurnController turns = null;
+		EngineHost.OnMainThread(() => { turns = new GameObject("turns").AddComponent<BattleTurnController>(); turns.SetTurnMax(2); });
 		var telop = new Telop();
 		int first = 0, second = 0;
-		turns.Next(turns, telop, () => first++);
+		EngineHost.OnMainThread(() => turns.Next(turns, telop, () => first++));
 		EngineHost.RunFrames(30);
 		Assert.Equal(BattleTurnController.Turn.Enemy, turns.turn_state_current);
 		Assert.Equal("Player", telop.played);
 		Assert.Equal(0, first);
-		turns.Next(turns, telop, () => second++);
+		EngineHost.OnMainThread(() => turns.Next(turns, telop, () => second++));
 		EngineHost.RunFrames(30);
 		Assert.Equal(BattleTurnController.Turn.Player, turns.turn_state_current);
 		Assert.Equal(1, first);
 		Assert.Equal(0, second);
-		turns.Next(turns, telop, () => { });
+		EngineHost.OnMainThread(() => turns.Next(turns, telop, () => { }));
 		EngineHost.RunFrames(30);
 		Assert.Equal(BattleTurnController.Turn.Player, turns.turn_state_current);
 		Assert.Equal(2, turns.turn_number_current);
@@ -57,7 +57,7 @@ public class BattleTests : IDisposable
 		FirstScene.Build(server.Start(0), data);
 		// A new player: the account that an earlier test left in the process-wide save cache goes.
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
-		Account.DeleteAll();
+		EngineHost.OnMainThread(() => Account.DeleteAll());
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 2400), LocationEntityBase<BackGroundFrame>.getInstance().state.ToString());
 		GameObject player = FieldInterface.TargetPlayer, enemy = ObjectEnemy.GetCharacters().Single();
