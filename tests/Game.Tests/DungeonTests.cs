@@ -5,36 +5,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The dungeon tab's raid and daily dungeons, as a returning player's taps run them.</summary>
-public class DungeonTests : IDisposable
+public class DungeonTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
 	/// <summary>A returning player (as in QuestTests) taps the dungeon tab and its menu.</summary>
 	public DungeonTests()
 	{
-		string url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null, 900));
 		Tap("Lobby/Footer/Dungeon");
 		Tap("Lobby_Dungeon/Menu");
 	}
 
-	public void Dispose()
-	{
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 	static string Label(string path) { return EngineHost.FindPath(path).GetComponent<UILabel>().text; }
 
 	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>

@@ -6,35 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Friends, the shop, purchases, the present box and the missions, by a returning player's taps from the lobby.</summary>
-public class FriendShopTests : IDisposable
+public class FriendShopTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
-	/// <summary>A returning player (as in LobbyTests) at the lobby home, once it takes taps.</summary>
-	public FriendShopTests()
-	{
-		string url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
-	}
-
-	public void Dispose()
-	{
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
-
 	static void Tap(string path, int frames = 30)
 	{
 		FirstScene.Tap(path);
@@ -49,10 +22,11 @@ public class FriendShopTests : IDisposable
 		EngineHost.RunFrames(30);
 	}
 
-	/// <summary>What the Other tab's Friend button does (the Other tab's layout is another issue's).</summary>
+	/// <summary>The Other tab's Friend button.</summary>
 	static void FriendTop()
 	{
-		EngineHost.OnMainThread(() => APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_Friend)));
+		Open<Lobby_Other>("Lobby/Footer/Other");
+		FirstScene.Tap("Lobby_Other/Friend");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Friend>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
 	}
 

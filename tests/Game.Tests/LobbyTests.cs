@@ -6,37 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The lobby's jobs from its home, as a returning player's taps run them.</summary>
-public class LobbyTests : IDisposable
+public class LobbyTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
-	/// <summary>A returning player (as in StartTests) at the lobby home, once its tabs have loaded and it takes taps.</summary>
-	public LobbyTests()
-	{
-		string url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
-		// What APEvent_Lobby._EventNext waits for before a footer tap is taken.
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 900));
-	}
-
-	public void Dispose()
-	{
-		PaymentPlugin.TestReset();
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 
 	[Fact]
 	public void TheGachaFooterTabOpensTheGachaAndHidesTheHome()

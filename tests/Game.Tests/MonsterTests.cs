@@ -6,37 +6,15 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Monster tab's screens, reached from the lobby by the footer's tap, as a returning player's taps run them.</summary>
-public class MonsterTests : IDisposable
+public class MonsterTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
 	/// <summary>A returning player (as in LobbyTests) in the lobby, then the Monster tab's menu.</summary>
 	public MonsterTests()
 	{
-		string url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
 		FirstScene.Tap("Lobby/Footer/Monster");
 		Assert.True(EngineHost.RunUntil(() => LLState_Base<Lobby>.currentChildState == typeof(LLState_Lobby_Monster) && LocationEntityBase<Lobby_Monster>.getInstance().gameObject.activeSelf, 300));
 		EngineHost.RunFrames(200);
 	}
-
-	public void Dispose()
-	{
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 
 	/// <summary>The team: deck 1's third member taken out by the list's remove button, OK: the server's deck 1 holds the other two.</summary>
 	[Fact]

@@ -5,34 +5,21 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The Other tab, the takeover, the login bonuses and the title's viewers, by taps as a returning player.</summary>
-public class OtherTests : IDisposable
+public class OtherTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	readonly string other = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-	readonly string url;
 
 	/// <summary>A returning player (as in StartTests) with the app opened again, at the title.</summary>
-	public OtherTests()
+	public OtherTests() : base(false)
 	{
-		url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(Until(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		foreach (var d in new[] { data, other }) { if (Directory.Exists(d)) { Directory.Delete(d, true); } }
+		if (Directory.Exists(other)) { Directory.Delete(other, true); }
+		base.Dispose();
 	}
 
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 	static bool Until(Func<bool> done, int frames = 300) { return EngineHost.RunUntil(done, frames); }
 	static string Dialog() { var m = EngineHost.FindPath("BackGroundFrame/DialogController/message"); return m != null && m.activeInHierarchy ? m.GetComponent<UILabel>().text : null; }
 	/// <summary>The title, ready for taps (as StartTests.TapTheTitle, without its tap).</summary>
