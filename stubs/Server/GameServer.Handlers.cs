@@ -427,12 +427,15 @@ namespace GameServerStub
 			c.user["last_quest"] = Row("index", "0", "mapId", c.Str("map_id"), "partId", c.Str("part_id"), "questId", c.Str("quest_id"));
 			var deck = Items(List(c.user, "decks")).FirstOrDefault(d => Int(d, "deckId") == c.Int("deck_id"));
 			var members = Arr();
-			int order = 0;
+			// The deck's slots are orders 1 to 5 and the helper's leader is order 6, as the client reads them.
+			int order = 1;
 			foreach (var id in deck == null ? new List<JsonData>() : Items(deck["deckData"]).ToList()) {
 				var m = Find(c.user, "monsters", "id", Num(id), false);
 				if (m != null) { var t = Copy(m); t["order"] = order; members.Add(t); }
 				order++;
 			}
+			var helper = Items(seed["helpers"]).FirstOrDefault(h => c.Str("helper_ids").Split(',').Contains(Str(h, "gameuserId")));
+			if (helper != null) { var t = Copy(Helper(helper)["inventoryLeader"]); t["order"] = 6; members.Add(t); }
 			return Row("index", "0", "instanceId", instance, "deckData", members, "raidStatus", Row("raidBattleId", c.Str("unique_id"), "raidBossMaxHp", 0, "raidBossBattleHp", 0, "fullAttackRate", 1));
 		}
 

@@ -78,6 +78,21 @@ public class QuestTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest && LocationEntityBase<Quest>.getInstance() != null, 300));
 		QuestCheckTelegram quest = LocationEntityBase<Quest>.getInstance().questtelegram;
 		Assert.Equal("1-1-1", quest.mapid + "-" + quest.partid + "-" + quest.questid);
-		Assert.Equal(3, quest.QuestStartResultData.deckData.Length);
+		Assert.Equal(4, quest.QuestStartResultData.deckData.Length);
+	}
+
+	/// <summary>The quest's start spends its stamina; its battle runs to the clear, the result ends it on the server (its coins and the next quest opened) and leads back to the dungeon tab.</summary>
+	[Fact]
+	public void AQuestFromTheTeamSelectRunsToItsResultAndBackToTheDungeon()
+	{
+		UserProfile before = ParameterUserProfile.OwnerProfile;
+		int stamina = before.stamina, money = before.money;
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
+		Assert.Equal(stamina - 1, ParameterUserProfile.OwnerProfile.stamina);
+		Assert.Equal(money + 100, ParameterUserProfile.OwnerProfile.money);
+		Tap("Lobby_Dungeon/Map/QuestIcon.1-1");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2") != null, 300));
 	}
 }
