@@ -48,7 +48,7 @@ public class EventDelegate
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (var t = target.GetType(); t != null; t = t.BaseType)
 		{
-			var m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			var m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 			if (m != null) { m.Invoke(target, null); return true; }
 		}
 		Debug.LogWarning("EventDelegate: no method " + methodName + " on " + target.GetType().Name);
