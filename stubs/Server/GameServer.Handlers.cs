@@ -201,7 +201,7 @@ namespace GameServerStub
 			p["InventryNum"] = List(user, "monsters").Count;
 			p["friendsNum"] = Friends(user, 1).Count();
 			p["requestFriendsNum"] = Friends(user, 3).Count();
-			p["presentNum"] = 0;
+			p["presentNum"] = List(user, "presents").Count;
 			var deck = Items(List(user, "decks")).FirstOrDefault(d => Int(d, "deckId") == Int(user, "mainDeckId"));
 			var leader = deck == null ? null : Items(deck["deckData"]).Select(i => Find(user, "monsters", "id", Num(i), false)).FirstOrDefault(m => m != null);
 			if (leader != null) p["inventoryLeader"] = Copy(leader);

@@ -107,14 +107,18 @@ public class StartTests : IDisposable
 
 	/// <summary>
 	/// A new player's way on: the tutorial's battle (its waves, the guide's page after the second,
-	/// turned by a tap), its clear, the last scene with InitGame, and the lobby home; on the server the
-	/// tutorial is over.
+	/// turned by a tap), its clear, the last scene with InitGame, and the lobby home; there the home
+	/// guide's name button: an empty name refused, a typed one on the server; the tutorial is over.
 	/// </summary>
 	[Fact]
 	public void NewPlayerFightsTheTutorialsBattleOnToTheLobbyHome()
 	{
 		string url = server.Start(0);
-		NewPlayerUntilTheOpening(url);
+		FirstScene.Build(url, data);
+		// The first start's graphics dialog, closed as a player would: the next dialogs wait for it.
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/mini") != null, 300));
+		FirstScene.Tap("BackGroundFrame/DialogController/mini");
+		TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
 		FirstScene.Tap("PlayerGuide/Touch");
@@ -127,6 +131,25 @@ public class StartTests : IDisposable
 			string answer = http.PostAsync(url + "index.php?api=Login", form).Result.Content.ReadAsStringAsync().Result;
 			Assert.False((bool)LitJson.JsonMapper.ToObject(answer)["data"]["tutorial"]);
 		}
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0/window/Name") != null, 600));
+		FirstScene.Tap("PlayerGuide/GuideRoot/page_0/window/Name");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_TutorialName/OK") != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 300));
+		EngineHost.RunFrames(30);
+		NameDialog("", "The name is unchanged.");
+		FirstScene.Tap("BackGroundFrame/DialogController/Middle");
+		NameDialog("Alice", "Change the name  to Alice?");
+		FirstScene.Tap("BackGroundFrame/DialogController/Left");
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "The name was changed.", 300));
+		Assert.Contains("\"nickname\":\"Alice\"", server.UserState(Account.Param.gameuser_id));
+	}
+
+	static string Dialog() { var m = EngineHost.FindPath("BackGroundFrame/DialogController/message"); return m != null && m.activeInHierarchy ? m.GetComponent<UILabel>().text : null; }
+
+	static void NameDialog(string name, string message)
+	{
+		FirstScene.Type("Lobby_TutorialName/field_name", name);
+		FirstScene.Tap("Lobby_TutorialName/OK");
+		Assert.True(EngineHost.RunUntil(() => Dialog() == message, 300), Dialog());
 	}
 
 	static ILocationLoaderOnState State()
