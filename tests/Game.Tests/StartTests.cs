@@ -114,11 +114,7 @@ public class StartTests : IDisposable
 	public void NewPlayerFightsTheTutorialsBattleOnToTheLobbyHome()
 	{
 		string url = server.Start(0);
-		FirstScene.Build(url, data);
-		// The first start's graphics dialog, closed as a player would: the next dialogs wait for it.
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/mini") != null, 300));
-		FirstScene.Tap("BackGroundFrame/DialogController/mini");
-		TapTheTitle();
+		NewPlayerUntilTheOpening(url);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
 		FirstScene.Tap("PlayerGuide/Touch");
@@ -141,6 +137,48 @@ public class StartTests : IDisposable
 		FirstScene.Tap("BackGroundFrame/DialogController/Left");
 		Assert.True(EngineHost.RunUntil(() => Dialog() == "The name was changed.", 300));
 		Assert.Contains("\"nickname\":\"Alice\"", server.UserState(Account.Param.gameuser_id));
+	}
+
+	/// <summary>A returning player past the home tutorial (its last guide cleared on the server) is asked before a gacha draw: Cancel draws nothing, Draw draws.</summary>
+	[Fact]
+	public void PastTheHomeTutorialAGachaDrawIsConfirmedFirst()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		EngineHost.OnMainThread(() => Account.InitGame());
+		EngineHost.RunFrames(30);
+		using (var http = new System.Net.Http.HttpClient())
+		{
+			var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gameuser_id", Account.Param.gameuser_id }, { "session_key", Account.Param.session_key }, { "achieve_state", ".PGuide_Home_tutorial_09" } });
+			http.PostAsync(url + "index.php?api=SetUserAcieveState", form).Result.EnsureSuccessStatusCode();
+		}
+		// The guides that an earlier test's lobby queued to replay live as long as the process (an app's restart clears them).
+		EngineHost.OnMainThread(() => ((System.Collections.IDictionary)typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("mResurrectionCodeDick").GetValue(null)).Clear());
+		FirstScene.Build(url, data);
+		TapTheTitle();
+		// Past the home tutorial, the lobby opens on the dungeon tab (the area map's guide is next).
+		Assert.True(EngineHost.RunUntil(() => LLState_Base<Lobby>.currentChildState == typeof(LLState_Lobby_Dungeon), 900));
+		EngineHost.RunFrames(120);
+		const string once = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge/btn_once";
+		FirstScene.Tap("Lobby/Footer/Gasha");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(once) != null && EngineHost.FindPath(once).activeInHierarchy, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap(once);
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
+		FirstScene.Tap("BackGroundFrame/DialogController/left");
+		EngineHost.RunFrames(60);
+		Assert.Null(LocationEntityBase<Lobby_GachaResult>.getInstance());
+		FirstScene.Tap(once);
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
+		FirstScene.Tap("BackGroundFrame/DialogController/right");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_GachaResult>.getInstance() != null, 600));
+	}
+
+	/// <summary>The start's graphics dialog, closed as a player would: the next dialogs wait for it.</summary>
+	static void CloseTheGraphicsDialog()
+	{
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/mini") != null, 300));
+		FirstScene.Tap("BackGroundFrame/DialogController/mini");
 	}
 
 	static string Dialog() { var m = EngineHost.FindPath("BackGroundFrame/DialogController/message"); return m != null && m.activeInHierarchy ? m.GetComponent<UILabel>().text : null; }
@@ -169,6 +207,7 @@ public class StartTests : IDisposable
 	void NewPlayerUntilTheOpening(string url)
 	{
 		FirstScene.Build(url, data);
+		CloseTheGraphicsDialog();
 		TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 900));
 		Assert.True(Account.isAccount);
