@@ -135,8 +135,9 @@ namespace UnityEngine
 		internal static void Poll(float wait)
 		{
 			if (s_pending.Count == 0) return;
-			if (!s_pending.Any(w => w.m_task.IsCompleted))
-				Task.WaitAny(s_pending.Select(w => (Task)w.m_task).ToArray(), (int)(wait * 1000));
+			// The answers come in the frame after the request, however busy the machine (a server that
+			// doesn't answer in half a minute is left for later frames): the frames a job takes are the same each run.
+			Task.WaitAll(s_pending.Select(w => (Task)w.m_task).ToArray(), 30000);
 			foreach (var w in s_pending.ToArray())
 			{
 				if (!w.m_task.IsCompleted) continue;
