@@ -84,8 +84,9 @@ public class DungeonTests : ReturningPlayer
 	}
 
 	[Fact]
-	public void ADailyQuestStartsFromTheDailyDungeonsMapWithAHelperSeenInDetail()
+	public void ADailyQuestFromTheDailyDungeonsMapRunsToItsResultAndBack()
 	{
+		int money = ParameterUserProfile.OwnerProfile.money;
 		Tap("Lobby_DungeonMenu/Btn_Daily");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.3-1") != null, 300));
 		Assert.Equal("Daily", Label("Lobby_Dungeon/Category"));
@@ -99,5 +100,9 @@ public class DungeonTests : ReturningPlayer
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
 		Assert.Equal(3, LocationEntityBase<Quest>.getInstance().questtelegram.mapid);
+		// The clear: QuestEnd on the server (the daily quest's coins), the result and back to the dungeon tab.
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
+		Assert.Equal(money + 300, ParameterUserProfile.OwnerProfile.money);
 	}
 }
