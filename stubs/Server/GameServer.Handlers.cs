@@ -448,9 +448,16 @@ namespace GameServerStub
 			string instance = Guid.NewGuid().ToString("N");
 			c.user["quest_instance"] = Row("instanceId", instance, "key", QuestKey(c));
 			c.user["last_quest"] = Row("index", "0", "mapId", c.Str("map_id"), "partId", c.Str("part_id"), "questId", c.Str("quest_id"));
+			return Row("index", "0", "instanceId", instance, "deckData", Members(c), "raidStatus", Row("raidBattleId", c.Str("unique_id"), "raidBossMaxHp", 0, "raidBossBattleHp", 0, "fullAttackRate", 1));
+		}
+
+		/// <summary>
+		/// The deck's slots are orders 1 to 5 and the helper's leader is order 6, as the client reads them.
+		/// </summary>
+		JsonData Members(Call c)
+		{
 			var deck = Items(List(c.user, "decks")).FirstOrDefault(d => Int(d, "deckId") == c.Int("deck_id"));
 			var members = Arr();
-			// The deck's slots are orders 1 to 5 and the helper's leader is order 6, as the client reads them.
 			int order = 1;
 			foreach (var id in deck == null ? new List<JsonData>() : Items(deck["deckData"]).ToList()) {
 				var m = Find(c.user, "monsters", "id", Num(id), false);
@@ -459,7 +466,7 @@ namespace GameServerStub
 			}
 			var helper = Items(seed["helpers"]).FirstOrDefault(h => c.Str("helper_ids").Split(',').Contains(Str(h, "gameuserId")));
 			if (helper != null) { var t = Copy(Helper(helper)["inventoryLeader"]); t["order"] = 6; members.Add(t); }
-			return Row("index", "0", "instanceId", instance, "deckData", members, "raidStatus", Row("raidBattleId", c.Str("unique_id"), "raidBossMaxHp", 0, "raidBossBattleHp", 0, "fullAttackRate", 1));
+			return members;
 		}
 
 		/// <summary>
@@ -713,15 +720,7 @@ namespace GameServerStub
 			if (!Spend(c.user, "raidStamina", Math.Max(1, c.Int("use_point")))) throw new ApiError(119000);
 			string instance = Guid.NewGuid().ToString("N"), battle = Guid.NewGuid().ToString("N");
 			c.user["quest_instance"] = Row("instanceId", instance, "key", QuestKey(c), "battle", battle, "raid", Str(raid, "uniqueId"), "use_point", Math.Max(1, c.Int("use_point")));
-			var deck = Items(List(c.user, "decks")).FirstOrDefault(d => Int(d, "deckId") == c.Int("deck_id"));
-			var members = Arr();
-			int order = 0;
-			foreach (var id in deck == null ? new List<JsonData>() : Items(deck["deckData"]).ToList()) {
-				var m = Find(c.user, "monsters", "id", Num(id), false);
-				if (m != null) { var t = Copy(m); t["order"] = order; members.Add(t); }
-				order++;
-			}
-			return Row("index", "0", "instanceId", instance, "deckData", members, "raidStatus", Row("raidBattleId", battle, "raidBossMaxHp", Int(raid, "maxHp"), "raidBossBattleHp", Int(raid, "nowHp"),
+			return Row("index", "0", "instanceId", instance, "deckData", Members(c), "raidStatus", Row("raidBattleId", battle, "raidBossMaxHp", Int(raid, "maxHp"), "raidBossBattleHp", Int(raid, "nowHp"),
 				"fullAttackRate", c.Int("use_point") >= 3 ? 4 : 1));
 		}
 

@@ -33,7 +33,7 @@ public class DungeonTests : ReturningPlayer
 	}
 
 	[Fact]
-	public void ARaidBattleStartsOnABossOfTheRaidTopAndSpendsRaidStamina()
+	public void ARaidBattleOnABossOfTheRaidTopSpendsRaidStaminaAndRunsToItsResultAndTheHistory()
 	{
 		ToTheRaidTeamSelect();
 		Assert.Equal("Raid boss", Label("Lobby_DungeonRaidTop/RaidMenu_Window/RaidMenu_Item.0000/boss_name"));
@@ -47,6 +47,14 @@ public class DungeonTests : ReturningPlayer
 		var info = new GameObject().AddComponent<LoadJsons_RaidInfo>();
 		Assert.True(EngineHost.RunUntil(() => info.isLoaded(), 300));
 		Assert.Equal(2, LoadJsons_RaidInfo.getInfo()["0"].stamina);
+
+		// The boss falls: the result's raid window shows the boss's damage (QuestEnd), and the history the raid.
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("QuestResult/RaidBossWindow/boss_damage") != null && Label("QuestResult/RaidBossWindow/boss_damage") != "", 3000));
+		Assert.True(int.Parse(Label("QuestResult/RaidBossWindow/boss_damage")) >= 2500);
+		Tap("Lobby_Dungeon/Menu");
+		Tap("Lobby_DungeonMenu/Btn_Raid");
+		Tap("Lobby_DungeonRaidTop/History");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonRaidHistory/RaidHistory_Window/RaidHistory_Item.1") != null, 300));
 	}
 
 	[Fact]
