@@ -14,13 +14,15 @@ public class ContinueDialogController : SystemBase<ContinueDialogController>
 
 	void Awake()
 	{
-		window = transform.childCount > 0 ? transform.GetChild(0).gameObject : gameObject;
+		window = gameObject;
 		foreach (var b in new[] { new[] { "btn_continue", "Event_Select_Continue" }, new[] { "btn_giveup", "Event_Select_GiveUp" } })
 		{
 			Transform t = GetComponentsInChildren<Transform>(true).FirstOrDefault(c => c.name == b[0]);
 			if (t != null)
 			{
 				LPDNGUI.AddEventTrigger(t.gameObject, this, b[1]);
+				// The window is the buttons' parent (the layout's loader objects sit beside it).
+				window = t.parent == transform ? gameObject : t.parent.gameObject;
 			}
 		}
 		if (window != gameObject)
