@@ -33,7 +33,7 @@ public class DungeonTests : ReturningPlayer
 	}
 
 	[Fact]
-	public void ARaidBattleStartsOnABossOfTheRaidTopAndSpendsRaidStamina()
+	public void ARaidBattleOnABossOfTheRaidTopSpendsRaidStaminaAndRunsToItsResultAndTheHistory()
 	{
 		ToTheRaidTeamSelect();
 		Assert.Equal("Raid boss", Label("Lobby_DungeonRaidTop/RaidMenu_Window/RaidMenu_Item.0000/boss_name"));
@@ -47,6 +47,14 @@ public class DungeonTests : ReturningPlayer
 		var info = new GameObject().AddComponent<LoadJsons_RaidInfo>();
 		Assert.True(EngineHost.RunUntil(() => info.isLoaded(), 300));
 		Assert.Equal(2, LoadJsons_RaidInfo.getInfo()["0"].stamina);
+
+		// The boss falls: the result's raid window shows the boss's damage (QuestEnd), and the history the raid.
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("QuestResult/RaidBossWindow/boss_damage") != null && Label("QuestResult/RaidBossWindow/boss_damage") != "", 3000));
+		Assert.True(int.Parse(Label("QuestResult/RaidBossWindow/boss_damage")) >= 2500);
+		Tap("Lobby_Dungeon/Menu");
+		Tap("Lobby_DungeonMenu/Btn_Raid");
+		Tap("Lobby_DungeonRaidTop/History");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonRaidHistory/RaidHistory_Window/RaidHistory_Item.1") != null, 300));
 	}
 
 	[Fact]
@@ -84,8 +92,9 @@ public class DungeonTests : ReturningPlayer
 	}
 
 	[Fact]
-	public void ADailyQuestStartsFromTheDailyDungeonsMapWithAHelperSeenInDetail()
+	public void ADailyQuestFromTheDailyDungeonsMapRunsToItsResultAndBack()
 	{
+		int money = ParameterUserProfile.OwnerProfile.money;
 		Tap("Lobby_DungeonMenu/Btn_Daily");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.3-1") != null, 300));
 		Assert.Equal("Daily", Label("Lobby_Dungeon/Category"));
@@ -99,5 +108,9 @@ public class DungeonTests : ReturningPlayer
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
 		Assert.Equal(3, LocationEntityBase<Quest>.getInstance().questtelegram.mapid);
+		// The clear: QuestEnd on the server (the daily quest's coins), the result and back to the dungeon tab.
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
+		Assert.Equal(money + 300, ParameterUserProfile.OwnerProfile.money);
 	}
 }
