@@ -70,8 +70,7 @@ public class DungeonTests : ReturningPlayer
 		Tap("BackGroundFrame/DialogController/yes");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/ok") != null, 300));
 		Assert.Equal("Your raid stamina has recovered.", Label("BackGroundFrame/DialogController/message"));
-		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		ReloadProfile();
 		Assert.Equal(stones - 1, ParameterUserProfile.OwnerProfile.totalPaidPoint);
 	}
 

@@ -119,8 +119,7 @@ public class LobbyTests : ReturningPlayer
 		Assert.True(payment.IsProcessing);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<LoadJsons_Payment>());
 
-		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		ReloadProfile();
 		Assert.Equal(paid, ParameterUserProfile.OwnerProfile.paidPoint);
 	}
 }

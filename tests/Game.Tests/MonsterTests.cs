@@ -42,8 +42,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
 		EngineHost.RunFrames(120);
 
-		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		ReloadProfile();
 		Assert.Equal(outOfTheDecks ? 1100 : 1000, ParameterUserProfile.OwnerProfile.money);
 		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
 	}
@@ -80,8 +79,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
 		EngineHost.RunFrames(120);
 
-		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		ReloadProfile();
 		Assert.Equal(inDeck ? 1000 : 1050, ParameterUserProfile.OwnerProfile.money);
 		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
 	}

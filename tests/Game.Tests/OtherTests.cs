@@ -95,8 +95,7 @@ public class OtherTests : ReturningPlayer
 		FirstScene.Type("Lobby_OtherNameModify/field_name", " ");
 		TapUntilDialog("Lobby_OtherNameModify/Submit", "Enter a name.");
 
-		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
-		Assert.True(Until(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+		ReloadProfile();
 		Assert.Equal("Alice", ParameterUserProfile.OwnerProfile.nickname);
 	}
 

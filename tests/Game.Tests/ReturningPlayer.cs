@@ -38,5 +38,12 @@ public abstract class ReturningPlayer : IDisposable
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
 	}
 
+	/// <summary>The screens' re-read of the user's profile from the server.</summary>
+	protected static void ReloadProfile()
+	{
+		EngineHost.OnMainThread(() => OwnerProfileManager.Reload(false));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
+	}
+
 	protected static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
 }
