@@ -120,6 +120,9 @@ namespace UnityEngine
 				float to = s.time + dt * s.speed, len = s.length;
 				WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				bool loops = mode == WrapMode.Loop || mode == WrapMode.PingPong;
+				// A looping clip's time runs on past its length, as the engine's does; its events go by the time within a turn.
+				float whole = to, turns = loops && len > 0f ? (float)Math.Floor(from / len) * len : 0f;
+				from -= turns; to -= turns;
 				if (loops && len > 0f && to >= len)
 				{
 					SendEvents(s, from, len, inclusive);
@@ -131,7 +134,7 @@ namespace UnityEngine
 				if (ended) to = s.speed >= 0f ? len : 0f;
 				SendEvents(s, from, to, inclusive);
 				if (!s.m_playing) continue;
-				s.time = to;
+				s.time = loops ? whole : to;
 				if (ended) Halt(s);
 			}
 			if (m_queue.Count > 0 && !isPlaying)

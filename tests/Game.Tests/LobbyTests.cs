@@ -89,6 +89,24 @@ public class LobbyTests : ReturningPlayer
 		Assert.Equal(before.maxStamina.ToString(), Label("Lobby/Header/Stamina"));
 	}
 
+	/// <summary>A tap on the home's character plays no touch motion until the Other tab's switch turns the touch response on.</summary>
+	[Fact]
+	public void ATapOnTheHomeCharacterPlaysATouchMotionOnceTheOtherTabsSwitchIsOn()
+	{
+		var home = LocationEntityBase<Lobby_Home>.getInstance();
+		Func<bool> idle = () => home.gameObject.activeSelf && home.homeChara?.controll != null && home.homeChara.controll.animation.IsPlaying("idle") && home.homeChara.controll.isIdle;
+		Func<bool> touched = () => new[] { "gutspose", "preskill", "win" }.Any(home.homeChara.controll.animation.IsPlaying);
+		Assert.True(EngineHost.RunUntil(idle, 600));
+		Tap("Lobby_Home/Touch", () => true);
+		Assert.False(EngineHost.RunUntil(touched, 60));
+
+		Tap("Lobby/Footer/Other", () => LocationEntityBase<Lobby_Other>.getInstance().gameObject.activeSelf);
+		Tap("Lobby_Other/TouchResponse", () => EngineHost.FindPath("BackGroundFrame/DialogController/yes") != null);
+		Tap("BackGroundFrame/DialogController/yes", () => true);
+		Tap("Lobby/Footer/Home", idle);
+		Tap("Lobby_Home/Touch", touched);
+	}
+
 	/// <summary>The lobby's purchase event, then a product's purchase as the product list starts it (OnStartPayment).</summary>
 	[Fact]
 	public void APurchaseWithTheUnpaidStoreNeverCompletesAndTheBuyerGetsNoPaidPoints()
