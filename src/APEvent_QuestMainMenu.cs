@@ -277,7 +277,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 					menu.isBattle = true;
 					menu.fieldInput = true;
 					Change_BattlePause_Release ();
-				}, () => BackToHome (false, true, false));
+				}, () => BackToHome (false, true, false, true));
 			} else {
 				BackToHome (false, true, false);
 			}
@@ -360,9 +360,9 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	}
 
 	/// <summary>
-	/// Leaves the battle: to the dungeon tab after a clear, else to the lobby home.
+	/// Leaves the battle: to the dungeon tab after a clear or a game over's give up, else to the lobby home.
 	/// </summary>
-	public static void BackToHome (bool isClear, bool deleteResume, bool retry) {
+	public static void BackToHome (bool isClear, bool deleteResume, bool retry, bool toDungeon = false) {
 		if (menu) {
 			menu.isBackToHome = true;
 			menu.isBattle = false;
@@ -375,7 +375,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 			BackGroundFrame.additive_state = new LLState_QuestCheck (LocationEntityBase<Quest>.getInstance (), () => { });
 			return;
 		}
-		ILocationLoaderOnState next = (isClear && resumeSequence != null) ? resumeSequence : lobbyState (isClear);
+		ILocationLoaderOnState next = (isClear && resumeSequence != null) ? resumeSequence : lobbyState (isClear || toDungeon);
 		resumeSequence = null;
 		BackGroundFrame.next_state = next;
 	}

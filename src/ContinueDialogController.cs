@@ -71,7 +71,7 @@ public class ContinueDialogController : SystemBase<ContinueDialogController>
 				Debug.LogWarning("continue refused : {0}", loader.mDataStatus);
 				return;
 			}
-			foreach (GameObject dead in ObjectCharacterBase.GetDeadCharacters().Where(c => c != null && ObjectPlayer.IsMatchType(c)))
+			foreach (GameObject dead in ObjectPlayer.GetAllPlayerList().Where(c => c != null && !ObjectCharacterTemp.GetTemp<GaugeController>(c).isAlive()).ToArray())
 			{
 				ObjectCharacterTemp.GetTemp<CharacterCore>(dead).Revive();
 			}
