@@ -95,4 +95,27 @@ public class QuestTests : IDisposable
 		Tap("Lobby_Dungeon/Map/QuestIcon.1-1");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2") != null, 300));
 	}
+
+	/// <summary>Quest 1-1-2 (open after 1-1-1's clear): its enemy fells the deck; at the game over a continue spends stones (ContinueQuest) and
+	/// the fallen stand again, fall again, and a give up leaves the quest uncleared, back at the dungeon tab.</summary>
+	[Fact]
+	public void AQuestLostIsContinuedThenGivenUpUnclearedBackAtTheDungeon()
+	{
+		Func<bool> gameOver = () => SystemBase<ContinueDialogController>.Instance != null && SystemBase<ContinueDialogController>.Instance.IsOpenMainWindow();
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		foreach (var path in new[] { "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(gameOver, 1200));
+		FirstScene.Tap("QuestMainMenu/ContinueDialog/window/btn_continue");
+		Assert.True(EngineHost.RunUntil(() => !gameOver() && ObjectPlayer.GetAliveCharacters() != null, 120));
+		Assert.Contains("\"freePoint\":95", server.UserState(Account.Param.gameuser_id));
+		Assert.True(EngineHost.RunUntil(gameOver, 900));
+		FirstScene.Tap("QuestMainMenu/ContinueDialog/window/btn_giveup");
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
+		Assert.Contains("\"cleared\":[\"1-1-1\"]", server.UserState(Account.Param.gameuser_id));
+		Assert.Equal(8, ParameterUserProfile.OwnerProfile.stamina);
+	}
 }
