@@ -139,39 +139,63 @@ public class StartTests : IDisposable
 		Assert.Contains("\"nickname\":\"Alice\"", server.UserState(Account.Param.gameuser_id));
 	}
 
-	/// <summary>A returning player past the home tutorial (its last guide cleared on the server) is asked before a gacha draw: Cancel draws nothing, Draw draws.</summary>
+	/// <summary>
+	/// A new player on from the name through the home guide by taps (a page turned by PlayerGuide/Touch; the
+	/// present box, the gacha tab, a draw with no confirm, the team, the Quest button, the dungeon's screens),
+	/// each step on the server; past its last step a gacha draw is confirmed first: Cancel draws nothing, Draw draws.
+	/// </summary>
 	[Fact]
-	public void PastTheHomeTutorialAGachaDrawIsConfirmedFirst()
+	public void TheHomeGuideRunsByTapsToItsEndAndAGachaDrawIsThenConfirmedFirst()
 	{
-		string url = server.Start(0);
-		NewPlayerUntilTheOpening(url);
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		using (var http = new System.Net.Http.HttpClient())
-		{
-			var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "gameuser_id", Account.Param.gameuser_id }, { "session_key", Account.Param.session_key }, { "achieve_state", ".PGuide_Home_tutorial_09" } });
-			http.PostAsync(url + "index.php?api=SetUserAcieveState", form).Result.EnsureSuccessStatusCode();
-		}
-		// The guides that an earlier test's lobby queued to replay live as long as the process (an app's restart clears them).
-		EngineHost.OnMainThread(() => ((System.Collections.IDictionary)typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("mResurrectionCodeDick").GetValue(null)).Clear());
-		FirstScene.Build(url, data);
-		TapTheTitle();
-		// Past the home tutorial, the lobby opens on the dungeon tab (the area map's guide is next).
-		Assert.True(EngineHost.RunUntil(() => LLState_Base<Lobby>.currentChildState == typeof(LLState_Lobby_Dungeon), 900));
-		EngineHost.RunFrames(120);
+		NewPlayerUntilTheOpening(server.Start(0));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(page) != null, 2400));
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
+		TapWhenReady(page + "/window/Name");
+		Ready("Lobby_TutorialName/OK");
+		NameDialog("Alice", "Change the name  to Alice?");
+		FirstScene.Tap("BackGroundFrame/DialogController/Left");
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "The name was changed.", 300));
+		FirstScene.Tap("BackGroundFrame/DialogController/Middle");
 		const string once = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge/btn_once";
-		FirstScene.Tap("Lobby/Footer/Gasha");
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(once) != null && EngineHost.FindPath(once).activeInHierarchy, 600));
-		EngineHost.RunFrames(30);
-		FirstScene.Tap(once);
+		foreach (string path in new[] { "Lobby/Footer/Home", "Lobby_Home/Present", page, "Lobby/Footer/Gasha", page, once, page, page + "/window/Quest",
+			"Lobby_Dungeon/Menu", page, "Lobby_DungeonMenu/Btn_Area", page, "Lobby_DungeonAreaSelectPopup/Area_List/Area_Item.1",
+			"Lobby_Dungeon/Map/QuestIcon.1-1", page, "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", page })
+		{
+			TapWhenReady(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => server.UserState(Account.Param.gameuser_id).Contains(".PGuide_Home_tutorial_09"), 300));
+		for (int i = 0; i < 9; i++) { Assert.Contains(".PGuide_Home_tutorial_0" + i, server.UserState(Account.Param.gameuser_id)); }
+		TapWhenReady("Lobby/Footer/Gasha");
+		TapWhenReady(page);
+		TapWhenReady(once);
 		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
+		Func<int> monsters = () => server.UserState(Account.Param.gameuser_id).Split("\"inventoryId\"").Length;
+		int held = monsters();
 		FirstScene.Tap("BackGroundFrame/DialogController/left");
 		EngineHost.RunFrames(60);
-		Assert.Null(LocationEntityBase<Lobby_GachaResult>.getInstance());
+		Assert.Equal(held, monsters());
 		FirstScene.Tap(once);
 		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
 		FirstScene.Tap("BackGroundFrame/DialogController/right");
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_GachaResult>.getInstance() != null, 600));
+		Assert.True(EngineHost.RunUntil(() => monsters() == held + 1, 600));
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_GachaResult/GachaResult/detail")?.activeInHierarchy == true, 600));
+	}
+
+	const string page = "PlayerGuide/GuideRoot/page_0";
+
+	/// <summary>A tap once the object is up and the lobby idle; the guide's page by PlayerGuide/Touch, until it is gone.</summary>
+	static void TapWhenReady(string path)
+	{
+		Ready(path);
+		FirstScene.Tap(path == page ? "PlayerGuide/Touch" : path);
+		Assert.True(EngineHost.RunUntil(() => path != page || EngineHost.FindPath(page) == null, 300), path);
+	}
+
+	static void Ready(string path)
+	{
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 900), path);
+		EngineHost.RunFrames(30);
 	}
 
 	/// <summary>The start's graphics dialog, closed as a player would: the next dialogs wait for it.</summary>
