@@ -140,6 +140,8 @@ class APEvent_Lobby_Gasha : APEvent_Lobby_ChildBase
 			return;
 		
 		GachaResultValue = val;
+		// The monsters drawn are the user's now: the result screen waits for this reload of the user's data.
+		MonsterManager.Reload(false);
 		// The result is kept in a field because Event_GachaResult is called later through the mask
 		// with no arguments.
 		OneTimeMaskManager.InMask(typeof(LLState_Lobby_GachaResult) ,0f ,new EventDelegate(this,"Event_GachaResult"));

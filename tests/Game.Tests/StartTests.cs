@@ -166,6 +166,9 @@ public class StartTests : IDisposable
 		}
 		Assert.True(EngineHost.RunUntil(() => server.UserState(Account.Param.gameuser_id).Contains(".PGuide_Home_tutorial_09"), 300));
 		for (int i = 0; i < 9; i++) { Assert.Contains(".PGuide_Home_tutorial_0" + i, server.UserState(Account.Param.gameuser_id)); }
+		// The draw's end set the team: the monster drawn (the newest) leads it.
+		var user = LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
+		Assert.Equal((int)user["monsters"][user["monsters"].Count - 1]["id"], (int)user["decks"][0]["deckData"][0]);
 		TapWhenReady("Lobby/Footer/Gasha");
 		TapWhenReady(page);
 		TapWhenReady(once);
