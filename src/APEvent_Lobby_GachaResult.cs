@@ -78,6 +78,7 @@ class APEvent_Lobby_GachaResult : APEvent_Lobby_ChildBase
 		ljson.discharge_number = gachasetting.dischargeNumber;
 		ljson.onFinish = (GachaMainResult val) => {
 			if (!isApiError) {
+				MonsterManager.Reload(false);
 				SendMessage("SetLotteryResult", val);
 			}
 		};

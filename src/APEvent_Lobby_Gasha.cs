@@ -153,6 +153,8 @@ class APEvent_Lobby_Gasha : APEvent_Lobby_ChildBase
 	/// </summary>
 	private void Event_GachaResult()
 	{
+		// A result left by another way than its back (the home guide's team, the footer) is dropped first: the new draw opens a fresh one.
+		LocationEntityBase<BackGroundFrame>.RemoveLocation(LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance(typeof(LLState_Lobby_GachaResult)));
 		BackGroundFrame.additive_state = new LLState_Lobby_GachaResult( GachaResultValue ,false );
 		APEvent_Lobby_ChildBase.changeState( typeof(LLState_Lobby_GachaResult) );
 	}
