@@ -84,7 +84,7 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
-	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level; with no material OK sends nothing.</summary>
+	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level and attack; with no material OK sends nothing.</summary>
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -114,6 +114,9 @@ public class MonsterTests : ReturningPlayer
 		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
 		Assert.Equal(material ? 2 : 3, owned.Count);
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
+		// The attack grows with the level (MstGrowCoef): above the level 1 base once strengthened.
+		var top = owned.OrderByDescending(c => c.trn.level).First();
+		Assert.Equal(material, top.trn.calc_attack > top.mst.attack);
 	}
 
 	/// <summary>Evolution: the list holds only the monster with an evolution (1 to 4); OK: the server's monster is the evolved one.</summary>
