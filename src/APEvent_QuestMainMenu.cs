@@ -219,17 +219,26 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		return true;
 	}
 
+	void Event_Select_Storm () {
+		Event_Select_Storm_Static ();
+	}
+
 	/// <summary>
-	/// Re-offers the skill that was put off by a production.
+	/// The storm button (and a skill put off by a production): the selected player's skill shows its
+	/// range and the dialog asks, when the gauge's stock and the cool time allow it; else the
+	/// navigation tells why.
 	/// </summary>
 	public static void Event_Select_Storm_Static () {
-		if (FieldInterface.TargetPlayer == null) {
+		if (FieldInterface.TargetPlayer == null || !menu.menuInput) {
 			return;
 		}
-		if (SystemBase<StormGaugeController>.Instance != null) {
-			SystemBase<StormGaugeController>.Instance.ChangeStormObjEnabled (true);
+		CharacterCore core = ObjectCharacterTemp.GetTemp<CharacterCore> (FieldInterface.TargetPlayer);
+		if (!core.is_skill_possible || !core.IsUseSkill ()) {
+			SystemBase<StormGaugeController>.Instance.CheckNonActiveStormSkillState ();
+			return;
 		}
-		ObjectCharacterTemp.GetTemp<CharacterCore> (FieldInterface.TargetPlayer).CheckSkillStatusToController ();
+		core.PreUseSkill ();
+		SystemBase<SkillDialogController>.Instance.OpenDispSpecialDialog ();
 	}
 
 	/// <summary>

@@ -26,19 +26,22 @@ public class VALVORIAPlayer : VALVORIADefault
 		if (deck != null) {
 			newpref.tag = Define._tag_players;
 			newpref.name = deck.deckindex;
-			var core = newpref.AddComponent<CharacterCore> ();
-			core.SetupDeckInfo (deck);
-			core.UpdateSetupFlg ();
-			LocationEntityBase<Quest>.getInstance ().StartCoroutine (setStatus (newpref));
+			LocationEntityBase<Quest>.getInstance ().StartCoroutine (setStatus (newpref, newpref.AddComponent<CharacterCore> (), deck));
 		}
 	}
 
 	/// <summary>
-	/// Once the battle's status screen is built: the player's HP gauge, and the first free icon
-	/// plate takes the player's deck slot.
+	/// Once the battle screen's object controller is there (the skill preloads its space), the
+	/// character is set up from the deck; once the status screen is built: the player's HP gauge,
+	/// and the first free icon plate takes the player's deck slot.
 	/// </summary>
-	static IEnumerator setStatus (GameObject player)
+	static IEnumerator setStatus (GameObject player, CharacterCore core, CharacterSetting deck)
 	{
+		while (SystemBase<BattleObjectController>.Instance == null) {
+			yield return true;
+		}
+		core.SetupDeckInfo (deck);
+		core.UpdateSetupFlg ();
 		while (ParameterQuestIconInstance.getInstance () == null || ParameterQuestIconInstance.getInstance ().HealthGaugePly == null) {
 			yield return true;
 		}

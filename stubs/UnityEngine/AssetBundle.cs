@@ -84,7 +84,8 @@ namespace UnityEngine
 						if (t == null) { t = new GameObject(part).transform; t.parent = joint.transform; }
 						joint = t.gameObject;
 					}
-					foreach (var type in j.Skip(1)) joint.AddComponent(type);
+					// A renderer of the art holds its (blank) material.
+					foreach (var type in j.Skip(1)) { if (joint.AddComponent(type) is Renderer r) r.material = new Material((Shader)null); }
 					continue;
 				}
 				string[] p = c.Split(':');

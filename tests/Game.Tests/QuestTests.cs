@@ -118,4 +118,25 @@ public class QuestTests : IDisposable
 		Assert.Contains("\"cleared\":[\"1-1-1\"]", server.UserState(Account.Param.gameuser_id));
 		Assert.Equal(8, ParameterUserProfile.OwnerProfile.stamina);
 	}
+
+	/// <summary>The storm button, tapped while the gauge holds no stock, opens no skill; once the first wave's fall has filled a stock, it
+	/// opens the selected player's skill on the enemies in its range, and activate spends the stock and fells them.</summary>
+	[Fact]
+	public void ASkillIsRefusedWithoutAStockThenUsedOnTheEnemiesInItsRange()
+	{
+		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().menuInput, 900));
+		FirstScene.Tap(storm);
+		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
+		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock == 1, 300));
+		EngineHost.RunFrames(40);
+		FirstScene.Tap(storm);
+		EngineHost.RunFrames(10);
+		var targets = ObjectCharacterTemp.GetTemp<CharacterCore>(FieldInterface.TargetPlayer).m_skill_targets.ToArray();
+		Assert.Equal(2, targets.Length);
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/btn_activate");
+		Assert.True(EngineHost.RunUntil(() => Array.TrueForAll(targets, t => !ObjectCharacterTemp.GetTemp<CharacterCore>(t).GaugeController.isAlive()), 60));
+		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
+	}
 }
