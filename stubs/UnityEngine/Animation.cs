@@ -177,10 +177,12 @@ namespace UnityEngine
 		public bool IsName(string name) { return Animator.StringToHash(name) == m_hash; }
 	}
 
-	// No controller runs here: parameters are taken and dropped, the current state is the one last played.
+	// No clips run here: parameters are taken and dropped, the current state is the one last played or
+	// reached by a trigger through the placeholder controller's transitions (its bundle's listing).
 	public class Animator : Behaviour
 	{
 		int m_state;
+		Dictionary<string, string> m_transitions;
 		public int layerCount { get { return 0; } }
 
 		// FNV-1a: a stable name-to-id mapping standing in for the engine's hash.
@@ -199,7 +201,17 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { }
 		public void SetInteger(int id, int value) { }
 		public void SetFloat(int id, float value) { }
-		public void SetTrigger(string name) { }
+		public void SetTrigger(string name)
+		{
+			string to;
+			if (m_transitions != null && m_transitions.TryGetValue(m_state + ">" + name, out to)) Play(to);
+		}
+		// A transition "from>trigger>to"; the first one's state is the default state.
+		internal void AddTransition(string from, string trigger, string to)
+		{
+			if (m_transitions == null) { m_transitions = new Dictionary<string, string>(); Play(from); }
+			m_transitions[StringToHash("Base Layer." + from) + ">" + trigger] = to;
+		}
 		// A name without a layer prefix is taken as in "Base Layer".
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
 		{

@@ -3,7 +3,8 @@
 // animation clips: "resource clip:length[:loop] ..." (blank clips: no curves, a length; the first is
 // the model's default clip and plays as the model becomes active); a bare name is a joint, a child
 // of the model ("a/b" a chain of them, "name+Type" with that component); "+Type" a component of the
-// model itself.
+// model itself; "from>trigger>to" a transition of its Animator's controller (the first one's state is
+// the default).
 using System;
 using System.IO;
 using System.Linq;
@@ -71,6 +72,13 @@ namespace UnityEngine
 			var anim = line.Skip(1).Any(c => c.Contains(':')) ? go.AddComponent<Animation>() : null;
 			foreach (var c in line.Skip(1))
 			{
+				// "from>trigger>to": a transition of the model's Animator controller.
+				if (c.Contains('>'))
+				{
+					string[] t = c.Split('>');
+					(go.GetComponent<Animator>() ?? go.AddComponent<Animator>()).AddTransition(t[0], t[1], t[2]);
+					continue;
+				}
 				// A name without a length is a joint, a child of the model ("name+Type+..." with those
 				// components); "+Type" alone is a component of the model itself.
 				if (!c.Contains(':'))

@@ -119,7 +119,7 @@ public class QuestTests : IDisposable
 		Assert.Equal(8, ParameterUserProfile.OwnerProfile.stamina);
 	}
 
-	/// <summary>The storm button, tapped while the gauge holds no stock, opens no skill; once the first wave's fall has filled a stock, it
+	/// <summary>The storm button, tapped while the gauge holds no stock, opens no skill and shows its navigation message for a while; once the first wave's fall has filled a stock, it
 	/// opens the selected player's skill on the enemies in its range, and activate spends the stock and fells them.</summary>
 	[Fact]
 	public void ASkillIsRefusedWithoutAStockThenUsedOnTheEnemiesInItsRange()
@@ -127,8 +127,12 @@ public class QuestTests : IDisposable
 		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().menuInput, 900));
+		var navi = EngineHost.FindPath("QuestMainMenu/UILayer/Panel/navigation/grid").transform;
+		int count = navi.childCount;
 		FirstScene.Tap(storm);
 		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
+		Assert.Equal("Too few storm stocks", navi.GetChild(count).Find("position/Label").GetComponent<UILabel>().text);
+		Assert.True(EngineHost.RunUntil(() => navi.childCount == count, 90));
 		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock == 1, 300));
 		EngineHost.RunFrames(40);
 		FirstScene.Tap(storm);
