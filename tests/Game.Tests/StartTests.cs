@@ -107,7 +107,8 @@ public class StartTests : IDisposable
 
 	/// <summary>
 	/// A new player's way on: the tutorial's battle (its waves, the guide's page after the second,
-	/// turned by a tap), its clear, the last scene with InitGame, and the lobby home; there the home
+	/// turned by a tap; the storm gauge held back until the boss's wave fills it, and the boss felled by the
+	/// storm button's skill), its clear, the last scene with InitGame, and the lobby home; there the home
 	/// guide's name button: an empty name refused, a typed one on the server; the tutorial is over.
 	/// </summary>
 	[Fact]
@@ -117,7 +118,15 @@ public class StartTests : IDisposable
 		NewPlayerUntilTheOpening(url);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
+		Assert.Equal(0, SystemBase<StormGaugeController>.Instance.StormGaugeStock);
 		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock == 3, 120));
+		EngineHost.RunFrames(20);
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm");
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/btn_activate");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 300));
+		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
 		Assert.IsType<LLState_Lobby>(State());
 		Assert.False(Account.IsTutorial);
