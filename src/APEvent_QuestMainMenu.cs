@@ -105,17 +105,17 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		addMissing<ParameterTimeLimit> ();
 		addMissing<ParameterTargetNumber> ();
 		addMissing<DropTreasureController> ();
-		addMissing<BattleAttributeController> ();
+		addMissing<BattleAttributeController> ("BattleAttribute");
 		menu.StartCoroutine (gameStartCoroutine ());
 	}
 
 	/// <summary>
 	/// The battle counters and controllers that the characters call go on the battle screen
-	/// when its prefab has none.
+	/// when its prefab has none; a panel that hides its object's children goes on a child of its own.
 	/// </summary>
-	static void addMissing<T> () where T : SystemBase<T> {
+	static void addMissing<T> (string child = null) where T : SystemBase<T> {
 		if (SystemBase<T>.Instance == null) {
-			menu.gameObject.AddComponent<T> ();
+			(child == null ? menu.gameObject : FactoryPrefab.Initialize (new GameObject (child), menu.gameObject)).AddComponent<T> ();
 		}
 	}
 

@@ -108,6 +108,28 @@ public static class FirstScene
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>What NGUI does for a touch on the battle field (no widget there: it falls through to the field's FieldInterface) at a 3D object's
+	/// point on the field's camera: OnPress(true), a frame, for a drag the pointer to the second object's point and OnDrag, a frame, OnPress(false).</summary>
+	public static void Press3D(string path, string to) { EngineHost.OnMainThread(() => Press3DOnMainThread(path, to)); }
+
+	static void Press3DOnMainThread(string path, string to)
+	{
+		GameObject go = EngineHost.FindPath(path), end = EngineHost.FindPath(to ?? path), field = FieldInterface.getInstance()?.gameObject;
+		if (go == null || end == null || field == null) { Debug.Log("press: no field or object {0} {1}", path, to); return; }
+		Camera camera = FieldInterface.cameraentity.camera;
+		EngineHost.MousePosition = camera.WorldToScreenPoint(go.transform.position);
+		field.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		if (to != null)
+		{
+			Vector3 from = EngineHost.MousePosition;
+			EngineHost.MousePosition = camera.WorldToScreenPoint(end.transform.position);
+			field.SendMessage("OnDrag", (Vector2)(EngineHost.MousePosition - from), SendMessageOptions.DontRequireReceiver);
+			EngineHost.Frame();
+		}
+		field.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+	}
+
 	public static void Type(string path, string text) { EngineHost.OnMainThread(() => TypeOnMainThread(path, text)); }
 
 	static void TypeOnMainThread(string path, string text)

@@ -1,4 +1,4 @@
-// Engine stand-in: audio, particle and collider components. They are devices: members keep their values, nothing sounds or emits; colliders are found by Physics.OverlapSphere only.
+// Engine stand-in: audio, particle and collider components. They are devices: members keep their values, nothing sounds or emits; colliders are boxes to Physics' rays and OverlapSphere and to Collider.Raycast.
 namespace UnityEngine
 {
 	public class AudioClip : Object
@@ -37,7 +37,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Physics.Cast(this, ray, maxDistance, out hitInfo); }
 	}
 
 	public class BoxCollider : Collider

@@ -78,6 +78,9 @@ namespace UnityEngine
 			EngineScene.RunPendingDestroys(false);
 		}
 
+		/// <summary>The pointer's screen point (Input.mousePosition).</summary>
+		public static Vector3 MousePosition { get { return Input.mousePosition; } set { Input.mousePosition = value; } }
+
 		/// <summary>The device's key pressed down for the next frame alone (the back key is Escape), and that frame run.</summary>
 		public static void PressKey(KeyCode key)
 		{
@@ -151,8 +154,10 @@ namespace UnityEngine
 			if (i == parts.Length) return t;
 			foreach (var c in t.m_children.OrderBy(c => !c.m_gameObject.activeSelf).ToArray())
 			{
-				if (c.name != parts[i]) continue;
-				var found = Resolve(c, parts, i + 1);
+				// A name with slashes (a wave's enemy, "Enemy:1/Enemy_1/wave.1") takes as many parts.
+				int n = c.name.Split('/').Length;
+				if (i + n > parts.Length || c.name != string.Join("/", parts, i, n)) continue;
+				var found = Resolve(c, parts, i + n);
 				if (found != null) return found;
 			}
 			return null;

@@ -1,4 +1,4 @@
-// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: casts hit nothing; OverlapSphere tests the colliders' boxes), Random.
+// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: rays and OverlapSphere test the colliders' boxes; sphere casts hit nothing), Random.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,6 +21,8 @@ namespace UnityEngine
 	{
 		Vector3 m_origin, m_direction;
 		public Ray(Vector3 origin, Vector3 direction) { m_origin = origin; m_direction = direction.normalized; }
+		public Vector3 origin { get { return m_origin; } }
+		public Vector3 direction { get { return m_direction; } }
 		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_origin, m_direction); }
 	}
 
@@ -51,19 +53,53 @@ namespace UnityEngine
 	public static class Physics
 	{
 		const int DefaultRaycastLayers = -5;
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { var all = RaycastAll(ray, distance, layerMask); hit = all.LastOrDefault(); return all.Length > 0; }
+		// The colliders whose box the ray meets within distance, the farthest first (FieldInterface
+		// reverses them to take the nearest player under a touch).
+		public static RaycastHit[] RaycastAll(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit>();
+			foreach (var c in Live(layerMask)) { RaycastHit hit; if (Cast(c, ray, distance, out hit)) hits.Add(hit); }
+			return hits.OrderByDescending(h => h.distance).ToArray();
+		}
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
 		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		// The enabled colliders on active objects of the mask's layers whose box (the collider's size
-		// at the object's position and scale, unrotated) the sphere touches.
+		// The colliders whose box the sphere touches.
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
 		{
-			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0 && Touches(c, position, radius)).ToArray();
+			return Live(layerMask).Where(c => Touches(c, position, radius)).ToArray();
+		}
+		// The enabled colliders on active objects of the mask's layers; each is a box (the collider's size
+		// at the object's position and scale, unrotated).
+		static IEnumerable<Collider> Live(int layerMask)
+		{
+			return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy && (layerMask & (1 << c.gameObject.layer)) != 0);
 		}
 		static bool Touches(Collider c, Vector3 p, float radius)
+		{
+			var b = Box(c);
+			Vector3 q = Vector3.Max(b.min, Vector3.Min(p, b.max));
+			return (q - p).sqrMagnitude <= radius * radius;
+		}
+		// Where the ray enters the collider's box within distance; a ray that starts inside meets nothing, as the engine's.
+		internal static bool Cast(Collider c, Ray ray, float distance, out RaycastHit hit)
+		{
+			var b = Box(c);
+			float enter = float.NegativeInfinity, leave = distance;
+			hit = default(RaycastHit);
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i];
+				if (d == 0f) { if (o < b.min[i] || o > b.max[i]) return false; continue; }
+				float t1 = (b.min[i] - o) / d, t2 = (b.max[i] - o) / d;
+				enter = Mathf.Max(enter, Mathf.Min(t1, t2)); leave = Mathf.Min(leave, Mathf.Max(t1, t2));
+			}
+			hit = new RaycastHit { point = ray.origin + ray.direction * enter, distance = enter, collider = c };
+			return enter >= 0f && enter <= leave;
+		}
+		static Bounds Box(Collider c)
 		{
 			Vector3 center = Vector3.zero, size = Vector3.one;
 			var box = c as BoxCollider; var sphere = c as SphereCollider; var capsule = c as CapsuleCollider;
@@ -71,9 +107,7 @@ namespace UnityEngine
 			if (sphere != null) { center = sphere.center; size = Vector3.one * sphere.radius * 2f; }
 			if (capsule != null) { center = capsule.center; size = new Vector3(capsule.radius * 2f, Mathf.Max(capsule.height, capsule.radius * 2f), capsule.radius * 2f); }
 			var t = c.transform;
-			var b = new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
-			Vector3 q = Vector3.Max(b.min, Vector3.Min(p, b.max));
-			return (q - p).sqrMagnitude <= radius * radius;
+			return new Bounds(t.TransformPoint(center), Vector3.Scale(size, t.lossyScale));
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Engine stand-in: Input, Touch and the touch keyboard. No touches (taps reach the game as NGUI messages);
-// a key that the host presses (EngineHost.PressKey) is down for one frame.
+// the pointer is where the host puts it (EngineHost.MousePosition); a key that the host presses (EngineHost.PressKey) is down for one frame.
 namespace UnityEngine
 {
 	public struct Touch
@@ -11,7 +11,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get; internal set; }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		static KeyCode s_pressed, s_down;
 		internal static void Press(KeyCode key) { s_pressed = key; }

@@ -139,4 +139,19 @@ public class QuestTests : IDisposable
 		Assert.True(EngineHost.RunUntil(() => Array.TrueForAll(targets, t => !ObjectCharacterTemp.GetTemp<CharacterCore>(t).GaugeController.isAlive()), 60));
 		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
 	}
+
+	/// <summary>On the battle field, a tap on another player selects it; its drag onto the enemy, let go there, makes the enemy its target.</summary>
+	[Fact]
+	public void ADragFromAPlayerOntoAnEnemySetsItAsItsTarget()
+	{
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 900));
+		FirstScene.Press3D("Quest/2", null);
+		Assert.Equal("2", FieldInterface.TargetPlayer.name);
+		var enemy = ObjectEnemy.GetCharacters()[0];
+		FirstScene.Press3D("Quest/2", "Quest/Enemybox/.steploader@wave:1/" + enemy.name);
+		var direction = ObjectCharacterTemp.GetTemp<CharacterCore>(FieldInterface.TargetPlayer).directionObject;
+		Assert.Equal(enemy.transform, direction.enemy);
+		Assert.NotNull(direction.enemy_gauge);
+	}
 }
