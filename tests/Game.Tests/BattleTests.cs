@@ -6,19 +6,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The battle's rules: the turns, a hit's damage, the wave change.</summary>
-public class BattleTests : IDisposable
+public class BattleTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
 	class Telop : IActionTelop { public string played; public void Play(string name) { played = name; } }
 
 	/// <summary>A turn change flips Player and Enemy after its telop; the action given runs at the next change; past the last turn nothing changes.</summary>

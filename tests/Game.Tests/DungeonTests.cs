@@ -16,14 +16,6 @@ public class DungeonTests : ReturningPlayer
 
 	static string Label(string path) { return EngineHost.FindPath(path).GetComponent<UILabel>().text; }
 
-	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>
-	static void Tap(string path)
-	{
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
-		FirstScene.Tap(path);
-		EngineHost.RunFrames(60);
-	}
-
 	/// <summary>The raid top, a boss and its helper: the raid team select.</summary>
 	static void ToTheRaidTeamSelect()
 	{

@@ -109,8 +109,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/btn_ok");
 		EngineHost.RunFrames(120);
 
-		EngineHost.OnMainThread(() => MonsterManager.Reload());
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		ReloadMonsters();
 		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
 		Assert.Equal(material ? 2 : 3, owned.Count);
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
@@ -166,8 +165,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterEquip/EquipBox/EquipDetail(Clone)/favorites_btn");
 		EngineHost.RunFrames(60);
 
-		EngineHost.OnMainThread(() => MonsterManager.Reload());
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		ReloadMonsters();
 		Assert.Single(EquipManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
@@ -183,8 +181,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/favorites_btn");
 		EngineHost.RunFrames(60);
 
-		EngineHost.OnMainThread(() => MonsterManager.Reload());
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		ReloadMonsters();
 		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
@@ -249,8 +246,7 @@ public class MonsterTests : ReturningPlayer
 		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/EquipStrengtheningExecution(Clone)/btn_ok");
 		EngineHost.RunFrames(100);
 
-		EngineHost.OnMainThread(() => MonsterManager.Reload());
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		ReloadMonsters();
 		Assert.Equal(2, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
 	}
 
@@ -266,7 +262,6 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(10);
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok");
 		EngineHost.RunFrames(60);
-		EngineHost.OnMainThread(() => MonsterManager.Reload());
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+		ReloadMonsters();
 	}
 }

@@ -5,47 +5,16 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>A story quest from the dungeon tab, as a returning player's taps run it.</summary>
-public class QuestTests : IDisposable
+public class QuestTests : ReturningPlayer
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-	readonly string url;
-
-	/// <summary>A returning player (as in LobbyTests) taps the dungeon tab, quest 1-1-1 and the helper: the team select.</summary>
+	/// <summary>A returning player at the lobby taps the dungeon tab, quest 1-1-1 and the helper: the team select.</summary>
 	public QuestTests()
 	{
-		url = server.Start(0);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
-		EngineHost.OnMainThread(() => Account.InitGame());
-		EngineHost.RunFrames(30);
-		FirstScene.Build(url, data);
-		StartTests.TapTheTitle();
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null, 900));
 		foreach (var path in new[] { "Lobby/Footer/Dungeon", "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01" })
 		{
 			Tap(path);
 		}
 		Assert.True(EngineHost.RunUntil(() => QuestTeamSelectRoot.instance != null && QuestTeamSelectRoot.instance.nowPage.SetDeckDataFinish(), 300));
-	}
-
-	public void Dispose()
-	{
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
-	static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
-
-	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>
-	static void Tap(string path)
-	{
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
-		FirstScene.Tap(path);
-		EngineHost.RunFrames(60);
 	}
 
 	[Fact]

@@ -9,10 +9,8 @@ using Xunit;
 /// does, Account.InitGame), the app opened again on the same server; at the title, or on at the
 /// lobby once its tabs have loaded and it takes taps (what APEvent_Lobby._EventNext waits for).
 /// </summary>
-public abstract class ReturningPlayer : IDisposable
+public abstract class ReturningPlayer : GameTest
 {
-	protected readonly GameServer server = new GameServer();
-	protected readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 	protected readonly string url;
 
 	protected ReturningPlayer(bool toTheLobby = true)
@@ -29,15 +27,6 @@ public abstract class ReturningPlayer : IDisposable
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
 	}
 
-	public virtual void Dispose()
-	{
-		PaymentPlugin.TestReset();
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
 	/// <summary>The screens' re-read of the user's profile from the server.</summary>
 	protected static void ReloadProfile()
 	{
@@ -45,5 +34,18 @@ public abstract class ReturningPlayer : IDisposable
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<OwnerProfileManager>.getInstance().isFinishReload(), 600));
 	}
 
-	protected static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+	/// <summary>The screens' re-read of the user's monsters and equipment from the server.</summary>
+	protected static void ReloadMonsters()
+	{
+		EngineHost.OnMainThread(() => MonsterManager.Reload());
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
+	}
+
+	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>
+	protected static void Tap(string path)
+	{
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
+		FirstScene.Tap(path);
+		EngineHost.RunFrames(60);
+	}
 }

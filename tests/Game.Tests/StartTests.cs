@@ -7,20 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>The start, as the Player runs it: the first scene, the server stand-in, frames.</summary>
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-	readonly GameServer server = new GameServer();
-	readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		// The account's save store lives as long as the process: the next test starts as a new player.
-		if (LocationEntityBase<BackGroundFrame>.getInstance() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
-		EngineHost.Reset();
-		server.Stop();
-		if (Directory.Exists(data)) { Directory.Delete(data, true); }
-	}
-
 	[Fact]
 	public void BootLoadsTheBootFrame()
 	{

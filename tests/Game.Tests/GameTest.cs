@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using GameServerStub;
+using UnityEngine;
+
+/// <summary>
+/// A test of the game on the engine stand-in: its own server stand-in and data folder; at its end the
+/// account's save store (it lives as long as the process: the next test starts as a new player), the
+/// engine's scene, the server and the folder are cleared.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly GameServer server = new GameServer();
+	protected readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	public virtual void Dispose()
+	{
+		PaymentPlugin.TestReset();
+		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
+		EngineHost.Reset();
+		server.Stop();
+		if (Directory.Exists(data)) { Directory.Delete(data, true); }
+	}
+
+	protected static BackGroundFrame Frame() { return LocationEntityBase<BackGroundFrame>.getInstance(); }
+}
