@@ -38,7 +38,7 @@ public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 				ub.normalSprite = ub.disabledSprite;
 			}
 		}
-		// The flag passed in is isEnough's result, where true means short.
+		// The flag is true when the draw can be made (isEnough's result negated).
 		SetButtonEnable( aObj, aFlag );
 	}
 	//-----------------------------------------------------------------------------
@@ -53,7 +53,7 @@ public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 		}
 		// Only the single-draw button is refreshed here.
 		if( data.onceGacha != null && btn_once ) {
-			bool flag = isEnough( data.onceGacha );
+			bool flag = !isEnough( data.onceGacha );
 			_SetButtonEnable( btn_once, flag );
 		}
 	}

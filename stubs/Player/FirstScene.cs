@@ -88,10 +88,39 @@ public static class FirstScene
 	/// <summary>What NGUI does for a touch: the object's OnClick message (a UIButton runs its onClick).</summary>
 	public static void Tap(string path) { EngineHost.OnMainThread(() => TapOnMainThread(path)); }
 
-	static void TapOnMainThread(string path)
+	/// <summary>
+	/// The object at the path if a finger can reach it, as NGUI's touch reaches only an object active in the
+	/// hierarchy whose collider is on (a disabled UIButton turns its collider off); else null, logged.
+	/// </summary>
+	static GameObject Touchable(string command, string path)
 	{
 		var go = EngineHost.FindPath(path);
-		if (go == null) { Debug.Log("tap: no object {0}", path); return; }
+		if (go == null) { Debug.Log("{0}: no object {1}", command, path); return null; }
+		if (!Reachable(go))
+		{
+			Debug.Log("{0}: not touchable {1}", command, path);
+			return null;
+		}
+		return go;
+	}
+
+	static bool Reachable(GameObject go)
+	{
+		var collider = go.GetComponent<Collider>();
+		return go.activeInHierarchy && (collider == null || collider.enabled) && !Array.Exists(go.GetComponents<UIButton>(), b => !b.isEnabled);
+	}
+
+	/// <summary>Whether a touch would reach the object at the path now (what a player waits for before a tap).</summary>
+	public static bool CanTouch(string path)
+	{
+		var go = EngineHost.FindPath(path);
+		return go != null && Reachable(go);
+	}
+
+	static void TapOnMainThread(string path)
+	{
+		var go = Touchable("tap", path);
+		if (go == null) { return; }
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
@@ -100,8 +129,8 @@ public static class FirstScene
 
 	static void HoldOnMainThread(string path, float seconds)
 	{
-		var go = EngineHost.FindPath(path);
-		if (go == null) { Debug.Log("hold: no object {0}", path); return; }
+		var go = Touchable("hold", path);
+		if (go == null) { return; }
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		EngineHost.RunFrames(Mathf.CeilToInt(seconds / EngineHost.DeltaTime));
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -116,6 +145,7 @@ public static class FirstScene
 	{
 		GameObject go = EngineHost.FindPath(path), end = EngineHost.FindPath(to ?? path), field = FieldInterface.getInstance()?.gameObject;
 		if (go == null || end == null || field == null) { Debug.Log("press: no field or object {0} {1}", path, to); return; }
+		if (!field.activeInHierarchy) { Debug.Log("press: not touchable {0}", field.name); return; }
 		Camera camera = FieldInterface.cameraentity.camera;
 		EngineHost.MousePosition = camera.WorldToScreenPoint(go.transform.position);
 		field.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
@@ -134,7 +164,7 @@ public static class FirstScene
 
 	static void TypeOnMainThread(string path, string text)
 	{
-		var go = EngineHost.FindPath(path);
+		var go = Touchable("type", path);
 		var input = go == null ? null : go.GetComponent<UIInput>();
 		// A popup list takes the entry that the player picks.
 		var popup = go == null ? null : go.GetComponent<UIPopupList>();

@@ -132,21 +132,28 @@ public class FriendShopTests : ReturningPlayer
 		Assert.Equal(monsters, User()["monsters"].Count);
 	}
 
+	/// <summary>A birthday typed; the age screen's OK takes a touch from its next frame (AgeInputController.Update).</summary>
+	static void TypeBirthday(string digits)
+	{
+		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", digits);
+		EngineHost.RunFrames(1);
+	}
+
 	/// <summary>The age screen: a short, impossible or future birthday is refused; a minor's, once confirmed, is saved and sets the age.</summary>
 	void MinorAtTheProducts()
 	{
 		Open<Lobby_Shop>("Lobby/Footer/Shop");
 		Open<PurchaseConfirmAge>("Lobby_Shop/Purchase");
-		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "2012");
+		TypeBirthday("2012");
 		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
 		Assert.True(EngineHost.FindPath("PurchaseConfirmAge/Age/popup_window/field_birthday/Label_warning").activeSelf);
 		foreach (var refused in new[] { "20121340", "20990101" })
 		{
-			FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", refused);
+			TypeBirthday(refused);
 			Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
 			Assert.Equal("", EngineHost.FindPath("PurchaseConfirmAge/Age/popup_window/field_birthday").GetComponent<UIInput>().value);
 		}
-		FirstScene.Type("PurchaseConfirmAge/Age/popup_window/field_birthday", "20120615");
+		TypeBirthday("20120615");
 		Tap("PurchaseConfirmAge/Age/popup_window/popup_btn_02_right");
 		Open<PurchaseSelectProduct>("BackGroundFrame/DialogController/ok");
 		Assert.Equal(PaymentControll.SelectAge.under16, LocationEntityBase<Purchase>.getInstance().GetComponent<PaymentControll>().Age);

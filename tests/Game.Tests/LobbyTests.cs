@@ -28,6 +28,7 @@ public class LobbyTests : ReturningPlayer
 
 	static void Tap(string path, Func<bool> until)
 	{
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(path), 600), path);
 		FirstScene.Tap(path);
 		Assert.True(EngineHost.RunUntil(until, 600), path);
 	}
@@ -71,6 +72,24 @@ public class LobbyTests : ReturningPlayer
 		Assert.Equal(Messages.get(Frame().transform, "APEvent_Lobby_Gasha.Event_NotEnough_Stone").Split(',')[1], Label("BackGroundFrame/DialogController/message"));
 		EngineHost.RunFrames(60);
 		Assert.Null(LocationEntityBase<Lobby_GachaResult>.getInstance());
+		Assert.Equal(monsters, ParameterUserProfile.OwnerProfile.InventryNum);
+	}
+
+	/// <summary>The Normal draw spends the 100 friend points; the code then disables its button, and a tap on it reaches nothing.</summary>
+	[Fact]
+	public void ATapOnTheNormalDrawDisabledForTooFewFriendPointsDoesNothing()
+	{
+		const string Normal = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0001_page_no_charge";
+		Tap("Lobby/Footer/Gasha", () => EngineHost.FindPath(Normal) != null && Label(Normal + "/Label_title") == "Normal");
+		Tap(Normal + "/btn_once", () => EngineHost.FindPath(Result + "/card_big")?.GetComponent<UICardControllBig>()?.CharaModel != null);
+		EngineHost.RunFrames(5);
+		Tap(Result + "/btn_back", () => EngineHost.FindPath(Normal + "/btn_once")?.GetComponent<UIButton>().isEnabled == false);
+		int monsters = ParameterUserProfile.OwnerProfile.InventryNum;
+
+		FirstScene.Tap(Normal + "/btn_once");
+		EngineHost.RunFrames(120);
+		Assert.Null(LocationEntityBase<Lobby_GachaResult>.getInstance());
+		Assert.False(EngineHost.FindPath("BackGroundFrame/DialogController")?.activeInHierarchy == true);
 		Assert.Equal(monsters, ParameterUserProfile.OwnerProfile.InventryNum);
 	}
 

@@ -41,10 +41,10 @@ public abstract class ReturningPlayer : GameTest
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<MonsterManager>.getInstance().isFinishReload(), 600));
 	}
 
-	/// <summary>A tap once the object is shown and the lobby takes taps (no loading, no screen mask).</summary>
+	/// <summary>A tap once the object takes a touch and the lobby takes taps (no loading, no screen mask).</summary>
 	protected static void Tap(string path)
 	{
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(path) != null && EngineHost.FindPath(path).activeInHierarchy && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(path) && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 600), path);
 		FirstScene.Tap(path);
 		EngineHost.RunFrames(60);
 	}
