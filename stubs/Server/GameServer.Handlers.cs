@@ -55,6 +55,9 @@ namespace GameServerStub
 				{"GetBannerInfoData", c => Copy(seed["banners"])},
 				{"GetShopProductList", c => Has(seed["shops"], c.Str("shop_id")) ? Copy(seed["shops"][c.Str("shop_id")]) : Arr()},
 				{"BuyShopItem", BuyShopItem},
+				// present box
+				{"GetPresentList", c => Copy(List(c.user, "presents"))},
+				{"ReceivePresent", ReceivePresent},
 				// quests
 				{"GetMapList", c => Arr(QuestRows(c.user).GroupBy(q => Str(q, "mapId")).Select(g => Row("index", g.Key, "mapId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
 				{"GetPartList", c => Arr(QuestRows(c.user).Where(q => Str(q, "mapId") == c.Str("map_id")).GroupBy(q => Str(q, "partId")).Select(g => Row("index", g.Key, "mapId", c.Str("map_id"), "partId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
@@ -138,6 +141,7 @@ namespace GameServerStub
 			var first = Items(user["monsters"]).Take(Int(seed, "deck_slots")).Select(m => Int(m, "id")).ToList();
 			for (int d = 1; d <= Int(seed, "deck_count"); d++) SetDeck(user, d, d == 1 ? first : new List<int>(), new List<int>());
 			user["mainDeckId"] = 1;
+			foreach (var p in Items(List(user, "presents"))) p["receiveDate"] = Date(DateTime.Now);
 			users[id] = user;
 			return user;
 		}
@@ -350,6 +354,26 @@ namespace GameServerStub
 			if (!TryCost(c.user, Int(product, "costType"), Int(product, "price"), 0)) { c.status = 271011; return Obj(); }
 			Give(c.user, Int(product, "category"), Int(product, "itemId"), Int(product, "count"));
 			return Row("index", "0", "shopProductId", Int(product, "id"), "name", Str(product, "name"), "count", Int(product, "count"));
+		}
+
+		/// <summary>
+		/// The presents of present_ids go from the box into the user's state; one not in the box is
+		/// refused: already received (140002), never there (140003), the box empty (140001).
+		/// </summary>
+		JsonData ReceivePresent(Call c)
+		{
+			var ids = c.Str("present_ids").Split(',').Where(s => s.Length > 0).ToList();
+			var box = Items(List(c.user, "presents")).ToList();
+			if (box.Count == 0) throw new ApiError(140001);
+			foreach (var id in ids)
+				if (!box.Any(p => Str(p, "index") == id)) throw new ApiError(Items(List(c.user, "received")).Any(r => r.ToString() == id) ? 140002 : 140003);
+			var got = box.Where(p => ids.Contains(Str(p, "index"))).ToList();
+			foreach (var p in got) {
+				foreach (var prize in Items(p["present"])) Give(c.user, Int(prize, "category"), Int(prize, "itemId"), Int(prize, "count"));
+				List(c.user, "received").Add(Str(p, "index"));
+			}
+			RemoveWhere(c.user, "presents", p => ids.Contains(Str(p, "index")));
+			return Arr(got.Select(Copy));
 		}
 
 		/// <summary>
