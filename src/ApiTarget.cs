@@ -38,6 +38,7 @@ public static class ApiTarget
 		GetLibraryList,
 		GetLoginBonus,
 		GetMapList,
+		GetMissionList,
 		GetPartList,
 		GetPresentList,
 		GetQuestLastInfo,

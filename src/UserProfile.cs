@@ -32,6 +32,7 @@ public class UserProfile : ISetting
 	public int requestFriendsNum;
 	public int maxFriend;
 	public int presentNum;
+	public int missionNum;
 	public TrnMonster inventoryLeader;
 	public GetItemUserData[] userItemList;
 	public List<string> achieveStates = new List<string>();

@@ -58,6 +58,7 @@ namespace GameServerStub
 				// present box
 				{"GetPresentList", c => Copy(List(c.user, "presents"))},
 				{"ReceivePresent", ReceivePresent},
+				{"GetMissionList", c => Copy(List(c.user, "missions"))},
 				// quests
 				{"GetMapList", c => Arr(QuestRows(c.user).GroupBy(q => Str(q, "mapId")).Select(g => Row("index", g.Key, "mapId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
 				{"GetPartList", c => Arr(QuestRows(c.user).Where(q => Str(q, "mapId") == c.Str("map_id")).GroupBy(q => Str(q, "partId")).Select(g => Row("index", g.Key, "mapId", c.Str("map_id"), "partId", g.Key, "isEnabled", g.Any(q => (bool)q["isEnabled"]))))},
@@ -206,6 +207,7 @@ namespace GameServerStub
 			p["friendsNum"] = Friends(user, 1).Count();
 			p["requestFriendsNum"] = Friends(user, 3).Count();
 			p["presentNum"] = List(user, "presents").Count;
+			p["missionNum"] = Items(List(user, "missions")).Count(m => Int(m, "state") == 1);
 			var deck = Items(List(user, "decks")).FirstOrDefault(d => Int(d, "deckId") == Int(user, "mainDeckId"));
 			var leader = deck == null ? null : Items(deck["deckData"]).Select(i => Find(user, "monsters", "id", Num(i), false)).FirstOrDefault(m => m != null);
 			if (leader != null) p["inventoryLeader"] = Copy(leader);
