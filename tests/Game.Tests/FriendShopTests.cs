@@ -190,9 +190,36 @@ public class FriendShopTests : ReturningPlayer
 		Open<Lobby_PresentBox>("Lobby_Home/Present");
 		Assert.NotNull(EngineHost.FindPath("Lobby_PresentBox/PresentBox").GetComponent<PresentBox>());
 		Open<Lobby_Home>("Lobby_PresentBox/Back");
-		// What the home's mission button does (the home's layout is another issue's).
-		EngineHost.OnMainThread(() => APEvent_Lobby_ChildBase.changeState(typeof(LLState_Lobby_MissionList)));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_MissionList>.getInstance() is Component c && c.gameObject.activeInHierarchy && LLState_Lobby.isProgressFinishAll(), 600));
-		Assert.Equal("First quest", ILoadJsonUserDefault<MissionDetail>.GetInstance().Get("1").title);
+		Open<Lobby_MissionList>("Lobby_Home/Mission");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MissionList/MissionList/mission_1") != null, 300));
+		Assert.Equal("First quest", EngineHost.FindPath("Lobby_MissionList/MissionList/mission_1/title").GetComponent<UILabel>().text);
+		Assert.True(EngineHost.FindPath("Lobby_MissionList/MissionList/mission_1/clear").activeSelf);
+		Assert.False(EngineHost.FindPath("Lobby_MissionList/MissionList/mission_2/clear").activeSelf);
+	}
+
+	[Fact]
+	public void APresentReceivedByItsRowIsInTheUsersStateAndGoneFromTheBoxAndTheHomesCount()
+	{
+		int free = (int)User()["freePoint"];
+		Open<Lobby_PresentBox>("Lobby_Home/Present");
+		ReturningPlayer.Tap("Lobby_PresentBox/PresentBox/present_1/btn_release");
+		Assert.Equal(free + 50, (int)User()["freePoint"]);
+		Assert.Equal(2, User()["presents"].Count);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_PresentBox/PresentBox/present_1") == null, 300));
+		Open<Lobby_Home>("Lobby_PresentBox/Back");
+		Assert.Equal("2", EngineHost.FindPath("Lobby_Home/Present").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void APresentAlreadyReceivedIsRefusedByTheBoxAndNotGivenTwice()
+	{
+		Open<Lobby_PresentBox>("Lobby_Home/Present");
+		// Received by another call of the account while the box shows it.
+		ServerSession.Call<LoadJsons_ReceivePresent>(c => c.present_ids = "3");
+		int monsters = User()["monsters"].Count;
+		ReturningPlayer.Tap("Lobby_PresentBox/PresentBox/present_3/btn_release");
+		Assert.Equal(140002, EngineHost.FindPath("Lobby_PresentBox/PresentBox").GetComponent<LoadJsons_ReceivePresent>().data_status);
+		Assert.Equal(monsters, User()["monsters"].Count);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_PresentBox/PresentBox/present_3") == null, 300));
 	}
 }
