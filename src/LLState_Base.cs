@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,6 +47,13 @@ public class LLState_Base<T> : ILocationLoaderOnState where T : LocationEntityBa
 
 	public override void OnBackButton()
 	{
+		// The lobby calls this as it walks additive_state_collect: the state leaves the list a frame later.
+		LocationEntityBase<BackGroundFrame>.getInstance().StartCoroutine(removeLocation());
+	}
+
+	IEnumerator removeLocation()
+	{
+		yield return null;
 		LocationEntityBase<BackGroundFrame>.RemoveLocation(this);
 	}
 

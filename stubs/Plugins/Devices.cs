@@ -1,5 +1,6 @@
 // Device plug-in stand-ins (members only): WebViewObject (a native web view), GrowthPush (a push service),
-// SmartBeat.SmartBeat (the crash-report SDK's native binding). Nothing is shown or sent.
+// SmartBeat.SmartBeat (the crash-report SDK's native binding). Nothing is shown or sent; the web view logs the address
+// it would show.
 using System;
 using UnityEngine;
 
@@ -10,7 +11,7 @@ public class WebViewObject : MonoBehaviour
 	public bool visibility;
 
 	public void Init(Action<string> cb) { mCallback = cb; }
-	public void LoadURL(string url) { this.url = url; }
+	public void LoadURL(string url) { this.url = url; Debug.Log("WebViewObject.LoadURL " + url); }
 	public void SetMargins(int left, int top, int right, int bottom) { }
 	public void SetVisibility(bool v) { visibility = v; }
 	public void EvaluateJS(string js) { }
