@@ -241,6 +241,14 @@ public class UIToggle : UIWidgetContainer
 		mStarted = true;
 		mIsActive = startsActive;
 		if (activeSprite != null) activeSprite.alpha = mIsActive ? 1f : 0f;
+		// As NGUI's start: one that starts on turns the others of its group off.
+		if (mIsActive && group != 0) OthersOff();
+	}
+
+	void OthersOff()
+	{
+		foreach (var t in list.ToArray())
+			if (t != this && t.group == group) { if (!t.mStarted) t.startsActive = false; t.Set(false); }
 	}
 
 	void OnClick()
@@ -251,9 +259,7 @@ public class UIToggle : UIWidgetContainer
 	void Set(bool state)
 	{
 		if (mIsActive == state) return;
-		if (group != 0 && state)
-			foreach (var t in list.ToArray())
-				if (t != this && t.group == group) { if (!t.mStarted) t.startsActive = false; t.Set(false); }
+		if (group != 0 && state) OthersOff();
 		mIsActive = state;
 		if (activeSprite != null) activeSprite.alpha = state ? 1f : 0f;
 		var prev = current;

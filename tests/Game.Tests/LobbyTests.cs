@@ -159,4 +159,33 @@ public class LobbyTests : ReturningPlayer
 		ReloadProfile();
 		Assert.Equal(paid, ParameterUserProfile.OwnerProfile.paidPoint);
 	}
+
+	/// <summary>The gacha top's next page (page_shift's right button) is Normal: its tab is the one on, and its detail shows Normal's own prize list.</summary>
+	[Fact]
+	public void TheNormalPagesDetailShowsNormalsOwnPrizeList()
+	{
+		const string Menu = "Lobby_Gasha/GachaTop/Menu";
+		const string Normal = Menu + "/wrap_view/sort.0001_page_no_charge";
+		Tap("Lobby/Footer/Gasha", () => EngineHost.FindPath(Normal) != null && Label(Normal + "/Label_title") == "Normal" && EngineHost.FindPath(Menu + "/tab/page01") != null);
+		Tap(Menu + "/page_shift/btn_right", () => GachaTopMenu.nowPage == 1);
+		Func<string, bool> on = tab => EngineHost.FindPath(Menu + "/tab/" + tab).GetComponent<UIToggle>().value;
+		Assert.True(EngineHost.RunUntil(() => on("page01") && !on("page00"), 60));
+		Tap(Normal + "/btn_detail", () => EngineHost.FindPath(Menu + "/detail(Clone)/scroll/offset_grid/0000") != null);
+		Assert.Equal("Normal", Label(Menu + "/detail(Clone)/Label_title"));
+		Assert.Equal("Monster 3(★2)", Label(Menu + "/detail(Clone)/scroll/offset_grid/0000"));
+	}
+
+	/// <summary>The result's Rare draw again is enabled with the 50 stones left after a draw, and disabled once a draw again has spent them.</summary>
+	[Fact]
+	public void TheResultsDrawAgainIsEnabledWithFiftyStonesAndDisabledWithNone()
+	{
+		const string Again = Result + "/page_charge/btn_once";
+		DrawFromTheGachaTop();
+		Assert.Equal(50, ParameterUserProfile.OwnerProfile.totalPaidPoint);
+		Assert.True(EngineHost.FindPath(Again).GetComponent<UIButton>().isEnabled);
+		Tap(Again, () => EngineHost.FindPath("BackGroundFrame/DialogController/right") != null);
+		Tap("BackGroundFrame/DialogController/right", () => ParameterUserProfile.OwnerProfile.totalPaidPoint == 0 && EngineHost.FindPath(Result + "/card_big").GetComponent<UICardControllBig>().CharaModel != null);
+		EngineHost.RunFrames(5);
+		Assert.False(EngineHost.FindPath(Again).GetComponent<UIButton>().isEnabled);
+	}
 }
