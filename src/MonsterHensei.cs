@@ -1044,6 +1044,7 @@ public class MonsterHensei : MonsterMenuRoot
 			// A changed team is saved first, and the main team is set after that save finishes.
 			if(CheckChangeDeckData(nowDeckIndex, mhm.GetSelectUnitIds().ToArray(), mhm.GetSelectEquipIds().ToArray()))
 			{
+				ReqSetDeckData(mhm.GetSelectUnitIds().ToArray(), mhm.GetSelectEquipIds().ToArray());
 				step = HenseiStep.ReqSetDeckDataWithSetMainDeck;
 			}
 			else
