@@ -43,8 +43,8 @@ namespace GameServerStub
 				{"CombineInventory", c => Combine(c, "monsters", "userInventoryId", "inventoryId")},
 				{"CombineEquipment", c => Combine(c, "equipment", "userEquipmentId", "equipId")},
 				{"EvolveInventory", EvolveInventory},
-				{"SellInventory", c => Sell(c, "monsters", "inventory_ids", Price("sell_monster"))},
-				{"SellEquipment", c => Sell(c, "equipment", "equip_ids", Price("sell_equipment"))},
+				{"SellInventory", c => Sell(c, "monsters", "inventory_ids")},
+				{"SellEquipment", c => Sell(c, "equipment", "equip_ids")},
 				{"GetLibraryList", c => Arr(Items(List(c.user, "library")).Select(i => Row("index", i.ToString(), "inventoryId", Num(i))))},
 				{"GetEquipLibrary", c => Arr(Items(List(c.user, "equip_library")).Select(i => Row("index", i.ToString(), "equipId", Num(i))))},
 				{"GetCombineCampaign", c => Has(seed, "combine_campaign") ? Copy(seed["combine_campaign"]) : Obj()},
@@ -298,13 +298,18 @@ namespace GameServerStub
 			return Row("index", "0", "evolvedUserInventoryId", Int(m, "id"), "beforeInventoryId", int.Parse(before), "afterInventoryId", after, "cost", 0);
 		}
 
-		JsonData Sell(Call c, string list, string idsName, int price)
+		/// <summary>
+		/// Each piece sells as the game's masters price it (UtilityGame.CalcSellTP): (1 + level / 10) times the
+		/// base, 100 for every rarity, as MstDefines names no rares_tp_base.
+		/// </summary>
+		JsonData Sell(Call c, string list, string idsName)
 		{
 			var ids = c.Ints(idsName);
 			foreach (var id in ids) if ((bool)Find(c.user, list, "id", id)["locked"]) throw new ApiError(139000);
+			int price = ids.Sum(id => (int)((1.0f + Int(Find(c.user, list, "id", id), "level") * 0.1f) * Price("sell_tp_base")));
 			RemoveWhere(c.user, list, r => ids.Contains(Int(r, "id")));
-			Add(c.user, "money", price * ids.Count);
-			return Row("index", "0", "sellCount", ids.Count, "getMoney", price * ids.Count, "money", Int(c.user, "money"));
+			Add(c.user, "money", price);
+			return Row("index", "0", "sellCount", ids.Count, "getMoney", price, "money", Int(c.user, "money"));
 		}
 		#endregion
 
