@@ -32,6 +32,8 @@ public class LoadJsons_CombineInventory : ILoadJsonUserNlib<JsonData_CombineInve
 		} else if (onError != null) {
 			onError();
 		}
+		// The coins changed on the server: the profile (the header's coins) is read anew, as after a shop purchase.
+		OwnerProfileManager.Reload(false);
 		base.OnLoad();
 	}
 }

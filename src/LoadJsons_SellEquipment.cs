@@ -28,6 +28,8 @@ public class LoadJsons_SellEquipment : ILoadJsonUserNlib<JsonData_SellEquipment,
 		} else if (onError != null) {
 			onError();
 		}
+		// The coins changed on the server: the profile (the header's coins) is read anew, as after a shop purchase.
+		OwnerProfileManager.Reload(false);
 		base.OnLoad();
 	}
 }
