@@ -93,7 +93,7 @@ public class EquipListBase : ListGridControll
 		return mSortEquipType == 0 || (ej.mst.equip_effect != null && ej.mst.equip_effect.eq_effect_type == mSortEquipType);
 	}
 
-	bool FilterEquipJoin(EquipJoin ej, bool[] flags)
+	protected bool FilterEquipJoin(EquipJoin ej, bool[] flags)
 	{
 		if (!CheckFilter(ej)) return false;
 		var values = GetFilterValues().ToList();
@@ -111,7 +111,7 @@ public class EquipListBase : ListGridControll
 		return true;
 	}
 
-	static IEnumerable<EquipJoin> SortEquipJoin(IEnumerable<EquipJoin> ejs, Define.EquipSortType type)
+	protected static IEnumerable<EquipJoin> SortEquipJoin(IEnumerable<EquipJoin> ejs, Define.EquipSortType type)
 	{
 		switch (type) {
 		default:
@@ -128,7 +128,7 @@ public class EquipListBase : ListGridControll
 	/// <summary>
 	/// Owned equipment passing the filters, in the chosen order (ties by rarity, then newest).
 	/// </summary>
-	protected List<EquipJoin> SortedEquipJoins()
+	protected virtual List<EquipJoin> SortedEquipJoins()
 	{
 		var flags = FilterFlags;
 		IEnumerable<EquipJoin> ejs = EquipManager.JoinOfHaving().Where(c => FilterEquipJoin(c, flags));

@@ -33,6 +33,17 @@ public static class EquipManager
 		return listHaving;
 	}
 
+	/// <summary>
+	/// The equipment the user has known (GetEquipLibrary) joined to its master, with no user row.
+	/// </summary>
+	public static IEnumerable<EquipJoin> JoinOfLibrary()
+	{
+		var masters = ISettingGetter<JsonData, MstEquip>.GetAll();
+		var all = LoadJsons_EquipLibrary.GetAll();
+		if (all == null) return new List<EquipJoin>();
+		return all.Values.Where(c => masters.ContainsKey(c.equipId.ToString())).Select(c => new EquipJoin() { mst = masters[c.equipId.ToString()] }).ToList();
+	}
+
 	public static int EquipUserDataCount()
 	{
 		return ISettingGetter<JsonData, EquipUserData>.GetAll().Count;

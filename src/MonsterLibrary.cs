@@ -20,6 +20,7 @@ public class MonsterLibrary : MonsterMenuRoot
 	MonsterLibraryListTopMenu topMenu;
 	LibraryFilterDialog filterDialog;
 	LibraryFilterDialog equipFilterDialog;
+	EquipSortDialog equipSortDialog;
 
 	bool IsReadyPrefab { get {
 		return topMenu != null && prefabListView && prefabCard && prefabEquipFrame
@@ -30,7 +31,7 @@ public class MonsterLibrary : MonsterMenuRoot
 	{
 		topMenu = menu;
 		topMenu.SetBackButtonMethod(gameObject, "GoToCardList");
-		topMenu.SetSortAndFilterDialogMethod(null, OpenFilterDialog);
+		topMenu.SetSortAndFilterDialogMethod(OpenSortDialog, OpenFilterDialog);
 	}
 
 	/// <summary>
@@ -84,6 +85,8 @@ public class MonsterLibrary : MonsterMenuRoot
 			equipFilterDialog = LibraryFilterDialog.CreateDialog(prefabDialogWindow, prefabFilterScroll, prefabFilterToggle, equipList.FilterToggleText, equipList.FilterToggleKey);
 			UIControllBase.SetParent(equipFilterDialog.gameObject, transform);
 		}
+		equipSortDialog = EquipSortDialog.CreateDialog(prefabDialogWindow, prefabSortScroll, prefabSortButton, equipList.SortButtonText);
+		if (equipSortDialog != null) UIControllBase.SetParent(equipSortDialog.gameObject, transform);
 		SetViewMode(ViewMode.CardList);
 		libraryList.RestUpdateList(prefabCard);
 		LoadBase.isLoading(false, (object)"MonsterMenuLoading");
@@ -112,6 +115,14 @@ public class MonsterLibrary : MonsterMenuRoot
 	{
 		if (equipDetail != null) equipDetail.SetView(false);
 		SetViewMode(viewMode);
+	}
+
+	/// <summary>
+	/// The equipment list sorts by the dialog's choice; the monster list keeps its library order (LibrarySortDialog opens nothing).
+	/// </summary>
+	void OpenSortDialog()
+	{
+		if (viewMode == ViewMode.EquipList && equipSortDialog != null) equipSortDialog.OpenDialog(equipList);
 	}
 
 	void OpenFilterDialog()
