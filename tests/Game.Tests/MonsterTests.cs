@@ -43,7 +43,7 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(120);
 
 		ReloadProfile();
-		Assert.Equal(outOfTheDecks ? 1100 : 1000, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(outOfTheDecks ? 1110 : 1000, ParameterUserProfile.OwnerProfile.money);
 		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
@@ -80,8 +80,8 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(120);
 
 		ReloadProfile();
-		Assert.Equal(inDeck ? 1000 : 1050, ParameterUserProfile.OwnerProfile.money);
-		Assert.Equal(inDeck ? 2 : 1, EquipManager.JoinOfHaving().Count(c => c.trn != null));
+		Assert.Equal(inDeck ? 1000 : 1110, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(inDeck ? 4 : 3, EquipManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
 	/// <summary>Strengthening: a base from the list and the monster out of the decks as its material, OK: the base's new level and attack; with no material OK sends nothing.</summary>
@@ -230,7 +230,7 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal(Define.SortType.Level, UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().NowSortType);
 	}
 
-	/// <summary>Equipment strengthening: a base piece, the other by the auto choice, OK: the server's base at level 2, the material gone.</summary>
+	/// <summary>Equipment strengthening: a base piece, the other three by the auto choice, OK: the server's base at level 4, the materials gone.</summary>
 	[Fact]
 	public void APieceOfEquipmentIsStrengthenedByTheOther()
 	{
@@ -247,7 +247,57 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(100);
 
 		ReloadMonsters();
-		Assert.Equal(2, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
+		Assert.Equal(4, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
+	}
+
+	/// <summary>The team: deck 2 given a member and a piece in item_2 (its type's list), not saved, made main: the server's deck 2 is the team shown, and the main one.</summary>
+	[Fact]
+	public void TheMainButtonOnAnUnsavedTeamSavesTheTeamShown()
+	{
+		Tap("Lobby_Monster/Hensei");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_next");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2/1st/card_prefab_link/UI_parts_card");
+		Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2/item_2");
+		Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_main");
+
+		var user = LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
+		Assert.Equal(2, (int)user["mainDeckId"]);
+		var deck = user["decks"][1];
+		Assert.NotEqual(0, (int)deck["deckData"][0]);
+		var piece = Enumerable.Range(0, user["equipment"].Count).Select(i => user["equipment"][i]).Single(e => (int)e["id"] == (int)deck["equip_deck_data"][1]);
+		Assert.Equal(2, (int)piece["equipId"]);
+	}
+
+	/// <summary>Sale: the confirm's coins after the sale ("Coins: 1000 to N") are the coins the server holds after it.</summary>
+	[Fact]
+	public void TheSalesConfirmShowsTheCoinsTheServerPays()
+	{
+		TakeOutDeck1sThirdMember();
+		Tap("Lobby/Footer/Monster");
+		Tap("Lobby_Monster/Sale");
+		Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		string shown = EngineHost.FindPath("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/Label_sale").GetComponent<UILabel>().text;
+		Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+
+		var user = LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
+		Assert.EndsWith(" to " + (int)user["money"], shown);
+		Assert.NotEqual(1000, (int)user["money"]);
+	}
+
+	/// <summary>The monster box's filter: the dialog, its first toggle (N) off, ok_btn: the list holds the one R monster.</summary>
+	[Fact]
+	public void TheMonsterBoxFilterLeavesTheChosenMonsters()
+	{
+		Tap("Lobby_Monster/CardBox");
+		Func<int> shown = () => UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy);
+		Assert.True(EngineHost.RunUntil(() => shown() == 3, 600));
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/UI_btn_02");
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/FilterScroll/filtertoggle00");
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/ok_btn");
+		Assert.Equal(1, shown());
 	}
 
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>
