@@ -122,6 +122,8 @@ class APEvent_Lobby_Home : APEvent_Lobby_ChildBase
 	private void Attach_battle_button()
 	{
 		mBattleBtn = gameObject;
+		// The home is first shown as it is built: the button follows the area map guide from then.
+		Check_Enable_BattleButton();
 	}
 
 

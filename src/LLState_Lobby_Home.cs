@@ -8,4 +8,12 @@ public class LLState_Lobby_Home : LLState_Lobby_TabBase<Lobby_Home> {
 			new LLState_Lobby_MissionList(false),
 		};
 	}
+
+	/// <summary>
+	/// Each time the home is shown, its battle button follows the area map guide.
+	/// </summary>
+	public override void callActive() {
+		APEvent_Lobby_Home.Check_Enable_BattleButton();
+		base.callActive();
+	}
 }
