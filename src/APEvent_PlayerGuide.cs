@@ -794,6 +794,10 @@ class APEvent_PlayerGuide : AttachPrefabEvent_Base
 		}
 
 		string strCode = getIndexName(aLocat.transform);
+		// The area map's guide follows the home tutorial (IsHomeTutorial): none while it runs.
+		if(strCode == ".PGuide_Menu_AreaMap" && IsHomeTutorial()){
+			return false;
+		}
 
 		return OnPlayerGuide(strCode);
 	}

@@ -144,25 +144,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void TheHomeGuideRunsByTapsToItsEndAndAGachaDrawIsThenConfirmedFirst()
 	{
-		NewPlayerUntilTheOpening(server.Start(0));
-		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(page) != null, 2400));
-		FirstScene.Tap("PlayerGuide/Touch");
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
-		TapWhenReady(page + "/window/Name");
-		Ready("Lobby_TutorialName/OK");
-		NameDialog("Alice", "Change the name  to Alice?");
-		FirstScene.Tap("BackGroundFrame/DialogController/Left");
-		Assert.True(EngineHost.RunUntil(() => Dialog() == "The name was changed.", 300));
-		FirstScene.Tap("BackGroundFrame/DialogController/Middle");
-		const string once = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge/btn_once";
-		foreach (string path in new[] { "Lobby/Footer/Home", "Lobby_Home/Present", page, "Lobby/Footer/Gasha", page, once, page, page + "/window/Quest",
-			"Lobby_Dungeon/Menu", page, "Lobby_DungeonMenu/Btn_Area", page, "Lobby_DungeonAreaSelectPopup/Area_List/Area_Item.1",
-			"Lobby_Dungeon/Map/QuestIcon.1-1", page, "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", page })
-		{
-			TapWhenReady(path);
-		}
-		Assert.True(EngineHost.RunUntil(() => server.UserState(Account.Param.gameuser_id).Contains(".PGuide_Home_tutorial_09"), 300));
-		for (int i = 0; i < 9; i++) { Assert.Contains(".PGuide_Home_tutorial_0" + i, server.UserState(Account.Param.gameuser_id)); }
+		NewPlayerThroughTheHomeGuide(server.Start(0));
 		// The draw's end set the team: the monster drawn (the newest) leads it.
 		var user = LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
 		Assert.Equal((int)user["monsters"][user["monsters"].Count - 1]["id"], (int)user["decks"][0]["deckData"][0]);
@@ -183,6 +165,7 @@ public class StartTests : GameTest
 	}
 
 	const string page = "PlayerGuide/GuideRoot/page_0";
+	const string once = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge/btn_once";
 
 	/// <summary>A tap once the object is up and the lobby idle; the guide's page by PlayerGuide/Touch, until it is gone.</summary>
 	static void TapWhenReady(string path)
@@ -235,5 +218,71 @@ public class StartTests : GameTest
 		TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 900));
 		Assert.True(Account.isAccount);
+	}
+
+	/// <summary>
+	/// Past the home guide, the next login opens the dungeon tab's map with the area map guide (the home's
+	/// battle button hidden until it is cleared, then shown); a monster drawn after it, and the logins after
+	/// the guide leave deck 1 as the player set it (no SetDeckData puts the newest monster at its lead).
+	/// </summary>
+	[Fact]
+	public void TheLoginsAfterTheAreaMapGuideLeaveDeckOneAsThePlayerSetIt()
+	{
+		string url = server.Start(0);
+		NewPlayerThroughTheHomeGuide(url);
+		Assert.False(EngineHost.FindPath("Lobby_Home/Battle").activeSelf);
+		FirstScene.Build(url, data);
+		TapTheTitle();
+		Ready(page);
+		Assert.Equal("This is the area map. Tap a quest to play it. The home's Battle button brings you here.", EngineHost.FindPath(page + "/window/Label_explanation").GetComponent<UILabel>().text);
+		Assert.False(EngineHost.FindPath("Lobby_Home/Battle").activeSelf);
+		// The new quests' dialogs (the maps', then the parts'): OK to each.
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(EngineHost.RunUntil(() => Dialog() != null, 300));
+			FirstScene.Tap("BackGroundFrame/DialogController/yes");
+			EngineHost.RunFrames(30);
+		}
+		TapWhenReady(page);
+		Assert.True(EngineHost.RunUntil(() => server.UserState(Account.Param.gameuser_id).Contains(".PGuide_Menu_AreaMap"), 300));
+		TapWhenReady("Lobby/Footer/Home");
+		Assert.True(EngineHost.FindPath("Lobby_Home/Battle").activeSelf);
+		foreach (string path in new[] { "Lobby/Footer/Gasha", page, once }) { TapWhenReady(path); }
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
+		FirstScene.Tap("BackGroundFrame/DialogController/right");
+		Func<LitJson.JsonData> user = () => LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
+		Assert.True(EngineHost.RunUntil(() => user()["monsters"].Count == 5, 600));
+		string deck = user()["decks"][0]["deckData"].ToJson();
+		Assert.NotEqual((int)user()["monsters"][4]["id"], (int)user()["decks"][0]["deckData"][0]);
+		for (int i = 0; i < 2; i++)
+		{
+			FirstScene.Build(url, data);
+			TapTheTitle();
+			Ready("Lobby_Home/Battle");
+			Assert.Equal(deck, user()["decks"][0]["deckData"].ToJson());
+		}
+	}
+
+	/// <summary>A new player through the home guide by taps to its last step, each step on the server.</summary>
+	void NewPlayerThroughTheHomeGuide(string url)
+	{
+		NewPlayerUntilTheOpening(url);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(page) != null, 2400));
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
+		TapWhenReady(page + "/window/Name");
+		Ready("Lobby_TutorialName/OK");
+		NameDialog("Alice", "Change the name  to Alice?");
+		FirstScene.Tap("BackGroundFrame/DialogController/Left");
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "The name was changed.", 300));
+		FirstScene.Tap("BackGroundFrame/DialogController/Middle");
+		foreach (string path in new[] { "Lobby/Footer/Home", "Lobby_Home/Present", page, "Lobby/Footer/Gasha", page, once, page, page + "/window/Quest",
+			"Lobby_Dungeon/Menu", page, "Lobby_DungeonMenu/Btn_Area", page, "Lobby_DungeonAreaSelectPopup/Area_List/Area_Item.1",
+			"Lobby_Dungeon/Map/QuestIcon.1-1", page, "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", page })
+		{
+			TapWhenReady(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => server.UserState(Account.Param.gameuser_id).Contains(".PGuide_Home_tutorial_09"), 300));
+		for (int i = 0; i < 9; i++) { Assert.Contains(".PGuide_Home_tutorial_0" + i, server.UserState(Account.Param.gameuser_id)); }
 	}
 }
