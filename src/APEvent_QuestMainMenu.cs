@@ -342,7 +342,11 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		BattleTurnController.GetInstance ().LoadNewWave ();
 	}
 
+	/// <summary>
+	/// The last enemy's fall: its drop (its defeat leaves it to the clear), then the clear.
+	/// </summary>
 	public static void PlayClearProduction (CharacterCore core, bool is_skill_death, CharacterCore attacker) {
+		core.treasure (core.character_setting.treasure_dropchoice, attacker);
 		menu.isBattle = false;
 		menu.fieldInput = false;
 		menu.menuInput = false;

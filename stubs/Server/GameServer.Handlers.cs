@@ -483,7 +483,7 @@ namespace GameServerStub
 			var quest = Items(seed["quests"]).First(q => QuestKey(q) == key);
 			if (!Items(List(c.user, "cleared")).Any(k => k.ToString() == key)) List(c.user, "cleared").Add(key);
 			Add(c.user, "exp", Int(quest, "exp"));
-			Add(c.user, "money", Int(quest, "money"));
+			Add(c.user, "money", c.Int("coin_count"));
 			var already = Has(c.user, "challenges") && Has(c.user["challenges"], key) ? Items(c.user["challenges"][key]).Select(Num).ToList() : new List<int>();
 			return Row("index", "0", "challengeRewardList", Arr(), "alreadyChallengeList", Arr(already.Select(l => Row("level", l))));
 		}

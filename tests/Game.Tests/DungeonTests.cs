@@ -99,9 +99,9 @@ public class DungeonTests : ReturningPlayer
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
 		Assert.Equal(3, LocationEntityBase<Quest>.getInstance().questtelegram.mapid);
-		// The clear: QuestEnd on the server (the daily quest's coins), the result and back to the dungeon tab.
+		// The clear: QuestEnd on the server (the coins its two enemies dropped), the result and back to the dungeon tab.
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
-		Assert.Equal(money + 300, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(money + 40, ParameterUserProfile.OwnerProfile.money);
 	}
 }

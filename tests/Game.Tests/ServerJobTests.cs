@@ -74,7 +74,7 @@ public class ServerJobTests : IClassFixture<ServerSession>
 		var started = LoadJsons_QuestStart.getQuestStartResult();
 		Assert.NotEmpty(started.instanceId);
 		Assert.NotEmpty(started.deckData);
-		ServerSession.Call<LoadJsons_QuestEnd>(c => { c.send_instanceId = started.instanceId; });
+		ServerSession.Call<LoadJsons_QuestEnd>(c => { c.send_instanceId = started.instanceId; c.coin_count = new Utility.CryptInt(100); });
 		Assert.NotNull(LoadJsons_QuestEnd.getResultData().alreadyChallengeList);
 		ServerSession.Reload();
 		Assert.Equal(money + 100, Profile.money);
