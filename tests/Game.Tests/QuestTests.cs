@@ -127,4 +127,39 @@ public class QuestTests : ReturningPlayer
 		Assert.Equal(enemy.transform, direction.enemy);
 		Assert.NotNull(direction.enemy_gauge);
 	}
+
+	/// <summary>The pause button opens the pause window and holds the battle; its retire leaves the quest for the lobby home.</summary>
+	[Fact]
+	public void ThePausesRetireLeavesTheQuestForTheLobbyHome()
+	{
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 900));
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RT/btn_pause");
+		EngineHost.RunFrames(10);
+		Assert.True(PauseWindowController.getInstance().gameObject.activeInHierarchy);
+		Assert.False(APEvent_QuestMainMenu.Is_Character_Pause);
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/pause_window/btn_retire");
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Home>() != null && LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		Assert.Null(LocationEntityBase<Quest>.getInstance());
+	}
+
+	/// <summary>Deck 2 filled on the team screen: the team select's next page shows it, and the quest starts with it (its two members and the helper).</summary>
+	[Fact]
+	public void AQuestGoesWithTheSecondTeamShownByTheTeamSelectsNextPage()
+	{
+		foreach (var path in new[] { "Lobby/Footer/Monster", "Lobby_Monster/Hensei", "Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_next",
+			"Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2/1st/card_prefab_link/UI_parts_card", "Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card",
+			"Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2/2nd/card_prefab_link/UI_parts_card", "Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0001/UI_parts_card",
+			"Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_ok", "Lobby/Footer/Dungeon", "Lobby_Dungeon/Map/QuestIcon.1-1",
+			"Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => QuestTeamSelectRoot.instance != null && QuestTeamSelectRoot.instance.nowPage.SetDeckDataFinish(), 300));
+		Tap("Lobby_DungeonTeamselect/TeamSelect/btn_next");
+		Assert.Equal(2, QuestTeamSelectRoot.instance.nowDeckId);
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest && LocationEntityBase<Quest>.getInstance() != null, 300));
+		Assert.Equal(3, LocationEntityBase<Quest>.getInstance().questtelegram.QuestStartResultData.deckData.Length);
+	}
 }
