@@ -76,8 +76,12 @@ public static class MyRefretion
 		return f == null || f.GetMethod() == null ? string.Empty : f.GetMethod().Name;
 	}
 
+	/// <summary>
+	/// No name (a step made in code, as the skip's close) gives the enum's first value.
+	/// </summary>
 	public static T parseEnum<T>(string name)
 	{
+		if (name == null) return default(T);
 		return (T)Enum.Parse(typeof(T), name.Trim(), true);
 	}
 

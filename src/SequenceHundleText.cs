@@ -103,8 +103,8 @@ public class SequenceHundleText : ISequenceHundle
                         work = str.Substring(message_position, 1);
                     }
                 }
-                // Shows the text up to the current position and then moves one character on.
-                mes.text = message_instance.message.Substring(0, message_position++);
+                // Moves one character on and shows the text up to it.
+                mes.text = message_instance.message.Substring(0, ++message_position);
             }
             if (touched)
             {

@@ -38,6 +38,14 @@ public class SequenceLogPanelController : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The log window of the scene's layout holds the panel.
+	/// </summary>
+	void Awake()
+	{
+		instance = this;
+	}
+
 	void OnDestroy()
 	{
 		if (instance == this) {
