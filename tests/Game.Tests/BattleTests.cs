@@ -48,6 +48,9 @@ public class BattleTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
 		EngineHost.OnMainThread(() => Account.DeleteAll());
 		StartTests.TapTheTitle();
+		// The tutorial's first scene, and the same before its quest.
+		StartTests.SkipTheScene();
+		StartTests.SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 2400), LocationEntityBase<BackGroundFrame>.getInstance().state.ToString());
 		GameObject player = FieldInterface.TargetPlayer, enemy = ObjectEnemy.GetCharacters().Single();
 		var core = ObjectCharacterTemp.GetTemp<CharacterCore>(player);

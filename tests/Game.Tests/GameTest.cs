@@ -16,7 +16,8 @@ public abstract class GameTest : IDisposable
 	public virtual void Dispose()
 	{
 		PaymentPlugin.TestReset();
-		if (Frame() != null) { EngineHost.OnMainThread(() => Account.DeleteAll()); }
+		// The scenes seen are read once a process, as the account is: they go with it.
+		if (Frame() != null) { EngineHost.OnMainThread(() => { Account.DeleteAll(); SaveGameList<VSequenceLog, VSequenceLogSaveJsonData>.Delete(); }); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }

@@ -58,6 +58,8 @@ public class QuestTests : ReturningPlayer
 		int stamina = before.stamina, money = before.money;
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		// The scene after 1-1-1's clear.
+		StartTests.SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
 		Assert.Equal(stamina - 1, ParameterUserProfile.OwnerProfile.stamina);
 		Assert.Equal(money + 100, ParameterUserProfile.OwnerProfile.money);
@@ -73,6 +75,8 @@ public class QuestTests : ReturningPlayer
 		Func<bool> gameOver = () => SystemBase<ContinueDialogController>.Instance != null && SystemBase<ContinueDialogController>.Instance.IsOpenMainWindow();
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		// The scene after 1-1-1's clear.
+		StartTests.SkipTheScene();
 		foreach (var path in new[] { "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
 		{
 			Tap(path);

@@ -90,6 +90,8 @@ public class StartTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Opening>.getInstance()?.checkAction != null, 600));
 		if (back) { EngineHost.PressKey(KeyCode.Escape); }
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_QuestCheck>() != null, back ? 10 : 300));
+		// The tutorial's quest's scene before it.
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Quest, 300));
 	}
 
@@ -104,6 +106,7 @@ public class StartTests : GameTest
 	{
 		string url = server.Start(0);
 		NewPlayerUntilTheOpening(url);
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
 		Assert.Equal(0, SystemBase<StormGaugeController>.Instance.StormGaugeStock);
@@ -115,6 +118,7 @@ public class StartTests : GameTest
 		FirstScene.Tap("QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/btn_activate");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 300));
 		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
 		Assert.IsType<LLState_Lobby>(State());
 		Assert.False(Account.IsTutorial);
@@ -145,8 +149,10 @@ public class StartTests : GameTest
 	public void TheHomeGuideRunsByTapsToItsEndAndAGachaDrawIsThenConfirmedFirst()
 	{
 		NewPlayerUntilTheOpening(server.Start(0));
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(page) != null, 2400));
 		FirstScene.Tap("PlayerGuide/Touch");
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 3000));
 		TapWhenReady(page + "/window/Name");
 		Ready("Lobby_TutorialName/OK");
@@ -233,7 +239,67 @@ public class StartTests : GameTest
 		FirstScene.Build(url, data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
+		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 900));
 		Assert.True(Account.isAccount);
+	}
+
+	/// <summary>A story scene left by its skip button, once it takes a touch: its close, until the scene is gone.</summary>
+	internal static void SkipTheScene()
+	{
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch("VSequence/UI/Skip"), 900));
+		FirstScene.Tap("VSequence/UI/Skip");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<VSequence>.getInstance() == null, 300));
+	}
+
+	/// <summary>
+	/// The tutorial's first scene: each line typed out under its speaker with the next icon, a touch on to the
+	/// next; the back key opens the log of the lines said and closes it; the last line's touch closes the
+	/// scene: the opening, the scene seen.
+	/// </summary>
+	[Fact]
+	public void TheFirstScenesLinesTurnByTouchesToItsEnd()
+	{
+		FirstScene.Build(server.Start(0), data);
+		CloseTheGraphicsDialog();
+		TapTheTitle();
+		foreach (var line in new[] { "Aria|Wake up! The gate is open.", "Rex|Monsters are coming through!", "Aria|Then we fight. Stay close." })
+		{
+			string[] part = line.Split('|');
+			Assert.True(EngineHost.RunUntil(() => Said() == part[1] && FirstScene.CanTouch("VSequence/UI/Touch"), 600), Said());
+			Assert.Equal(part[0], EngineHost.FindPath("VSequence/UI/PlayerNameArea").GetComponent<UILabel>().text);
+			Assert.True(EngineHost.FindPath("VSequence/UI/NextIcon").activeInHierarchy);
+			if (part[0] == "Rex")
+			{
+				EngineHost.PressKey(KeyCode.Escape);
+				Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("VSequence/UI/LogWindow").activeInHierarchy, 10));
+				Assert.Equal("Aria : Wake up! The gate is open.\nRex : Monsters are coming through!", EngineHost.FindPath("VSequence/UI/LogWindow").GetComponent<UILabel>().text);
+				EngineHost.PressKey(KeyCode.Escape);
+				Assert.True(EngineHost.RunUntil(() => !EngineHost.FindPath("VSequence/UI/LogWindow").activeInHierarchy, 10));
+			}
+			FirstScene.Tap("VSequence/UI/Touch");
+		}
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 300));
+		Assert.False(LLState_VSequence.isFirsttimeSequence(101001));
+	}
+
+	/// <summary>The skip button at the scene's first line: the scene closes to the opening, seen.</summary>
+	[Fact]
+	public void TheSkipButtonEndsTheSceneAtItsFirstLine()
+	{
+		FirstScene.Build(server.Start(0), data);
+		CloseTheGraphicsDialog();
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Said() == "Wake up! The gate is open.", 600), Said());
+		SkipTheScene();
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 300));
+		Assert.False(LLState_VSequence.isFirsttimeSequence(101001));
+	}
+
+	/// <summary>The line in the scene's message window.</summary>
+	static string Said()
+	{
+		var window = ISequenceHundle.getCharacter(ISequenceHundle.chara_categ.message);
+		return window == null ? null : window.GetComponent<UILabel>().text;
 	}
 }
