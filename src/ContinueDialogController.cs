@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -69,6 +70,15 @@ public class ContinueDialogController : SystemBase<ContinueDialogController>
 			if (!ok)
 			{
 				Debug.LogWarning("continue refused : {0}", loader.mDataStatus);
+				if (loader.mDataStatus == (int)LoadJsons_QuestContinue.DATA_STATUS.SHORT_OF_POINT)
+				{
+					// Too few stones: the player is told; no purchase screen opens in battle, the continue dialog stays.
+					string[] message = Messages.get(transform, "ContinueDialogController.Eror_StoneNotEnough").Split(',');
+					DialogController.setActive(new string[] { message[0], message[1] }, new Dictionary<DialogController.selector, DialogController.Customize>
+					{
+						{ DialogController.selector.middle, new DialogController.Customize() { text = message[2], action = () => DialogController.setActive(false) } }
+					}, DialogRequestManager.Request.RequestType.message);
+				}
 				return;
 			}
 			foreach (GameObject dead in ObjectPlayer.GetAllPlayerList().Where(c => c != null && !ObjectCharacterTemp.GetTemp<GaugeController>(c).isAlive()).ToArray())
