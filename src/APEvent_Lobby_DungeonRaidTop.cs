@@ -623,6 +623,10 @@ internal class APEvent_Lobby_DungeonRaidTop : IAPEvent_Lobby_Dungeon {
 
 		this.callAPI<LoadJsons_RecoveryEnergyRaid>(delegate()
 		{
+			// The raid data is read again, as the recovery's checks read its stamina.
+			Lobby lobby = LocationEntityBase<Lobby>.getInstance();
+			DestroyImmediate(lobby.GetComponent<LoadJsons_RaidInfo>());
+			lobby.addJsons_RaidInfo();
 			Dictionary<DialogController.selector, DialogController.Customize> recovery_is_sucess_buttons = new Dictionary<DialogController.selector, DialogController.Customize>()
 			{
 				{

@@ -29,7 +29,7 @@ namespace GameServerStub
 				{"Payment", c => { throw new ApiError(50002); }},
 				// A recovery item (item 1) when one is held, as the game offers it; else stones.
 				{"RecoveryEnergy", c => { if (!TryCost(c.user, 4, 1, 1)) Pay(c.user, Price("recovery_energy")); c.user["stamina"] = Int(c.user, "maxStamina"); return Profile(c.user); }},
-				{"RecoveryEnergyRaid", c => { if (!TryCost(c.user, 4, 1, 50)) Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); c.user["raidStaminaDate"] = Now(); return Profile(c.user); }},
+				{"RecoveryEnergyRaid", c => { if (RaidStamina(c.user) >= Int(c.user, "maxRaidStamina")) throw new ApiError(119000); if (!TryCost(c.user, 4, 1, 50)) Pay(c.user, Price("recovery_energy")); c.user["raidStamina"] = Int(c.user, "maxRaidStamina"); c.user["raidStaminaDate"] = Now(); return Profile(c.user); }},
 				// user data
 				{"GetAllUserDataList", AllUserData},
 				{"GetDeckDataAll", c => Arr(Items(List(c.user, "decks")).Select(DeckRow))},
