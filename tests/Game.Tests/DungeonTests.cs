@@ -52,9 +52,21 @@ public class DungeonTests : ReturningPlayer
 	[Fact]
 	public void TooLittleRaidStaminaOffersItsRecoveryForStones()
 	{
-		// Two raid stamina, as the raid top counts them from the user's raid data.
-		LoadJsons_RaidInfo.getInfo()["0"].stamina = 2;
+		// Two raid stamina: a raid battle started (one spent on the server), the app closed in it and the quest not resumed.
 		ToTheRaidTeamSelect();
+		Tap("Lobby_DungeonRaidTeamSelect/Btn_One");
+		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Quest, 300));
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/title") != null && Label("BackGroundFrame/DialogController/title") == "Resume", 1200));
+		FirstScene.Tap("BackGroundFrame/DialogController/right");
+		// The lobby tells the newly open maps, then their parts: OK to each.
+		Tap("BackGroundFrame/DialogController/yes");
+		Tap("BackGroundFrame/DialogController/yes");
+		Tap("Lobby/Footer/Dungeon");
+		Tap("Lobby_Dungeon/Menu");
+		ToTheRaidTeamSelect();
+		Assert.Equal(2, LoadJsons_RaidInfo.getInfo()["0"].stamina);
 		int stones = ParameterUserProfile.OwnerProfile.totalPaidPoint;
 		Tap("Lobby_DungeonRaidTeamSelect/Btn_Three");
 		Assert.Null(Frame().getAdditionStateInstance<LLState_RaidCheck>());

@@ -127,4 +127,36 @@ public class QuestTests : ReturningPlayer
 		Assert.Equal(enemy.transform, direction.enemy);
 		Assert.NotNull(direction.enemy_gauge);
 	}
+
+	/// <summary>With the stones spent on two draws of the Rare gacha, the continue at quest 1-1-2's game over is refused (ContinueQuest's 160014):
+	/// its message over the continue dialog, which stays.</summary>
+	[Fact]
+	public void AContinueWithTooFewStonesIsRefusedWithItsMessage()
+	{
+		const string rare = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge/btn_once";
+		// Two draws, each with its confirm; the home guide's page after the first.
+		foreach (var path in new[] { "Lobby/Footer/Gasha", rare, "BackGroundFrame/DialogController/right", "PlayerGuide/Touch", "Lobby/Footer/Gasha", rare, "BackGroundFrame/DialogController/right" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => ParameterUserProfile.OwnerProfile.totalPaidPoint == 0, 300));
+		foreach (var path in new[] { "Lobby_GachaResult/GachaResult/detail/btn_back", "Lobby/Footer/Dungeon", "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		// The lobby tells the newly open maps, then their parts: OK to each.
+		Tap("BackGroundFrame/DialogController/yes");
+		Tap("BackGroundFrame/DialogController/yes");
+		foreach (var path in new[] { "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => SystemBase<ContinueDialogController>.Instance != null && SystemBase<ContinueDialogController>.Instance.IsOpenMainWindow(), 1200));
+		FirstScene.Tap("QuestMainMenu/ContinueDialog/window/btn_continue");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/middle") != null, 120));
+		Assert.Equal("Not enough stones", EngineHost.FindPath("BackGroundFrame/DialogController/title").GetComponent<UILabel>().text);
+		Assert.Equal("You have too few stones to continue.", EngineHost.FindPath("BackGroundFrame/DialogController/message").GetComponent<UILabel>().text);
+		Assert.True(SystemBase<ContinueDialogController>.Instance.IsOpenMainWindow());
+	}
 }
