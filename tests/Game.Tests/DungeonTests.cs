@@ -60,9 +60,8 @@ public class DungeonTests : ReturningPlayer
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("BackGroundFrame/DialogController/title") != null && Label("BackGroundFrame/DialogController/title") == "Resume", 1200));
 		FirstScene.Tap("BackGroundFrame/DialogController/right");
-		// The lobby tells the newly open maps, then their parts: OK to each.
-		Tap("BackGroundFrame/DialogController/yes");
-		Tap("BackGroundFrame/DialogController/yes");
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+		OkToTheNewQuests();
 		Tap("Lobby/Footer/Dungeon");
 		Tap("Lobby_Dungeon/Menu");
 		ToTheRaidTeamSelect();

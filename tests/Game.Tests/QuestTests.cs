@@ -144,10 +144,8 @@ public class QuestTests : ReturningPlayer
 		{
 			Tap(path);
 		}
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
-		// The lobby tells the newly open maps, then their parts: OK to each.
-		Tap("BackGroundFrame/DialogController/yes");
-		Tap("BackGroundFrame/DialogController/yes");
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 3000));
+		OkToTheNewQuests();
 		foreach (var path in new[] { "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
 		{
 			Tap(path);

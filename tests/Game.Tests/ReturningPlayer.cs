@@ -48,4 +48,18 @@ public abstract class ReturningPlayer : GameTest
 		FirstScene.Tap(path);
 		EngineHost.RunFrames(60);
 	}
+
+	/// <summary>
+	/// OK to each dialog by which the lobby tells the newly open maps, then their parts: the game keeps what it told
+	/// for as long as the process lives (SaveGameList's cache), so after another test there may be none.
+	/// </summary>
+	protected static void OkToTheNewQuests()
+	{
+		const string ok = "BackGroundFrame/DialogController/yes";
+		while (EngineHost.RunUntil(() => FirstScene.CanTouch(ok), 60))
+		{
+			FirstScene.Tap(ok);
+			EngineHost.RunFrames(30);
+		}
+	}
 }
