@@ -231,11 +231,13 @@ public class APEvent_Lobby_OtherSettings : APEvent_Lobby_ChildBase
     void Event_Camera_On()
     {
         settings.fix_camera = 0;
+        settings.on_camera = true;
         SaveSetting_Save();
     }
     void Event_Camera_Off()
     {
         settings.fix_camera = 1;
+        settings.on_camera = false;
         SaveSetting_Save();
     }
     void Event_Graphic_HIGH()

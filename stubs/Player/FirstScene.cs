@@ -168,7 +168,9 @@ public static class FirstScene
 		var input = go == null ? null : go.GetComponent<UIInput>();
 		// A popup list takes the entry that the player picks.
 		var popup = go == null ? null : go.GetComponent<UIPopupList>();
-		if (input == null && popup == null) { Debug.Log("type: no input at {0}", path); return; }
-		if (input != null) { input.value = text; } else { popup.value = text; }
+		// A slider: the player's drag to that value (0 to 1).
+		var slider = go == null ? null : go.GetComponent<UISlider>();
+		if (input == null && popup == null && slider == null) { Debug.Log("type: no input at {0}", path); return; }
+		if (input != null) { input.value = text; } else if (popup != null) { popup.value = text; } else { slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 	}
 }

@@ -131,6 +131,8 @@ namespace UnityEngine
 				sb.Append(' ').Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? "(disabled)" : "");
 				// A widget's text (a label's), as the screen would show it.
 				if (c.GetType().GetProperty("text")?.GetValue(c) is string text && text.Length > 0) sb.Append("=\"").Append(text.Replace("\n", " ")).Append('"');
+				// A toggle's or a slider's value, as the screen would show it.
+				else if (c.GetType().GetProperty("value")?.GetValue(c) is object v && (v is bool || v is float)) sb.Append('=').Append(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
 			}
 			sb.AppendLine();
 			foreach (var ch in t.m_children.ToArray()) DumpTree(ch, depth + 1, sb);

@@ -200,4 +200,22 @@ public class OtherTests : ReturningPlayer
 		FirstScene.Tap("BackGroundFrame/DialogController/yes");
 		Assert.True(Until(() => Frame().state is LLState_Quest && ((LLState_Quest)Frame().state).questtelegram.isBattleViewer));
 	}
+
+	/// <summary>The graphics set low and the name plates off on the settings screen; after a restart the start reads the graphic level, and the screen shows both as saved.</summary>
+	[Fact]
+	public void SettingsAreSavedAndReadBackAfterARestart()
+	{
+		OtherScreen("Settings", "Lobby_OtherSettings/btn_graphic_low");
+		Assert.True(Until(() => EngineHost.FindPath("Lobby_OtherSettings/btn_graphic_low").GetComponent<APEvent_Lobby_OtherSettings>().isSetObjectValues));
+		FirstScene.Tap("Lobby_OtherSettings/btn_graphic_low");
+		FirstScene.Tap("Lobby_OtherSettings/btn_nameplate_off");
+		Assert.Equal(0, SystemBase<ScreenResolution>.Instance.current);
+
+		FirstScene.Build(url, data);
+		OtherScreen("Settings", "Lobby_OtherSettings/btn_graphic_low");
+		Assert.Equal(0, SystemBase<ScreenResolution>.Instance.current);
+		Assert.True(Until(() => EngineHost.FindPath("Lobby_OtherSettings/btn_graphic_low").GetComponent<APEvent_Lobby_OtherSettings>().isSetObjectValues));
+		foreach (var toggle in new[] { "btn_graphic_low", "btn_nameplate_off" }) { Assert.True(EngineHost.FindPath("Lobby_OtherSettings/" + toggle).GetComponent<UIToggle>().value, toggle); }
+		Assert.False(EngineHost.FindPath("Lobby_OtherSettings/btn_graphic_middle").GetComponent<UIToggle>().value);
+	}
 }
