@@ -162,6 +162,17 @@ public static class FirstScene
 
 	public static void Type(string path, string text) { EngineHost.OnMainThread(() => TypeOnMainThread(path, text)); }
 
+	/// <summary>The return key on a typed field: NGUI submits the input (its onSubmit).</summary>
+	public static void Submit(string path)
+	{
+		EngineHost.OnMainThread(() => {
+			var go = Touchable("submit", path);
+			var input = go == null ? null : go.GetComponent<UIInput>();
+			if (input == null) { Debug.Log("submit: no input at {0}", path); return; }
+			input.Submit();
+		});
+	}
+
 	static void TypeOnMainThread(string path, string text)
 	{
 		var go = Touchable("type", path);

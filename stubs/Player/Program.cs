@@ -85,6 +85,7 @@ static class Program
 				case "drag3d": FirstScene.Press3D(part[1], part[2]); break;
 				case "hold": FirstScene.Hold(part[1], float.Parse(part[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
+				case "submit": FirstScene.Submit(part[1]); break;
 				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;
 				case "next-day": stand_in.Clock += TimeSpan.FromDays(1); break;
 				case "device":
