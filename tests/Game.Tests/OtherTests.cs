@@ -218,4 +218,15 @@ public class OtherTests : ReturningPlayer
 		foreach (var toggle in new[] { "btn_graphic_low", "btn_nameplate_off" }) { Assert.True(EngineHost.FindPath("Lobby_OtherSettings/" + toggle).GetComponent<UIToggle>().value, toggle); }
 		Assert.False(EngineHost.FindPath("Lobby_OtherSettings/btn_graphic_middle").GetComponent<UIToggle>().value);
 	}
+
+	/// <summary>The Other tab's develop button for the user's level: its field, a level typed and submitted, the level on the server.</summary>
+	[Fact]
+	public void ADevelopButtonSetsTheUsersLevelOnTheServer()
+	{
+		OtherScreen("SetUserLevel", "Lobby_Other/SetUserLevel/input1");
+		EngineHost.RunFrames(30);
+		FirstScene.Type("Lobby_Other/SetUserLevel/input1", "5");
+		FirstScene.Submit("Lobby_Other/SetUserLevel/input1");
+		Assert.True(Until(() => server.UserState(Account.Param.gameuser_id).Contains("\"level\":5,")));
+	}
 }
