@@ -4,7 +4,8 @@
 // the model's default clip and plays as the model becomes active); a bare name is a joint, a child
 // of the model ("a/b" a chain of them, "name+Type" with that component); "+Type" a component of the
 // model itself; "from>trigger>to" a transition of its Animator's controller (the first one's state is
-// the default).
+// the default). A line "+AudioClip name:length ..." lists the bundle's blank sound clips (a name and
+// a length each), which LoadAll gives with the main asset.
 using System;
 using System.IO;
 using System.Linq;
@@ -104,7 +105,13 @@ namespace UnityEngine
 			return go;
 		}
 		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { asset = Load(name, type) }; }
-		public Object[] LoadAll() { return new[] { mainAsset }; }
+		public Object[] LoadAll()
+		{
+			string text = m_data == null ? "" : Encoding.UTF8.GetString(m_data);
+			var clips = text.Split('\n').Select(l => l.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)).Where(l => l.Length > 1 && l[0] == "+AudioClip")
+				.SelectMany(l => l.Skip(1)).Select(c => c.Split(':')).Select(p => (Object)new AudioClip { name = p[0], length = float.Parse(p[1], System.Globalization.CultureInfo.InvariantCulture) });
+			return new[] { mainAsset }.Concat(clips).ToArray();
+		}
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects && m_main != null) m_main.m_destroyed = true;
