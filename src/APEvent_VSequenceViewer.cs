@@ -29,8 +29,7 @@ class APEvent_VSequenceViewer : AttachPrefabEvent_Base
 	void OnPress (bool idDown)
 	{
 		// Sequence ID 取得
-		string sequence_path = System.IO.Directory.GetCurrentDirectory() + "\\Assets" 
-			+ "\\StreamingAssets\\AdvSequence";
+		string sequence_path = Application.streamingAssetsPath + "/AdvSequence";
 		
 		// ディレクトリ情報を取得し
 		DirectoryInfo di = new DirectoryInfo(sequence_path);

@@ -182,6 +182,12 @@ public static class FirstScene
 		// A slider: the player's drag to that value (0 to 1).
 		var slider = go == null ? null : go.GetComponent<UISlider>();
 		if (input == null && popup == null && slider == null) { Debug.Log("type: no input at {0}", path); return; }
+		// A list that holds its entries (opened by a press) takes only one of them.
+		if (input == null && popup != null && popup.items.Count > 0)
+		{
+			if (!popup.items.Contains(text)) { Debug.Log("type: no entry {0} in {1} ({2})", text, path, string.Join(", ", popup.items)); return; }
+			Debug.Log("type: {0} picked of {1} ({2})", text, path, string.Join(", ", popup.items));
+		}
 		if (input != null) { input.value = text; } else if (popup != null) { popup.value = text; } else { slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 	}
 }
