@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 
 /// <summary>
@@ -123,6 +125,11 @@ public class ParameterQuestIcon : MonoBehaviour
 		GameObject player = ObjectPlayer.GetAllPlayerList().FirstOrDefault(c => c != null && c.name == deckindex);
 		if (player == null)
 		{
+			// A rear member of the deck, not on the field yet, comes out as the stage's players do, then takes this plate.
+			if (!isFirst && ILoadJsonUserDefault<CharacterSetting>.GetInstance().Get(deckindex) != null)
+			{
+				StartCoroutine(comeOut(deckindex, wave, from));
+			}
 			return;
 		}
 		if (!isFirst && from != null)
@@ -137,6 +144,20 @@ public class ParameterQuestIcon : MonoBehaviour
 		{
 			Reposition(player, core.character_setting);
 		}
+	}
+
+	IEnumerator comeOut(string deckindex, int wave, CharacterCore from)
+	{
+		var element = new XmlDocument();
+		element.LoadXml(string.Format("<content><elements><item name=\"{0}\" decorat=\"VALVORIAPlayer\" linkid=\"{0}\" /></elements></content>", deckindex));
+		LoadPrefabs loader = LoaderAttatch.CreateAutoComponentObject(LocationEntityBase<Quest>.getInstance().gameObject, false).AddComponent<LoadPrefabs>();
+		loader.childnode = element.DocumentElement;
+		loader.Execute();
+		while (!ObjectPlayer.GetAllPlayerList().Any(c => c != null && c.name == deckindex))
+		{
+			yield return true;
+		}
+		CharacterInitialization(deckindex, wave, from, false);
 	}
 
 	/// <summary>
