@@ -162,13 +162,32 @@ public static class FirstScene
 
 	public static void Type(string path, string text) { EngineHost.OnMainThread(() => TypeOnMainThread(path, text)); }
 
+	/// <summary>The return key on a typed field: NGUI submits the input (its onSubmit).</summary>
+	public static void Submit(string path)
+	{
+		EngineHost.OnMainThread(() => {
+			var go = Touchable("submit", path);
+			var input = go == null ? null : go.GetComponent<UIInput>();
+			if (input == null) { Debug.Log("submit: no input at {0}", path); return; }
+			input.Submit();
+		});
+	}
+
 	static void TypeOnMainThread(string path, string text)
 	{
 		var go = Touchable("type", path);
 		var input = go == null ? null : go.GetComponent<UIInput>();
 		// A popup list takes the entry that the player picks.
 		var popup = go == null ? null : go.GetComponent<UIPopupList>();
-		if (input == null && popup == null) { Debug.Log("type: no input at {0}", path); return; }
-		if (input != null) { input.value = text; } else { popup.value = text; }
+		// A slider: the player's drag to that value (0 to 1).
+		var slider = go == null ? null : go.GetComponent<UISlider>();
+		if (input == null && popup == null && slider == null) { Debug.Log("type: no input at {0}", path); return; }
+		// A list that holds its entries (opened by a press) takes only one of them.
+		if (input == null && popup != null && popup.items.Count > 0)
+		{
+			if (!popup.items.Contains(text)) { Debug.Log("type: no entry {0} in {1} ({2})", text, path, string.Join(", ", popup.items)); return; }
+			Debug.Log("type: {0} picked of {1} ({2})", text, path, string.Join(", ", popup.items));
+		}
+		if (input != null) { input.value = text; } else if (popup != null) { popup.value = text; } else { slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture); }
 	}
 }
