@@ -11,14 +11,17 @@ public partial class APEvent_PurchaseSelectProduct : APEvent_PurchaseBase
 	}
 	
 	/// <summary>
-	/// A product's button, named after its product id: the product's purchase starts.
+	/// A product's button, named after its product id: the consent popup opens, its Yes starts the product's purchase.
 	/// </summary>
 	void Event_Select_Product()
 	{
 		ProductID = gameObject.name;
 		var product = ILoadJsonUserDefault<MstPaymentProduct.Data>.GetInstance().Get(ProductID);
 		if (product != null) {
-			LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+			// The consent popup first: its Yes goes on to the payment, its No stops it.
+			SystemBase<AgeAgreementController>.Instance.SetActive(true, () => {
+				LocationEntityBase<PurchaseSelectProduct>.getInstance().SendMessage("OnStartPayment", product);
+			});
 		}
 	}
 

@@ -159,14 +159,19 @@ public class FriendShopTests : ReturningPlayer
 		Assert.Equal(PaymentControll.SelectAge.under16, LocationEntityBase<Purchase>.getInstance().GetComponent<PaymentControll>().Age);
 	}
 
+	const string ConsentYes = "PurchaseSelectProduct/AgeAgreement/popup_window/popup_btn_02_right";
+	const string ConsentNo = "PurchaseSelectProduct/AgeAgreement/popup_window/popup_btn_02_left";
+
 	[Fact]
 	public void AMinorsProductPastTheMonthlyLimitIsRefusedAndTheUnpaidStoreRefusesTheOther()
 	{
 		MinorAtTheProducts();
 		Tap("PurchaseSelectProduct/stone.60");
+		Tap(ConsentYes);
 		Assert.StartsWith("You have spent 0 this month", DialogText());
 		Tap("BackGroundFrame/DialogController/yes");
 		Tap("PurchaseSelectProduct/stone.1");
+		Tap(ConsentYes);
 		Assert.Equal("The store cannot take purchases now.", DialogText());
 		Assert.Equal(0, (int)User()["paidPoint"]);
 	}
@@ -221,5 +226,17 @@ public class FriendShopTests : ReturningPlayer
 		Assert.Equal(140002, EngineHost.FindPath("Lobby_PresentBox/PresentBox").GetComponent<LoadJsons_ReceivePresent>().data_status);
 		Assert.Equal(monsters, User()["monsters"].Count);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_PresentBox/PresentBox/present_3") == null, 300));
+	}
+
+	[Fact]
+	public void TheConsentsNoStopsThePayment()
+	{
+		MinorAtTheProducts();
+		Tap("PurchaseSelectProduct/stone.1");
+		Assert.True(FirstScene.CanTouch(ConsentNo));
+		Tap(ConsentNo);
+		Assert.False(FirstScene.CanTouch(ConsentYes));
+		Assert.False(EngineHost.FindPath("BackGroundFrame/DialogController").activeSelf);
+		Assert.Equal(0, (int)User()["paidPoint"]);
 	}
 }
