@@ -69,6 +69,8 @@ public class Lobby : LocationDefault<Lobby>
 			APEvent_Lobby_DungeonRaidTop.mIsRaidExec = checkReadRaidList () == ChechRaidResponse.open;
 			if (APEvent_Lobby_DungeonRaidTop.mIsRaidExec) {
 				addJsons_RaidInfo ();
+				// The home's news tells of the raid once its data is in.
+				QueboxCollection.createQueboxAndAddQue(key + ".raidinfo", isFinished_RaidInfo, APEvent_Lobby_DungeonRaidTop.createRaidInfomationMessage);
 			}
 		});
 		

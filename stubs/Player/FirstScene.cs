@@ -137,6 +137,20 @@ public static class FirstScene
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary>What NGUI does for a drag over a widget: OnPress(true), a frame, OnDrag(delta), a frame, OnPress(false) (no OnClick: a drag is no tap).</summary>
+	public static void Drag(string path, Vector2 delta) { EngineHost.OnMainThread(() => DragOnMainThread(path, delta)); }
+
+	static void DragOnMainThread(string path, Vector2 delta)
+	{
+		var go = Touchable("drag", path);
+		if (go == null) { return; }
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		go.SendMessage("OnDrag", delta, SendMessageOptions.DontRequireReceiver);
+		EngineHost.Frame();
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+	}
+
 	/// <summary>What NGUI does for a touch on the battle field (no widget there: it falls through to the field's FieldInterface) at a 3D object's
 	/// point on the field's camera: OnPress(true), a frame, for a drag the pointer to the second object's point and OnDrag, a frame, OnPress(false).</summary>
 	public static void Press3D(string path, string to) { EngineHost.OnMainThread(() => Press3DOnMainThread(path, to)); }

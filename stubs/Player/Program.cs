@@ -4,7 +4,8 @@
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
 // A script has one command a line: wait N | tap PATH | hold PATH SECONDS | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID] |
-// device | read NAME PATH | next-day | pause | resume | tap3d PATH | drag3d FROM TO
+// device | read NAME PATH | next-day | pause | resume | tap3d PATH | drag3d FROM TO | drag PATH DX DY
+// drag: a finger drawn DX, DY (screen units) over a widget: OnPress(true), OnDrag, OnPress(false).
 // tap3d / drag3d: a touch on the battle field at a 3D object's screen point (a drag: pressed at FROM's, let go at TO's).
 // pause / resume: the app sent to the background and brought back (the engine's OnApplicationPause);
 // the run's end closes the app (OnApplicationQuit).
@@ -83,6 +84,7 @@ static class Program
 				case "tap": FirstScene.Tap(part[1]); break;
 				case "tap3d": FirstScene.Press3D(part[1], null); break;
 				case "drag3d": FirstScene.Press3D(part[1], part[2]); break;
+				case "drag": var d = part[2].Split(' ', StringSplitOptions.RemoveEmptyEntries); FirstScene.Drag(part[1], new Vector2(float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture))); break;
 				case "hold": FirstScene.Hold(part[1], float.Parse(part[2], System.Globalization.CultureInfo.InvariantCulture)); break;
 				case "type": FirstScene.Type(part[1], part.Length > 2 && part[2].StartsWith("$") ? notes[part[2].Substring(1)] : part.Length > 2 ? part[2] : ""); break;
 				case "read": var label = EngineHost.FindPath(part[2])?.GetComponent<UILabel>(); notes[part[1]] = label?.text; Console.WriteLine("read {0}: {1}", part[1], label?.text); break;
