@@ -16,8 +16,8 @@ public abstract class GameTest : IDisposable
 	public virtual void Dispose()
 	{
 		PaymentPlugin.TestReset();
-		// The scenes seen are read once a process, as the account is: they go with it.
-		if (Frame() != null) { EngineHost.OnMainThread(() => { Account.DeleteAll(); SaveGameList<VSequenceLog, VSequenceLogSaveJsonData>.Delete(); }); }
+		// The scenes seen and the quests told open are read once a process, as the account is: they go with it.
+		if (Frame() != null) { EngineHost.OnMainThread(() => { Account.DeleteAll(); SaveGameList<VSequenceLog, VSequenceLogSaveJsonData>.Delete(); SaveGameList<QuestInfo, QuestInfoListJson>.Delete(); }); }
 		EngineHost.Reset();
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
