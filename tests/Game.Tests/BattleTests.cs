@@ -48,6 +48,7 @@ public class BattleTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
 		EngineHost.OnMainThread(() => Account.DeleteAll());
 		StartTests.TapTheTitle();
+		StartTests.Agree();
 		// The tutorial's first scene, and the same before its quest.
 		StartTests.SkipTheScene();
 		StartTests.SkipTheScene();

@@ -18,6 +18,7 @@ public abstract class ReturningPlayer : GameTest
 		url = server.Start(0);
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
+		StartTests.Agree();
 		StartTests.SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => Frame().state is LLState_Opening, 900));
 		EngineHost.OnMainThread(() => Account.InitGame());

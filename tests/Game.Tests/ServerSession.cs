@@ -28,7 +28,7 @@ public class ServerSession : IDisposable
 
 	/// <summary>
 	/// The first scene on a new device (the saved account that an earlier test left in the game's
-	/// process-wide save cache deleted), a tap on the boot frame, frames until the login check has passed.
+	/// process-wide save cache deleted), a tap on the boot frame, the terms agreed, frames until the login check has passed.
 	/// </summary>
 	void Boot()
 	{
@@ -36,6 +36,7 @@ public class ServerSession : IDisposable
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady && EngineHost.FindPath("BootFrame/TouchScreen") != null, 2000));
 		EngineHost.OnMainThread(() => Account.DeleteAll());
 		FirstScene.Tap("BootFrame/TouchScreen");
+		StartTests.Agree();
 		Assert.True(EngineHost.RunUntil(() => Account.isLogin && ParameterUserProfile.OwnerProfile != null && ParameterUserProfile.OwnerProfile.gameuserId == Account.Param.gameuser_id && LocationEntityBase<MonsterManager>.getInstance() != null, 3000));
 		EngineHost.RunFrames(30);
 	}

@@ -214,12 +214,22 @@ public class StartTests : GameTest
 		FirstScene.Tap("BootFrame/TouchScreen");
 	}
 
-	/// <summary>A new player: the title, a new account on the server, and the tutorial's opening.</summary>
+	/// <summary>A new player's terms agreement after the title's tap, once it takes a touch: its submit.</summary>
+	internal static void Agree()
+	{
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(agreement + "/Submit"), 300));
+		FirstScene.Tap(agreement + "/Submit");
+	}
+
+	const string agreement = "BackGroundFrame/Agreement";
+
+	/// <summary>A new player: the title, the terms agreed, a new account on the server, and the tutorial's opening.</summary>
 	void NewPlayerUntilTheOpening(string url)
 	{
 		FirstScene.Build(url, data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
+		Agree();
 		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 900));
 		Assert.True(Account.isAccount);
@@ -312,6 +322,7 @@ public class StartTests : GameTest
 		FirstScene.Build(server.Start(0), data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
+		Agree();
 		foreach (var line in new[] { "Aria|Wake up! The gate is open.", "Rex|Monsters are coming through!", "Aria|Then we fight. Stay close." })
 		{
 			string[] part = line.Split('|');
@@ -339,6 +350,7 @@ public class StartTests : GameTest
 		FirstScene.Build(server.Start(0), data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
+		Agree();
 		Assert.True(EngineHost.RunUntil(() => Said() == "Wake up! The gate is open.", 600), Said());
 		SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 300));
@@ -350,5 +362,26 @@ public class StartTests : GameTest
 	{
 		var window = ISequenceHundle.getCharacter(ISequenceHundle.chara_categ.message);
 		return window == null ? null : window.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>
+	/// A new player's title tap shows the terms agreement (its text; the back key leaves it up): no account until
+	/// its submit, then the account is made on the server and the agreement closes.
+	/// </summary>
+	[Fact]
+	public void ANewPlayerAgreesToTheTermsBeforeTheAccountIsMade()
+	{
+		FirstScene.Build(server.Start(0), data);
+		CloseTheGraphicsDialog();
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(agreement + "/Submit"), 300));
+		Assert.Equal("Please read and accept the terms of use.", EngineHost.FindPath(agreement + "/Label").GetComponent<UILabel>().text);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(60);
+		Assert.IsType<LLState_LoginCheck>(State());
+		Assert.False(Account.isAccount);
+		Agree();
+		Assert.True(EngineHost.RunUntil(() => Account.isAccount && !EngineHost.FindPath(agreement).activeSelf, 300));
+		Assert.Contains("\"gameuser_id\":\"" + Account.Param.gameuser_id + "\"", server.UserState(Account.Param.gameuser_id));
 	}
 }
