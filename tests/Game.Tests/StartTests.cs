@@ -80,14 +80,14 @@ public class StartTests : GameTest
 		Assert.Equal(user, ParameterUserProfile.OwnerProfile.gameuserId);
 	}
 
-	/// <summary>The opening's movie ends by itself, or the back key cuts it: the tutorial's quest check, then its battle.</summary>
+	/// <summary>The opening's prologue, then its movie, which ends by itself, or the back key cuts it: the tutorial's quest check, then its battle.</summary>
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
 	public void TheOpeningEndsIntoTheTutorialsQuest(bool back)
 	{
 		NewPlayerUntilTheOpening(server.Start(0));
-		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Opening>.getInstance()?.checkAction != null, 600));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Opening>.getInstance()?.checkAction != null, 1200));
 		if (back) { EngineHost.PressKey(KeyCode.Escape); }
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_QuestCheck>() != null, back ? 10 : 300));
 		// The tutorial's quest's scene before it.
@@ -306,7 +306,7 @@ public class StartTests : GameTest
 	/// <summary>A story scene left by its skip button, once it takes a touch: its close, until the scene is gone.</summary>
 	internal static void SkipTheScene()
 	{
-		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch("VSequence/UI/Skip"), 900));
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch("VSequence/UI/Skip"), 1800));
 		FirstScene.Tap("VSequence/UI/Skip");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<VSequence>.getInstance() == null, 300));
 	}
