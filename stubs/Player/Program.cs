@@ -4,7 +4,9 @@
 // The persistent data folder is a new one for each run unless --data names one, as the server
 // stand-in starts from its seed each run.
 // A script has one command a line: wait N | tap PATH | hold PATH SECONDS | type PATH TEXT | back | dump | restart | tutorial-end | server-user [ID] |
-// device | read NAME PATH | next-day | pause | resume | tap3d PATH | drag3d FROM TO
+// device | read NAME PATH | next-day | pause | resume | tap3d PATH | drag3d FROM TO | quests-open
+// quests-open: what the Other tab's debug 'all quests open' does (LoadJsons_DebugQuestAllClear: the
+// server's DebugQuestAllClear), for a stage past the story's first quests.
 // tap3d / drag3d: a touch on the battle field at a 3D object's screen point (a drag: pressed at FROM's, let go at TO's).
 // pause / resume: the app sent to the background and brought back (the engine's OnApplicationPause);
 // the run's end closes the app (OnApplicationQuit).
@@ -95,6 +97,7 @@ static class Program
 					break;
 				case "restart": FirstScene.Build(serverUrl, dataDir); break;
 				case "tutorial-end": Account.InitGame(); break;
+				case "quests-open": new GameObject("DebugQuestAllClear").AddComponent<LoadJsons_DebugQuestAllClear>(); break;
 				case "server-user": Console.WriteLine(stand_in == null ? "no server stand-in" : stand_in.UserState(part.Length > 1 ? part[1] : Account.Param.gameuser_id)); break;
 				default: Console.WriteLine("unknown command {0}", part[0]); break;
 			}

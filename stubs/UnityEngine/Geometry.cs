@@ -1,4 +1,4 @@
-// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: rays and OverlapSphere test the colliders' boxes; sphere casts hit nothing), Random.
+// Engine stand-in: Bounds, Ray, RaycastHit, LayerMask, Physics (no physics world: rays, sphere casts and OverlapSphere test the colliders' boxes), Random.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -64,8 +64,23 @@ namespace UnityEngine
 			return hits.OrderByDescending(h => h.distance).ToArray();
 		}
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hit = default(RaycastHit); return false; }
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
+		// The colliders whose box the sphere meets as it moves along the ray within distance (those it
+		// touches at the start at distance 0), the sphere's centre taken in steps of half its radius.
+		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		{
+			var hits = new List<RaycastHit>();
+			float step = Mathf.Max(radius * 0.5f, 0.05f), end = Mathf.Min(distance, 1000f);
+			foreach (var c in Live(layerMask))
+			{
+				for (float t = 0f; t <= end; t += step)
+				{
+					Vector3 p = ray.origin + ray.direction * t;
+					if (Touches(c, p, radius)) { hits.Add(new RaycastHit { point = p, distance = t, collider = c }); break; }
+				}
+			}
+			return hits.ToArray();
+		}
+		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return SphereCastAll(new Ray(origin, direction), radius, distance, layerMask); }
 		// The colliders whose box the sphere touches.
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1)
 		{
