@@ -104,4 +104,42 @@ public class DungeonTests : ReturningPlayer
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
 		Assert.Equal(money + 300, ParameterUserProfile.OwnerProfile.money);
 	}
+
+	/// <summary>
+	/// Quest 2-1-1's gimmicks (the quests opened as the Other tab's debug opens them, the app opened
+	/// again): the storm item fills a stock, the poison bomb poisons the second monster (its HP ticks
+	/// down, the guide's page) until it wears off, the bomb's damage on the leader and the heal item's
+	/// heal, all while the enemy stands.
+	/// </summary>
+	[Fact]
+	public void QuestTwoOneOnesGimmicksHurtHealPoisonAndFillTheStorm()
+	{
+		EngineHost.OnMainThread(() => new GameObject().AddComponent<LoadJsons_DebugQuestAllClear>());
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+		foreach (var path in new[] { "Lobby/Footer/Dungeon", "Lobby_Dungeon/Menu", "Lobby_DungeonMenu/Btn_Area", "Lobby_DungeonAreaSelectPopup/Area_List/Area_Item.2", "Lobby_Dungeon/Map/QuestIcon.2-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.2-1-1", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
+		{
+			Tap(path);
+		}
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle && ObjectGimmick.GetCharacters() != null, 900));
+		Func<string, GameObject> gimmick = name => Array.Find(ObjectGimmick.GetCharacters(), g => g.name.Contains(name));
+		Func<string, CharacterCore> player = name => ObjectCharacterTemp.GetTemp<CharacterCore>(Array.Find(ObjectPlayer.GetCharacters(), p => p.name == name));
+		GameObject bomb = gimmick("Gimmick_Bomb"), heal = gimmick("Gimmick_HealItem");
+		CharacterCore leader = player("1"), second = player("2");
+		float max = leader.GaugeController.getHitpointIns().MaxValue, hp2 = second.GaugeController.getHitpointIns().Value;
+
+		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock == 1, 600));
+		Assert.True(EngineHost.RunUntil(() => second.IsAbnormalStatus(AbnormalStatusDefine.eType.POISON), 600));
+		Assert.True(EngineHost.RunUntil(() => !bomb.activeSelf, 600));
+		float hurt = leader.GaugeController.getHitpointIns().Value;
+		Assert.True(hurt <= max - 200, hurt.ToString());
+		Assert.True(EngineHost.RunUntil(() => !heal.activeSelf, 600));
+		Assert.True(leader.GaugeController.getHitpointIns().Value > hurt);
+		Assert.True(EngineHost.RunUntil(() => !second.IsAbnormalStatus(AbnormalStatusDefine.eType.POISON), 600));
+		Assert.True(second.GaugeController.getHitpointIns().Value <= hp2 - 20);
+		Assert.Equal("A poisoned monster loses HP for a while. Abnormal statuses wear off in time.", EngineHost.FindPath("PlayerGuide/GuideRoot/page_0/window/Label_explanation").GetComponent<UILabel>().text);
+		Assert.Single(ObjectEnemy.GetCharacters());
+	}
 }
