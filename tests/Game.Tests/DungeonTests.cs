@@ -105,14 +105,8 @@ public class DungeonTests : ReturningPlayer
 		Assert.Equal(money + 300, ParameterUserProfile.OwnerProfile.money);
 	}
 
-	/// <summary>
-	/// Quest 2-1-1's gimmicks (the quests opened as the Other tab's debug opens them, the app opened
-	/// again): the storm item fills a stock, the poison bomb poisons the second monster (its HP ticks
-	/// down, the guide's page) until it wears off, the bomb's damage on the leader and the heal item's
-	/// heal, all while the enemy stands.
-	/// </summary>
-	[Fact]
-	public void QuestTwoOneOnesGimmicksHurtHealPoisonAndFillTheStorm()
+	/// <summary>The quests opened as the Other tab's debug opens them, the app opened again: map 2 by the area select, quest 2-1-1's battle.</summary>
+	void ToTheBattleOfQuestTwoOneOne()
 	{
 		EngineHost.OnMainThread(() => new GameObject().AddComponent<LoadJsons_DebugQuestAllClear>());
 		EngineHost.RunFrames(30);
@@ -124,6 +118,17 @@ public class DungeonTests : ReturningPlayer
 			Tap(path);
 		}
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle && ObjectGimmick.GetCharacters() != null, 900));
+	}
+
+	/// <summary>
+	/// Quest 2-1-1's gimmicks: the storm item fills a stock, the poison bomb poisons the second monster (its HP ticks
+	/// down, the guide's page) until it wears off, the bomb's damage on the leader and the heal item's
+	/// heal, all while the enemies stand.
+	/// </summary>
+	[Fact]
+	public void QuestTwoOneOnesGimmicksHurtHealPoisonAndFillTheStorm()
+	{
+		ToTheBattleOfQuestTwoOneOne();
 		Func<string, GameObject> gimmick = name => Array.Find(ObjectGimmick.GetCharacters(), g => g.name.Contains(name));
 		Func<string, CharacterCore> player = name => ObjectCharacterTemp.GetTemp<CharacterCore>(Array.Find(ObjectPlayer.GetCharacters(), p => p.name == name));
 		GameObject bomb = gimmick("Gimmick_Bomb"), heal = gimmick("Gimmick_HealItem");
@@ -140,6 +145,26 @@ public class DungeonTests : ReturningPlayer
 		Assert.True(EngineHost.RunUntil(() => !second.IsAbnormalStatus(AbnormalStatusDefine.eType.POISON), 600));
 		Assert.True(second.GaugeController.getHitpointIns().Value <= hp2 - 20);
 		Assert.Equal("A poisoned monster loses HP for a while. Abnormal statuses wear off in time.", EngineHost.FindPath("PlayerGuide/GuideRoot/page_0/window/Label_explanation").GetComponent<UILabel>().text);
-		Assert.Single(ObjectEnemy.GetCharacters());
+		Assert.Equal(3, ObjectEnemy.GetCharacters().Length);
+	}
+
+	/// <summary>
+	/// Quest 2-1-1's enemies' drops: E0005's fall drops a heal item (its guide's page), E0004's a
+	/// bronze treasure and its coins, which the result counts.
+	/// </summary>
+	[Fact]
+	public void QuestTwoOneOnesEnemiesDropAHealItemAndATreasureAndTheResultCountsTheCoins()
+	{
+		ToTheBattleOfQuestTwoOneOne();
+		GameObject placed = Array.Find(ObjectGimmick.GetCharacters(), g => g.name.Contains("Gimmick_HealItem"));
+		var telegram = LocationEntityBase<Quest>.getInstance().questtelegram;
+		Assert.True(EngineHost.RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<GimmickActionHealItem>(), h => h.gameObject != placed), 900));
+		// The poison's guide page read, a tap shows the drop's.
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch("PlayerGuide/Touch"), 300));
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0/window/Label_explanation")?.GetComponent<UILabel>()?.text == "A fallen enemy may drop a recovery item. Touch it to heal.", 300));
+		Assert.True(EngineHost.RunUntil(() => telegram.TreasureBoxList.bronze.Param == 1, 900));
+		Assert.True(telegram.coinCount.Param >= 30);
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("QuestResult/ResultWindow/coin")?.GetComponent<UILabel>()?.text == telegram.coinCount.Param.ToString(), 1800), EngineHost.FindPath("QuestResult/ResultWindow/coin")?.GetComponent<UILabel>()?.text);
 	}
 }
