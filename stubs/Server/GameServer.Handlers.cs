@@ -511,7 +511,25 @@ namespace GameServerStub
 			Add(c.user, "exp", Int(quest, "exp"));
 			Add(c.user, "money", Int(quest, "money"));
 			var already = Has(c.user, "challenges") && Has(c.user["challenges"], key) ? Items(c.user["challenges"][key]).Select(Num).ToList() : new List<int>();
-			return Row("index", "0", "challengeRewardList", Arr(), "alreadyChallengeList", Arr(already.Select(l => Row("level", l))));
+			return Row("index", "0", "challengeRewardList", NewChallenges(c.user, key, already), "alreadyChallengeList", Arr(already.Select(l => Row("level", l))));
+		}
+
+		/// <summary>
+		/// The challenges of the seed's quest_challenges that a clear of the quest meets and the user
+		/// had not met: their prizes given, their levels kept in the user's challenges (the quest
+		/// list's challengeFlags).
+		/// </summary>
+		JsonData NewChallenges(JsonData user, string key, List<int> already)
+		{
+			if (!Has(seed, "quest_challenges") || !Has(seed["quest_challenges"], key)) return Arr();
+			var met = Items(seed["quest_challenges"][key]).Where(t => !already.Contains(Int(t, "level"))).ToList();
+			if (!Has(user, "challenges")) user["challenges"] = Obj();
+			if (!Has(user["challenges"], key)) user["challenges"][key] = Arr();
+			foreach (var t in met) {
+				Give(user, Int(t, "category"), Int(t, "itemId"), Int(t, "count"));
+				user["challenges"][key].Add(Int(t, "level"));
+			}
+			return Arr(met.Select(Copy));
 		}
 
 		JsonData ContinueQuest(Call c)
