@@ -176,6 +176,8 @@ public class QuestTests : ReturningPlayer
 		// Two draws, each with its confirm; the home guide's page after the first.
 		foreach (var path in new[] { "Lobby/Footer/Gasha", rare, "BackGroundFrame/DialogController/right", "PlayerGuide/Touch", "Lobby/Footer/Gasha", rare, "BackGroundFrame/DialogController/right" })
 		{
+			// The guide's page comes up a moment after the result; a touch before that reaches none.
+			if (path == "PlayerGuide/Touch") { Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 300)); }
 			Tap(path);
 		}
 		Assert.True(EngineHost.RunUntil(() => ParameterUserProfile.OwnerProfile.totalPaidPoint == 0, 300));
@@ -183,7 +185,10 @@ public class QuestTests : ReturningPlayer
 		{
 			Tap(path);
 		}
-		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 3000));
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 3000));
+		// The scene after 1-1-1's clear.
+		StartTests.SkipTheScene();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
 		OkToTheNewQuests();
 		foreach (var path in new[] { "Lobby_Dungeon/Map/QuestIcon.1-1", "Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2", "Lobby_DungeonCoop/Coop_List/Coop_Item.helper01", "Lobby_DungeonTeamselect/Btn_Start" })
 		{
