@@ -94,7 +94,7 @@ namespace GameServerStub
 				{"SetEvoMaterialUserData", c => { Give(c.user, 7, c.Int("material_id"), c.Int("num")); return Obj(); }},
 				{"DebugClearChallengeInfoData", c => { c.user["challenges"] = Obj(); return Obj(); }},
 				{"DebugChangeLastLoginBonusDate", c => { c.user["login_bonus_date"] = string.Empty; c.user["event_login_bonus_date"] = string.Empty; return Obj(); }},
-				{"DebugRaidBossEscape", c => Obj()},
+				{"DebugRaidBossEscape", c => { Raid(c.Str("unique_id"))["limit"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"); return Obj(); }},
 				{"DebugUserDataMax", c => { c.user["money"] = Int(c.user, "maxMoney"); c.user["rarePoint"] = Int(c.user, "maxRarePoint"); c.user["stamina"] = Int(c.user, "maxStamina"); return Obj(); }},
 				{"DebugQuestAllClear", c => { c.user["cleared"] = Arr(Items(seed["quests"]).Select(q => (JsonData)QuestKey(q))); return Obj(); }},
 			};
@@ -698,14 +698,15 @@ namespace GameServerStub
 		static bool RaidOpen(JsonData r) { return Int(r, "nowHp") > 0 && DateTime.Parse(Str(r, "limit")) > DateTime.Now; }
 
 		/// <summary>
-		/// mode 1: the raids still open; else (history) those over that the user fought in.
+		/// mode 1: the raids still open, indexed by position ("0", "1", ...: the Other tab's develop button reads them so);
+		/// else (history) those over that the user fought in, indexed by uniqueId.
 		/// </summary>
 		JsonData GetRaidBossList(Call c)
 		{
 			string me = Str(c.user, "gameuser_id");
 			var list = Raids().Where(r => c.Int("mode") == 1 ? RaidOpen(r) : !RaidOpen(r) && Has(r["damage"], me)).ToList();
 			if (list.Count == 0) { c.status = c.Int("mode") == 1 ? 320005 : 320006; return Arr(); }
-			return Arr(list.Select(r => Row("index", Str(r, "uniqueId"), "uniqueId", Str(r, "uniqueId"), "bossId", Int(r, "bossId"), "name", Str(r, "name"), "rarity", Str(r, "rarity"),
+			return Arr(list.Select((r, i) => Row("index", c.Int("mode") == 1 ? i.ToString() : Str(r, "uniqueId"), "uniqueId", Str(r, "uniqueId"), "bossId", Int(r, "bossId"), "name", Str(r, "name"), "rarity", Str(r, "rarity"),
 				"level", Int(r, "level"), "maxHp", Int(r, "maxHp"), "nowHp", Math.Max(0, Int(r, "nowHp")), "questId", Str(r, "questId"), "limitdate", Date(DateTime.Parse(Str(r, "limit"))),
 				"discover", Str(r, "discover") == me ? "あなた" : Nickname(Str(r, "discover")), "participant", r["damage"].Count, "date", Date(DateTime.Parse(Str(r, "date"))),
 				"first_attack", Has(r, "first") && Str(r, "first") == me)));
