@@ -1,5 +1,6 @@
 // Host stand-in: the first scene as the engine would load it: one GameObject holding OnBoot and the
-// inspector values of its components (UrlTarget, LoaderSetting, DevelopPlayerSettings), the server
+// inspector values of its components (UrlTarget, LoaderSetting, DevelopPlayerSettings; the develop
+// build's log window DebugLogManager and its error switch LogExceptionView), the server
 // address pointed at the given (loopback) address. Also what a touch does for the Player's script.
 using System;
 using System.Collections.Generic;
@@ -39,6 +40,8 @@ public static class FirstScene
 		});
 		var loader = go.AddComponent<LoaderSetting>();
 		go.AddComponent<DevelopPlayerSettings>();
+		go.AddComponent<DebugLogManager>();
+		go.AddComponent<LogExceptionView>();
 		go.AddComponent<OnBoot>();
 		foreach (var c in go.GetComponents<Component>()) { Deserialized(c, 0); }
 		loader.setting_AssetBundleLoad.USE_BACKGROUNDLOAD_ONBOOT = true;
