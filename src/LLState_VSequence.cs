@@ -252,6 +252,7 @@ public class LLState_VSequence : LLState_Base<VSequence>
 		LLState_Quest,
 		LLState_Lobby_Dungeon,
 		LLState_Lobby_DungeonRaidTop,
+		LLState_Opening,
 	}
 
 	void Resume(Savedata_VSequence save)
@@ -281,6 +282,9 @@ public class LLState_VSequence : LLState_Base<VSequence>
 		case StateType.LLState_Lobby_DungeonRaidTop:
 			callback = () => {};
 			state = new LLState_Lobby(typeof(LLState_Lobby_DungeonRaidTop), callback);
+			break;
+		case StateType.LLState_Opening:
+			state = new LLState_Opening();
 			break;
 		}
 		this.toState = state;

@@ -46,7 +46,10 @@ public class Message_ja : ILanguage
 
 	public override void Destroy()
 	{
-		LoaderAttatch.RemoveConfig(filename);
+		// A loader gone with a reboot has left its name to the next table of that file.
+		if (loader != null) {
+			LoaderAttatch.RemoveConfig(filename);
+		}
 		loader = null;
 		texts = null;
 	}
