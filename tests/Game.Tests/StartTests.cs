@@ -384,4 +384,25 @@ public class StartTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => Account.isAccount && !EngineHost.FindPath(agreement).activeSelf, 300));
 		Assert.Contains("\"gameuser_id\":\"" + Account.Param.gameuser_id + "\"", server.UserState(Account.Param.gameuser_id));
 	}
+
+	/// <summary>
+	/// The tutorial's first scene left by closing the app: the next start offers it, and Yes plays it from its
+	/// first line (the scene's lines found again); its skip closes it to the opening.
+	/// </summary>
+	[Fact]
+	public void AFirstSceneLeftByClosingTheAppIsResumedAtTheNextStart()
+	{
+		string url = server.Start(0);
+		FirstScene.Build(url, data);
+		CloseTheGraphicsDialog();
+		TapTheTitle();
+		Agree();
+		Assert.True(EngineHost.RunUntil(() => Said() == "Wake up! The gate is open.", 600), Said());
+		FirstScene.Build(url, data);
+		Assert.True(EngineHost.RunUntil(() => Dialog() == "Resume the story you were reading?" && FirstScene.CanTouch("BackGroundFrame/DialogController/left"), 600), Dialog());
+		FirstScene.Tap("BackGroundFrame/DialogController/left");
+		Assert.True(EngineHost.RunUntil(() => Said() == "Wake up! The gate is open.", 900), Said());
+		SkipTheScene();
+		Assert.True(EngineHost.RunUntil(() => State() is LLState_Opening, 300));
+	}
 }
