@@ -37,8 +37,8 @@ public class BattleTests : GameTest
 
 	/// <summary>
 	/// In the tutorial's battle: a hit takes a tenth of the attack less the defence, shared over the
-	/// unit type's hits, at least 1 (the tutorial's boss has 200 more defence); the first wave's last
-	/// enemy brings the next wave, whose enemies come in; the last wave's clears the quest.
+	/// unit type's hits, at least 1 (the tutorial's boss has 200 more defence); past the lock-on lesson, the first
+	/// wave's last enemy brings the next wave, whose enemies come in; the last wave's clears the quest.
 	/// </summary>
 	[Fact]
 	public void AHitsDamageAndTheWaveChange()
@@ -47,19 +47,21 @@ public class BattleTests : GameTest
 		// A new player: the account that an earlier test left in the process-wide save cache goes.
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
 		EngineHost.OnMainThread(() => Account.DeleteAll());
+		StartTests.NoGuideLockLeft();
 		StartTests.TapTheTitle();
 		StartTests.Agree();
 		// The tutorial's first scene, and the same before its quest.
 		StartTests.SkipTheScene();
 		StartTests.SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().isBattle, 2400), LocationEntityBase<BackGroundFrame>.getInstance().state.ToString());
-		GameObject player = FieldInterface.TargetPlayer, enemy = ObjectEnemy.GetCharacters().Single();
+		GameObject player = FieldInterface.TargetPlayer, enemy = ObjectEnemy.GetCharacters().First();
 		var core = ObjectCharacterTemp.GetTemp<CharacterCore>(player);
 		int attack = core.GaugeController.element.st_offence.Param, defence = ObjectCharacterTemp.GetTemp<CharacterCore>(enemy).GaugeController.element.st_defence.Param;
 		Assert.Equal(Mathf.CeilToInt((attack / 10f - defence) / BattleDefine.GetUnitTypeAtkNum(core.UnitType) - BattleDefine._damage_ceil_under_limit), MathStatus.getDamage(player, enemy));
 		Assert.Equal(1, StepLoaderController.instance.dataclass.current);
 		Assert.False(APEvent_QuestMainMenu.CheckClearStates(ObjectCharacterTemp.GetTemp<CharacterCore>(enemy)));
 
+		StartTests.TheLockOnLesson();
 		Assert.True(EngineHost.RunUntil(() => StepLoaderController.instance.dataclass.current == 2 && ObjectEnemy.GetCharacters() != null, 900));
 		Assert.Equal(2, ObjectEnemy.GetCharacters().Length);
 		Assert.All(ObjectEnemy.GetCharacters(), e => Assert.EndsWith("wave.2", e.name));

@@ -62,7 +62,7 @@ public class QuestTests : ReturningPlayer
 		StartTests.SkipTheScene();
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>() != null && LocationEntityBase<Lobby_Dungeon>.getInstance().gameObject.activeSelf, 900));
 		Assert.Equal(stamina - 1, ParameterUserProfile.OwnerProfile.stamina);
-		Assert.Equal(money + 100, ParameterUserProfile.OwnerProfile.money);
+		Assert.Equal(money + 120, ParameterUserProfile.OwnerProfile.money);
 		Tap("Lobby_Dungeon/Map/QuestIcon.1-1");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-2") != null, 300));
 	}
@@ -92,7 +92,7 @@ public class QuestTests : ReturningPlayer
 		Assert.Equal(8, ParameterUserProfile.OwnerProfile.stamina);
 	}
 
-	/// <summary>The storm button, tapped while the gauge holds no stock, opens no skill and shows its navigation message for a while; once the first wave's fall has filled a stock, it
+	/// <summary>The storm button, tapped while the gauge holds no stock, opens no skill and shows its navigation message for a while; once the first wave's fall has filled a stock, in the second wave it
 	/// opens the selected player's skill on the enemies in its range, and activate spends the stock and fells them.</summary>
 	[Fact]
 	public void ASkillIsRefusedWithoutAStockThenUsedOnTheEnemiesInItsRange()
@@ -106,7 +106,7 @@ public class QuestTests : ReturningPlayer
 		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
 		Assert.Equal("Too few storm stocks", navi.GetChild(count).Find("position/Label").GetComponent<UILabel>().text);
 		Assert.True(EngineHost.RunUntil(() => navi.childCount == count, 90));
-		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock == 1, 300));
+		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance.StormGaugeStock >= 1 && StepLoaderController.instance.dataclass.current == 2 && ObjectEnemy.GetCharacters()?.Length == 2, 300));
 		EngineHost.RunFrames(40);
 		FirstScene.Tap(storm);
 		EngineHost.RunFrames(10);

@@ -96,9 +96,9 @@ public class StartTests : GameTest
 	}
 
 	/// <summary>
-	/// A new player's way on: the tutorial's battle (its waves, the guide's page after the second,
+	/// A new player's way on: the tutorial's battle (its waves, the lock-on lesson in the first, the guide's page after the second,
 	/// turned by a tap; the storm gauge held back until the boss's wave fills it, and the boss felled by the
-	/// storm button's skill), its clear, the last scene with InitGame, and the lobby home; there the home
+	/// storm button's skill, aimed in the skill lesson; the gauge lesson's pages after it), its clear, the last scene with InitGame, and the lobby home; there the home
 	/// guide's name button: an empty name refused, a typed one on the server; the tutorial is over.
 	/// </summary>
 	[Fact]
@@ -107,6 +107,7 @@ public class StartTests : GameTest
 		string url = server.Start(0);
 		NewPlayerUntilTheOpening(url);
 		SkipTheScene();
+		TheLockOnLesson();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(2, StepLoaderController.instance.dataclass.current);
 		Assert.Equal(0, SystemBase<StormGaugeController>.Instance.StormGaugeStock);
@@ -115,7 +116,17 @@ public class StartTests : GameTest
 		EngineHost.RunFrames(20);
 		FirstScene.Tap("QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm");
 		EngineHost.RunFrames(10);
+		// The skill lesson: the skill aimed at the boss, in its range.
+		FirstScene.Press3D("Quest/Enemybox/.steploader@wave:1@wave:2@wave:3/Enemy:1/Enemy_1/wave.3", null);
+		Assert.True(EngineHost.RunUntil(() => SystemBase<TutorialBattleController>.Instance.SkillCallOk, 30));
 		FirstScene.Tap("QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/btn_activate");
+		// The gauge lesson follows the skill: its two pages, the second by a tap.
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 300));
+		EngineHost.RunFrames(10);
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_1") != null, 60));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("PlayerGuide/Touch");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestResult>.getInstance() != null, 300));
 		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
 		SkipTheScene();
@@ -223,9 +234,36 @@ public class StartTests : GameTest
 
 	const string agreement = "BackGroundFrame/Agreement";
 
+	/// <summary>
+	/// The tutorial battle's first lesson, after its first enemy falls (.PGuide_Tutorial_BattleFastDefeated): the battle
+	/// holds until a drag from the leader onto the enemy left locks on and turns the page; a tap ends the guide.
+	/// </summary>
+	public static void TheLockOnLesson()
+	{
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
+		Assert.Equal(1, StepLoaderController.instance.dataclass.current);
+		Assert.True(SystemBase<TutorialBattleController>.Instance.IsLockOnFirstTutorial());
+		FirstScene.Press3D("Quest/1", "Quest/Enemybox/.steploader@wave:1/Enemy:2/Enemy_1/wave.1");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_1") != null, 60));
+		Assert.False(SystemBase<TutorialBattleController>.Instance.IsLockOnTutorial());
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("PlayerGuide/Touch");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_1") == null, 60));
+	}
+
+	/// <summary>
+	/// A test that ended while a wave loaded leaves the guides' lock set (a static that the wave's load holds, as a
+	/// process keeps it); a new process starts without it, so the tutorial's first guide is not refused.
+	/// </summary>
+	public static void NoGuideLockLeft()
+	{
+		typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("_isExecLock").SetValue(null, false);
+	}
+
 	/// <summary>A new player: the title, the terms agreed, a new account on the server, and the tutorial's opening.</summary>
 	void NewPlayerUntilTheOpening(string url)
 	{
+		NoGuideLockLeft();
 		FirstScene.Build(url, data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
@@ -283,6 +321,7 @@ public class StartTests : GameTest
 	{
 		NewPlayerUntilTheOpening(url);
 		SkipTheScene();
+		TheLockOnLesson();
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath(page) != null, 2400));
 		FirstScene.Tap("PlayerGuide/Touch");
 		SkipTheScene();
