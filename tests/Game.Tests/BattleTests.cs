@@ -47,7 +47,6 @@ public class BattleTests : GameTest
 		// A new player: the account that an earlier test left in the process-wide save cache goes.
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<BootFrame>.getInstance() != null && LocationEntityBase<BootFrame>.getInstance().IsLocationReady, 600));
 		EngineHost.OnMainThread(() => Account.DeleteAll());
-		StartTests.NoGuideLockLeft();
 		StartTests.TapTheTitle();
 		StartTests.Agree();
 		// The tutorial's first scene, and the same before its quest.

@@ -121,7 +121,6 @@ public class DungeonTests : ReturningPlayer
 	{
 		EngineHost.OnMainThread(() => new GameObject().AddComponent<LoadJsons_DebugQuestAllClear>());
 		EngineHost.RunFrames(30);
-		StartTests.NoGuideLockLeft();
 		FirstScene.Build(url, data);
 		StartTests.TapTheTitle();
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));

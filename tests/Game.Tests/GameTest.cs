@@ -19,6 +19,9 @@ public abstract class GameTest : IDisposable
 		// The scenes seen and the quests told open are read once a process, as the account is: they go with it.
 		if (Frame() != null) { EngineHost.OnMainThread(() => { Account.DeleteAll(); SaveGameList<VSequenceLog, VSequenceLogSaveJsonData>.Delete(); SaveGameList<QuestInfo, QuestInfoListJson>.Delete(); }); }
 		EngineHost.Reset();
+		// The guides' lock, a static that a wave's load holds, stays set when the test ends during that load; a new
+		// process starts without it.
+		typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("_isExecLock").SetValue(null, false);
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
 	}

@@ -251,19 +251,9 @@ public class StartTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_1") == null, 60));
 	}
 
-	/// <summary>
-	/// A test that ended while a wave loaded leaves the guides' lock set (a static that the wave's load holds, as a
-	/// process keeps it); a new process starts without it, so the tutorial's first guide is not refused.
-	/// </summary>
-	public static void NoGuideLockLeft()
-	{
-		typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("_isExecLock").SetValue(null, false);
-	}
-
 	/// <summary>A new player: the title, the terms agreed, a new account on the server, and the tutorial's opening.</summary>
 	void NewPlayerUntilTheOpening(string url)
 	{
-		NoGuideLockLeft();
 		FirstScene.Build(url, data);
 		CloseTheGraphicsDialog();
 		TapTheTitle();
