@@ -117,6 +117,26 @@ public class QuestTests : ReturningPlayer
 		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
 	}
 
+	/// <summary>The skip button, tapped while a skill's motion plays, ends its production: the enemies in its range take its damage at once,
+	/// and the storm button is back.</summary>
+	[Fact]
+	public void TheSkipButtonEndsASkillsProduction()
+	{
+		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance != null && SystemBase<StormGaugeController>.Instance.StormGaugeStock >= 1 && StepLoaderController.instance.dataclass.current == 2 && ObjectEnemy.GetCharacters()?.Length == 2, 1200));
+		EngineHost.RunFrames(40);
+		FirstScene.Tap(storm);
+		EngineHost.RunFrames(10);
+		var targets = ObjectCharacterTemp.GetTemp<CharacterCore>(FieldInterface.TargetPlayer).m_skill_targets.ToArray();
+		FirstScene.Tap("QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/btn_activate");
+		Assert.True(EngineHost.RunUntil(() => SkipButtonController.Instance.OnSkipAction != null, 60));
+		EngineHost.RunFrames(2);
+		FirstScene.Tap("QuestMainMenu/SkipButton");
+		Assert.True(EngineHost.RunUntil(() => Array.TrueForAll(targets, t => !ObjectCharacterTemp.GetTemp<CharacterCore>(t).GaugeController.isAlive()), 15));
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(storm), 60));
+	}
+
 	/// <summary>On the battle field, a tap on another player selects it; its drag onto the enemy, let go there, makes the enemy its target.</summary>
 	[Fact]
 	public void ADragFromAPlayerOntoAnEnemySetsItAsItsTarget()
