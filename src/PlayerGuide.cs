@@ -58,6 +58,8 @@ public class PlayerGuide : LocationDefault<PlayerGuide>
 	/// NGUIをパス付きで操作する
 	/// </summary>
 	public void Call_NGUI_Touch(){
+		// The lock-on lesson's page turns only by its drag (TutorialBattleController.EndLockOnTutorial).
+		if(SystemBase<TutorialBattleController>.Instance != null && SystemBase<TutorialBattleController>.Instance.IsLockOnFirstTutorial()) return;
 		APEvent_PlayerGuide.Touch2NextPage();
 	}
 

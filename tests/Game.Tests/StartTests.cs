@@ -236,13 +236,17 @@ public class StartTests : GameTest
 
 	/// <summary>
 	/// The tutorial battle's first lesson, after its first enemy falls (.PGuide_Tutorial_BattleFastDefeated): the battle
-	/// holds until a drag from the leader onto the enemy left locks on and turns the page; a tap ends the guide.
+	/// holds until a drag from the leader onto the enemy left locks on and turns the page (a tap on the guide before it leaves the page); a tap ends the guide.
 	/// </summary>
 	public static void TheLockOnLesson()
 	{
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_0") != null, 2400));
 		Assert.Equal(1, StepLoaderController.instance.dataclass.current);
 		Assert.True(SystemBase<TutorialBattleController>.Instance.IsLockOnFirstTutorial());
+		FirstScene.Tap("PlayerGuide/Touch");
+		EngineHost.RunFrames(30);
+		Assert.NotNull(EngineHost.FindPath("PlayerGuide/GuideRoot/page_0"));
+		Assert.Null(EngineHost.FindPath("PlayerGuide/GuideRoot/page_1"));
 		FirstScene.Press3D("Quest/1", "Quest/Enemybox/.steploader@wave:1/Enemy:2/Enemy_1/wave.1");
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("PlayerGuide/GuideRoot/page_1") != null, 60));
 		Assert.False(SystemBase<TutorialBattleController>.Instance.IsLockOnTutorial());
