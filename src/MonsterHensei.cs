@@ -1228,6 +1228,12 @@ public class MonsterHensei : MonsterMenuRoot
 	void OnFinishSetMainDeck()
 	{
 		mainDeckIndex = nowDeckIndex;
+		UserProfile profile = ParameterUserProfile.OwnerProfile;
+		if (profile != null)
+		{
+			profile.mainDeckId = listDeck[nowDeckIndex].deckId;
+		}
+		henseiTopMenu.UpdateMainTeamButtonAll();
 		step = HenseiStep.Running;
 	}
 

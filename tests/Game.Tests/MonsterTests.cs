@@ -270,6 +270,24 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal(2, (int)piece["equipId"]);
 	}
 
+	/// <summary>The team: deck 2 given a member and made main: the main team's mark on deck 2, and on it again when the screen is entered again, which opens on it.</summary>
+	[Fact]
+	public void TheMainTeamsMarkIsOnTheNewMainTeam()
+	{
+		Func<int, bool> marked = i => EngineHost.FindPath("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck" + i + "/Set_in_the_main_team_btn").GetComponent<UIToggle>().value;
+		Tap("Lobby_Monster/Hensei");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_next");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2/1st/card_prefab_link/UI_parts_card");
+		Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		Tap("Lobby_MonsterHensei/MonsterHensei/TopMenu/btn_main");
+		Assert.True(marked(2) && !marked(1));
+
+		Tap("Lobby/Footer/Monster");
+		Tap("Lobby_Monster/Hensei");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck2").activeInHierarchy, 300));
+		Assert.True(marked(2) && !marked(1));
+	}
+
 	/// <summary>Sale: the confirm's coins after the sale ("Coins: 1000 to N") are the coins the server holds after it.</summary>
 	[Fact]
 	public void TheSalesConfirmShowsTheCoinsTheServerPays()
