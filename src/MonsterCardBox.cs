@@ -19,8 +19,17 @@ public class MonsterCardBox : MonsterMenuRoot
 
 	protected override void updateControll()
 	{
+		LLState_Lobby_MonsterCardBox state = LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_Lobby_MonsterCardBox>();
+		// Each later entry shows the list of what is held anew, as the evolution's list does.
+		if (isBuilt && state.startMenu) {
+			state.startMenu = false;
+			cardList.ResetFilterFlag();
+			cardList.lastmonsterjoin = null;
+			GoToCardList();
+		}
 		if (isBuilt || !IsReadyPrefab) return;
 		isBuilt = true;
+		state.startMenu = false;
 		ParameterUserProfile.SetVisibilty(false);
 		LobbyFooterController.SetVisibilty(false);
 

@@ -47,8 +47,20 @@ public class MonsterLibrary : MonsterMenuRoot
 
 	protected override void updateControll()
 	{
+		LLState_Lobby_MonsterZukan state = LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_Lobby_MonsterZukan>();
+		// Each later entry loads the library again after a reload of the user's data, as the screen's first load does,
+		// and shows the monster list anew.
+		if (isBuilt && state.startMenu) {
+			state.startMenu = false;
+			if (LocationEntityBase<MonsterManager>.getInstance().isReloaded) {
+				MonsterManager.loadLibraryData(GoToLibraryList);
+			} else {
+				GoToLibraryList();
+			}
+		}
 		if (isBuilt || !IsReadyPrefab) return;
 		isBuilt = true;
+		state.startMenu = false;
 		ParameterUserProfile.SetVisibilty(false);
 		LobbyFooterController.SetVisibilty(false);
 
@@ -87,9 +99,16 @@ public class MonsterLibrary : MonsterMenuRoot
 		}
 		equipSortDialog = EquipSortDialog.CreateDialog(prefabDialogWindow, prefabSortScroll, prefabSortButton, equipList.SortButtonText);
 		if (equipSortDialog != null) UIControllBase.SetParent(equipSortDialog.gameObject, transform);
+		GoToLibraryList();
+		LoadBase.isLoading(false, (object)"MonsterMenuLoading");
+	}
+
+	void GoToLibraryList()
+	{
+		if (equipDetail != null) equipDetail.SetView(false);
+		libraryList.ResetFilterFlag();
 		SetViewMode(ViewMode.CardList);
 		libraryList.RestUpdateList(prefabCard);
-		LoadBase.isLoading(false, (object)"MonsterMenuLoading");
 	}
 
 	protected override void SetDetailView(DetailMode mode)

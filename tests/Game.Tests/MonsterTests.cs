@@ -288,6 +288,28 @@ public class MonsterTests : ReturningPlayer
 		Assert.True(marked(2) && !marked(1));
 	}
 
+	/// <summary>The monster box entered again after a sale: the monster sold is gone from its list.</summary>
+	[Fact]
+	public void TheMonsterBoxEnteredAgainAfterASaleListsWhatIsHeld()
+	{
+		Func<int> shown = () => UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy);
+		Tap("Lobby_Monster/CardBox");
+		Assert.True(EngineHost.RunUntil(() => shown() == 3, 600));
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/btn_home");
+		Tap("Lobby/Footer/Monster");
+		TakeOutDeck1sThirdMember();
+		Tap("Lobby/Footer/Monster");
+		Tap("Lobby_Monster/Sale");
+		Tap("Lobby_MonsterSale/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
+		Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_ok");
+		Tap("Lobby_MonsterSale/MonsterSale/SaleExecution(Clone)/popup_btn_02_right");
+		Tap("Lobby_MonsterSale/MonsterSale/TopMenu/btn_home");
+		Tap("Lobby/Footer/Monster");
+		Tap("Lobby_Monster/CardBox");
+		EngineHost.RunFrames(60);
+		Assert.Equal(2, shown());
+	}
+
 	/// <summary>Sale: the confirm's coins after the sale ("Coins: 1000 to N") are the coins the server holds after it.</summary>
 	[Fact]
 	public void TheSalesConfirmShowsTheCoinsTheServerPays()
