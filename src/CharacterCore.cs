@@ -1135,7 +1135,7 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
         //表示
         if (type == 1)
         {
-            this.ChangeEffectHideStatus(false, true);
+            this.ChangeEffectHideStatus(true, true);
         }
     }
 
