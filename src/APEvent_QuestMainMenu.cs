@@ -186,7 +186,10 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		dialog.use_skill = false;
 		if (dialog.is_combo) {
 			core.ExecComboSkill ();
-		} else if (!core.UseSkill ()) {
+		} else if (core.UseSkill ()) {
+			// The skill's production holds the characters, as the open dialog did, until its end lets them go (FinalSkillCoroutine).
+			return;
+		} else {
 			core.CancelSkill ();
 		}
 		character_pause = true;

@@ -117,6 +117,35 @@ public class QuestTests : ReturningPlayer
 		Assert.Equal(1, LocationEntityBase<Quest>.getInstance().ChallengeQuestData.use_stormgauge);
 	}
 
+	/// <summary>The skill dialog closed by the back key, then by its cancel, then activated: its production holds the battle as the open dialog did, so
+	/// its damage fells the first wave's last enemy and the next wave comes; then the storm button takes taps again.</summary>
+	[Fact]
+	public void ASkillActivatedAfterItsDialogWasClosedHoldsTheBattleUntilItsDamage()
+	{
+		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
+		const string dialog = "QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/";
+		Tap("Lobby_DungeonTeamselect/Btn_Start");
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().menuInput && SystemBase<StormGaugeController>.Instance.StormGaugeStock >= 1, 900));
+		FirstScene.Tap(storm);
+		EngineHost.RunFrames(10);
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.RunFrames(10);
+		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
+		foreach (var path in new[] { storm, dialog + "btn_cancel", storm })
+		{
+			FirstScene.Tap(path);
+			EngineHost.RunFrames(10);
+		}
+		var targets = ObjectCharacterTemp.GetTemp<CharacterCore>(FieldInterface.TargetPlayer).m_skill_targets.ToArray();
+		Assert.NotEmpty(targets);
+		FirstScene.Tap(dialog + "btn_activate");
+		EngineHost.RunFrames(20);
+		Assert.False(APEvent_QuestMainMenu.Is_Character_Pause);
+		Assert.True(EngineHost.RunUntil(() => Array.TrueForAll(targets, t => !ObjectCharacterTemp.GetTemp<CharacterCore>(t).GaugeController.isAlive()), 90));
+		Assert.True(EngineHost.RunUntil(() => StepLoaderController.instance.dataclass.current == 2 && FirstScene.CanTouch(storm) && APEvent_QuestMainMenu.Is_Character_Pause, 300));
+		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
+	}
+
 	/// <summary>On the battle field, a tap on another player selects it; its drag onto the enemy, let go there, makes the enemy its target.</summary>
 	[Fact]
 	public void ADragFromAPlayerOntoAnEnemySetsItAsItsTarget()
