@@ -88,20 +88,21 @@ public class APEvent_Lobby_Dungeon : IAPEvent_Lobby_Dungeon {
 	}
 
 	/// <summary>
-	/// Called on entering the dungeon tab: a category other than the last one asks the quest
-	/// lists to reload for it.
+	/// Called on entering the dungeon tab: a category other than the one the quest lists were
+	/// loaded for (changed_last_category: the last played map's, as the dungeon loads them) asks
+	/// the lists to reload for it.
 	/// </summary>
 	public static void Event_Select_ChangeCategory () {
 		if (current == null) {
 			return;
 		}
 		QuestCategList categ = current_categ;
-		if (categ == null || categ == current.lastcateg) {
+		if (categ == null || categ.mapId == current.changed_last_category.categ.mapId) {
 			return;
 		}
-		current.lastcateg = categ;
 		current.reload_quest_list = true;
 		var combine = new QuestDataCombine { categ = categ };
+		current.changed_last_category = combine;
 		GameObject lobby = LocationEntityBase<Lobby>.getInstance ().gameObject;
 		if (lobby.GetComponent<LoadJsons_QuestList> ())
 			lobby.GetComponent<LoadJsons_QuestList> ().setCategory (combine);

@@ -178,4 +178,34 @@ public class DungeonTests : ReturningPlayer
 		Assert.True(telegram.coinCount.Param >= 30);
 		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("QuestResult/ResultWindow/coin")?.GetComponent<UILabel>()?.text == telegram.coinCount.Param.ToString(), 1800), EngineHost.FindPath("QuestResult/ResultWindow/coin")?.GetComponent<UILabel>()?.text);
 	}
+
+	/// <summary>
+	/// The dungeon tab tapped at once after quest 2-1-1's clear, as the lobby takes taps again and waits for the lists
+	/// of the map (which the tap loads anew) to tell what is new: the new maps, then the new parts; the app opened
+	/// again tells nothing more.
+	/// </summary>
+	[Fact]
+	public void TheDungeonTabTappedAtOnceAfterAClearTellsTheNewMapsAndPartsOnce()
+	{
+		const string ok = "BackGroundFrame/DialogController/yes", message = "BackGroundFrame/DialogController/message";
+		ToTheBattleOfQuestTwoOneOne();
+		Assert.True(EngineHost.RunUntil(() => {
+			if (FirstScene.CanTouch("PlayerGuide/Touch")) { FirstScene.Tap("PlayerGuide/Touch"); }
+			return LocationEntityBase<Lobby_Dungeon>.getInstance() != null;
+		}, 3000));
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch("Lobby/Footer/Dungeon") && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 300));
+		FirstScene.Tap("Lobby/Footer/Dungeon");
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(ok), 300));
+		Assert.StartsWith("Map 2 is open.", Label(message));
+		FirstScene.Tap(ok);
+		EngineHost.RunFrames(30);
+		Assert.True(EngineHost.RunUntil(() => FirstScene.CanTouch(ok), 300));
+		Assert.StartsWith("Part 2-1 is open.", Label(message));
+		FirstScene.Tap(ok);
+		EngineHost.RunFrames(30);
+		FirstScene.Build(url, data);
+		StartTests.TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Other>() != null && LLState_Lobby.isProgressFinishAll() && !ScreenMaskController.getInstance().gameObject.activeSelf, 1200));
+		Assert.False(EngineHost.RunUntil(() => FirstScene.CanTouch(ok), 300));
+	}
 }
