@@ -19,9 +19,10 @@ public abstract class GameTest : IDisposable
 		// The scenes seen and the quests told open are read once a process, as the account is: they go with it.
 		if (Frame() != null) { EngineHost.OnMainThread(() => { Account.DeleteAll(); SaveGameList<VSequenceLog, VSequenceLogSaveJsonData>.Delete(); SaveGameList<QuestInfo, QuestInfoListJson>.Delete(); }); }
 		EngineHost.Reset();
-		// The guides' lock, a static that a wave's load holds, stays set when the test ends during that load; a new
-		// process starts without it.
+		// The guides' lock, a static that a wave's load holds, stays set when the test ends during that load, as does the
+		// gacha's while its banners load (the gacha top's settings asked again after a result); a new process starts without them.
 		typeof(Account).Assembly.GetType("APEvent_PlayerGuide").GetField("_isExecLock").SetValue(null, false);
+		GachaTopMenu.moveInitRecommendView = false;
 		server.Stop();
 		if (Directory.Exists(data)) { Directory.Delete(data, true); }
 	}
