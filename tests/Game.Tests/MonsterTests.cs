@@ -185,6 +185,16 @@ public class MonsterTests : ReturningPlayer
 		Assert.Single(MonsterManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
+	/// <summary>The monster box: monster 2's detail, its profile button: the dialog holds its profile (LoadJsons_MonsterProfile by the master's profile_id).</summary>
+	[Fact]
+	public void TheMonsterBoxShowsAMonstersProfile()
+	{
+		Tap("Lobby_Monster/CardBox");
+		Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0001/UI_parts_card");
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/card_information/btn_profile");
+		Assert.Equal("A monster of the woods that keeps to the shade and strikes from it.", EngineHost.FindPath("BackGroundFrame/DialogController/message").GetComponent<UILabel>().text);
+	}
+
 	/// <summary>The materials: a row for the evolution material the new user holds, its name and count.</summary>
 	[Fact]
 	public void TheMaterialsShowTheHeldEvolutionMaterials()
