@@ -139,7 +139,8 @@ namespace GameServerStub
 			var equipment = Copy(user["equipment"]); user["equipment"] = Arr();
 			foreach (var e in Items(equipment)) NewEquipment(user, Int(e, "equipId"), Math.Max(1, Int(e, "level")));
 			user["decks"] = Arr();
-			var first = Items(user["monsters"]).Take(Int(seed, "deck_slots")).Select(m => Int(m, "id")).ToList();
+			// Deck 1 holds the seed's monsters but those marked "deck": false (a material, as the crystal).
+			var first = Items(user["monsters"]).Where((m, i) => !Has(monsters[i], "deck") || (bool)monsters[i]["deck"]).Take(Int(seed, "deck_slots")).Select(m => Int(m, "id")).ToList();
 			for (int d = 1; d <= Int(seed, "deck_count"); d++) SetDeck(user, d, d == 1 ? first : new List<int>(), new List<int>());
 			user["mainDeckId"] = 1;
 			foreach (var p in Items(List(user, "presents"))) p["receiveDate"] = Date(DateTime.Now);

@@ -26,7 +26,7 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal(0, deck.deckData[2]);
 	}
 
-	/// <summary>Sale: the monster out of the decks sold for coins; a deck monster (every one at the start) can't be picked.</summary>
+	/// <summary>Sale: the monster out of the decks sold for coins; a deck monster (every one at the start) can't be picked (the crystal, the new user's fourth card, stays).</summary>
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -44,7 +44,7 @@ public class MonsterTests : ReturningPlayer
 
 		ReloadProfile();
 		Assert.Equal(outOfTheDecks ? 1110 : 1000, ParameterUserProfile.OwnerProfile.money);
-		Assert.Equal(outOfTheDecks ? 2 : 3, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
+		Assert.Equal(outOfTheDecks ? 3 : 4, MonsterManager.JoinOfHaving().Count(c => c.trn != null));
 	}
 
 	/// <summary>Equipment sale: a free piece sold for coins through the equipment's own confirm; a piece set in deck 1 can't be picked.</summary>
@@ -111,7 +111,7 @@ public class MonsterTests : ReturningPlayer
 
 		ReloadMonsters();
 		var owned = MonsterManager.JoinOfHaving().Where(c => c.trn != null).ToList();
-		Assert.Equal(material ? 2 : 3, owned.Count);
+		Assert.Equal(material ? 3 : 4, owned.Count);
 		Assert.Equal(material ? 2 : 1, owned.Max(c => c.trn.level));
 		// The attack grows with the level (MstGrowCoef): above the level 1 base once strengthened.
 		var top = owned.OrderByDescending(c => c.trn.level).First();
@@ -195,6 +195,21 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal("A monster of the woods that keeps to the shade and strikes from it.", EngineHost.FindPath("BackGroundFrame/DialogController/message").GetComponent<UILabel>().text);
 	}
 
+	/// <summary>The monster box: the crystal's card (after the monsters), its detail (TraningCardDetail): its name and explanation; its lock toggle: the server's crystal is locked.</summary>
+	[Fact]
+	public void TheMonsterBoxShowsTheCrystalsDetailAndLocksIt()
+	{
+		Tap("Lobby_Monster/CardBox");
+		Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0003/UI_parts_card");
+		const string detail = "Lobby_MonsterCardBox/MonsterCardBox/TraningCardDetail(Clone)";
+		Assert.Equal("Crystal", EngineHost.FindPath(detail + "/card_information/chara_name").GetComponent<UILabel>().text);
+		Assert.Equal("A crystal of power: fed to a monster as a material, it strengthens it.", EngineHost.FindPath(detail + "/card_information/Label_effect_detail").GetComponent<UILabel>().text);
+		Tap(detail + "/favorites_btn");
+
+		ReloadMonsters();
+		Assert.Equal(800000000, MonsterManager.JoinOfHaving().Single(c => c.trn != null && c.trn.locked).trn.inventoryId);
+	}
+
 	/// <summary>The materials: a row for the evolution material the new user holds, its name and count.</summary>
 	[Fact]
 	public void TheMaterialsShowTheHeldEvolutionMaterials()
@@ -216,14 +231,14 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(60);
 		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/DragRoot/Grid/0002/UI_parts_card");
 		EngineHost.RunFrames(60);
-		Assert.True(LoadJsons_SetCooperation.IsCooperationInventory(3));
-		Assert.True(LoadJsons_SetCooperation.IsHaveCooperationInventoryData(1));
+		Assert.True(LoadJsons_SetCooperation.IsCooperationInventory(4));
+		Assert.True(LoadJsons_SetCooperation.IsHaveCooperationInventoryData(2));
 		// The slot again, the list's remove button: no follower (the cooperations are kept for the next tests' same ids).
 		FirstScene.Tap("Lobby_MonsterHensei/MonsterHensei/NormalCardDetail(Clone)/card_information/cooperation_1");
 		EngineHost.RunFrames(60);
 		FirstScene.Tap("Lobby_MonsterHensei/ListView(Clone)/remove_btn");
 		EngineHost.RunFrames(60);
-		Assert.False(LoadJsons_SetCooperation.IsCooperationInventory(3));
+		Assert.False(LoadJsons_SetCooperation.IsCooperationInventory(4));
 	}
 
 	/// <summary>The monster box's sort: the dialog, a choice by its toggle: the list's sort is that one.</summary>
@@ -297,13 +312,13 @@ public class MonsterTests : ReturningPlayer
 		Assert.NotEqual(1000, (int)user["money"]);
 	}
 
-	/// <summary>The monster box's filter: the dialog, its first toggle (N) off, ok_btn: the list holds the one R monster.</summary>
+	/// <summary>The monster box's filter: the dialog, its first toggle (N) off, ok_btn: the list holds the one R monster (the N monsters and the crystal hidden).</summary>
 	[Fact]
 	public void TheMonsterBoxFilterLeavesTheChosenMonsters()
 	{
 		Tap("Lobby_Monster/CardBox");
 		Func<int> shown = () => UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy);
-		Assert.True(EngineHost.RunUntil(() => shown() == 3, 600));
+		Assert.True(EngineHost.RunUntil(() => shown() == 4, 600));
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/UI_btn_02");
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/FilterScroll/filtertoggle00");
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/ok_btn");

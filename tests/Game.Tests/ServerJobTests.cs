@@ -33,7 +33,8 @@ public class ServerJobTests : IClassFixture<ServerSession>
 	[Fact]
 	public void StartLoadsTheUsersMonstersItemsAndDecks()
 	{
-		var monsters = ServerSession.Monsters.Values.ToList();
+		// The seed's first card, the crystal, is out of deck 1.
+		var monsters = ServerSession.Monsters.Values.Skip(1).ToList();
 		Assert.Equal(new[] { 1, 2, 3 }, monsters.Take(3).Select(m => m.inventoryId));
 		Assert.Equal(3, session.startItems[1]);
 		var main = Decks.Values.Single(d => d.deckId == Profile.mainDeckId);

@@ -294,9 +294,9 @@ public class StartTests : GameTest
 		Assert.True(EngineHost.RunUntil(() => Dialog() == "Draw this gacha?", 300), Dialog());
 		FirstScene.Tap("BackGroundFrame/DialogController/right");
 		Func<LitJson.JsonData> user = () => LitJson.JsonMapper.ToObject(server.UserState(Account.Param.gameuser_id));
-		Assert.True(EngineHost.RunUntil(() => user()["monsters"].Count == 5, 600));
+		Assert.True(EngineHost.RunUntil(() => user()["monsters"].Count == 6, 600));
 		string deck = user()["decks"][0]["deckData"].ToJson();
-		Assert.NotEqual((int)user()["monsters"][4]["id"], (int)user()["decks"][0]["deckData"][0]);
+		Assert.NotEqual((int)user()["monsters"][5]["id"], (int)user()["decks"][0]["deckData"][0]);
 		for (int i = 0; i < 2; i++)
 		{
 			FirstScene.Build(url, data);
