@@ -16,6 +16,9 @@ public class MonsterTests : ReturningPlayer
 		EngineHost.RunFrames(200);
 	}
 
+	/// <summary>The monster box's cards shown.</summary>
+	static int CardsShown() { return UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy); }
+
 	/// <summary>The team: deck 1's third member taken out by the list's remove button, OK: the server's deck 1 holds the other two.</summary>
 	[Fact]
 	public void ATeamMemberTakenOutIsSavedOnTheServer()
@@ -317,9 +320,8 @@ public class MonsterTests : ReturningPlayer
 	[Fact]
 	public void TheMonsterBoxEnteredAgainAfterASaleListsWhatIsHeld()
 	{
-		Func<int> shown = () => UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy);
 		Tap("Lobby_Monster/CardBox");
-		Assert.True(EngineHost.RunUntil(() => shown() == 4, 600));
+		Assert.True(EngineHost.RunUntil(() => CardsShown() == 4, 600));
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/btn_home");
 		Tap("Lobby/Footer/Monster");
 		TakeOutDeck1sThirdMember();
@@ -332,7 +334,7 @@ public class MonsterTests : ReturningPlayer
 		Tap("Lobby/Footer/Monster");
 		Tap("Lobby_Monster/CardBox");
 		EngineHost.RunFrames(60);
-		Assert.Equal(3, shown());
+		Assert.Equal(3, CardsShown());
 	}
 
 	/// <summary>Sale: the confirm's coins after the sale ("Coins: 1000 to N") are the coins the server holds after it.</summary>
@@ -357,12 +359,11 @@ public class MonsterTests : ReturningPlayer
 	public void TheMonsterBoxFilterLeavesTheChosenMonsters()
 	{
 		Tap("Lobby_Monster/CardBox");
-		Func<int> shown = () => UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().GetComponentsInChildren<UICardControll>().Count(c => c.gameObject.activeInHierarchy);
-		Assert.True(EngineHost.RunUntil(() => shown() == 4, 600));
+		Assert.True(EngineHost.RunUntil(() => CardsShown() == 4, 600));
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/TopMenu/UI_btn_02");
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/FilterScroll/filtertoggle00");
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/DialogWindow(Clone)/ok_btn");
-		Assert.Equal(1, shown());
+		Assert.Equal(1, CardsShown());
 	}
 
 	/// <summary>The team screen by taps: deck 1's third slot, the list's remove button, OK; then the decks read anew.</summary>

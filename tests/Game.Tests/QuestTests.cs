@@ -7,6 +7,8 @@ using Xunit;
 /// <summary>A story quest from the dungeon tab, as a returning player's taps run it.</summary>
 public class QuestTests : ReturningPlayer
 {
+	const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
+
 	/// <summary>A returning player at the lobby taps the dungeon tab, quest 1-1-1 and the helper: the team select.</summary>
 	public QuestTests()
 	{
@@ -97,7 +99,6 @@ public class QuestTests : ReturningPlayer
 	[Fact]
 	public void ASkillIsRefusedWithoutAStockThenUsedOnTheEnemiesInItsRange()
 	{
-		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().menuInput, 900));
 		var navi = EngineHost.FindPath("QuestMainMenu/UILayer/Panel/navigation/grid").transform;
@@ -122,7 +123,6 @@ public class QuestTests : ReturningPlayer
 	[Fact]
 	public void TheSkipButtonEndsASkillsProduction()
 	{
-		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => SystemBase<StormGaugeController>.Instance != null && SystemBase<StormGaugeController>.Instance.StormGaugeStock >= 1 && StepLoaderController.instance.dataclass.current == 2 && ObjectEnemy.GetCharacters()?.Length == 2, 1200));
 		EngineHost.RunFrames(40);
@@ -142,7 +142,6 @@ public class QuestTests : ReturningPlayer
 	[Fact]
 	public void ASkillActivatedAfterItsDialogWasClosedHoldsTheBattleUntilItsDamage()
 	{
-		const string storm = "QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RB/storm/offset_storm/btn_storm";
 		const string dialog = "QuestMainMenu/UILayer/Panel/skill_dialog/offset_01/window/";
 		Tap("Lobby_DungeonTeamselect/Btn_Start");
 		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<QuestMainMenu>.getInstance() != null && LocationEntityBase<QuestMainMenu>.getInstance().menuInput && SystemBase<StormGaugeController>.Instance.StormGaugeStock >= 1, 900));
