@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Area (category) select popup: lists the open categories; picking one shows its map.
+/// Area (category) select popup: lists the open categories; picking one shows its map on the dungeon's map screen.
 /// </summary>
 public class APEvent_Lobby_DungeonAreaSelectPopup : IAPEvent_Lobby_Dungeon {
 
@@ -57,6 +57,8 @@ public class APEvent_Lobby_DungeonAreaSelectPopup : IAPEvent_Lobby_Dungeon {
 			current.current_categ_button.text = categ.name;
 		}
 		APEvent_Lobby_Dungeon.Event_Select_ChangeCategory ();
+		// Back to the map itself, not to the panel the popup was opened from (an event map would show its category again).
+		PanelChangeControllerCollection.Reset ();
 		APEvent_Lobby_Dungeon.StaticEvent_Select_Prev ();
 	}
 

@@ -116,6 +116,22 @@ public class DungeonTests : ReturningPlayer
 		Assert.Equal(money + 40, ParameterUserProfile.OwnerProfile.money);
 	}
 
+	[Fact]
+	public void AnAreaPickedInTheAreaSelectOpenedFromTheDailyMapShowsThatAreasMap()
+	{
+		Tap("Lobby_DungeonMenu/Btn_Daily");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.3-1") != null, 300));
+		Tap("Lobby_Dungeon/Menu");
+		Tap("Lobby_DungeonMenu/Btn_Area");
+		Tap("Lobby_DungeonAreaSelectPopup/Area_List/Area_Item.1");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_Dungeon/Map/QuestIcon.1-1") != null, 300));
+		Assert.Null(Frame().getAdditionStateInstance<LLState_Lobby_Dungeon>().currentLobbyState);
+		Assert.Equal("Map 1", Label("Lobby_Dungeon/Category"));
+		Assert.Equal("Quests", Label("Lobby/Information/Label"));
+		Tap("Lobby_Dungeon/Map/QuestIcon.1-1");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_DungeonSubMenu/Quest_List/Quest_Item.1-1-1") != null, 300));
+	}
+
 	/// <summary>The quests opened as the Other tab's debug opens them, the app opened again: map 2 by the area select, quest 2-1-1's battle.</summary>
 	void ToTheBattleOfQuestTwoOneOne()
 	{
