@@ -581,12 +581,13 @@ public class ABundleHundler : ABSettingFormat
 		}
 		try {
 			Monitor.Enter(AssetBundleDLFromXML.ABundleHundlerLocker);
-			// A second caller for the same bundle waits until the first one assigns the bundle.
+			// A second caller for the same bundle waits until the first one assigns the bundle
+			// or ends its load.
 			// The lock is taken by the first caller only for this check and for the release at the
 			// end.
 			if (isLoadEntry) {
 				Debug.Log("[isToLoadCoroutine] 重複待機 @{0}", name);
-				while (assetbundle == null) {
+				while (assetbundle == null && isLoadEntry) {
 					yield return true;
 				}
 				Debug.Log("[isToLoadCoroutine] 重複待機 : 終 @{0}", name);
