@@ -100,8 +100,8 @@ class APEvent_BattleViewerSelect :AttachPrefabEvent_Base {
 			// This walks the character IDs and a three-digit prefix counter (starting at 100)
 			// together. The scan assumes the IDs are ordered by prefix. A matching ID moves x on.
 			// A non-matching ID moves the prefix on by one, and the x-- makes the next pass
-			// re-check that same ID. A bucket label is added only when the counter sits on a step
-			// of 50 (100, 150, 200, ...) without matching. For example, IDs starting 100 then 120:
+			// re-check that same ID. A bucket label is added when the counter sits on a step
+			// of 50 (100, 150, 200, ...) without matching, or ends the scan on one. For example, IDs starting 100 then 120:
 			// "100" matches, then 120 mismatches at 100, so "100" is added and the counter climbs
 			// to 120.
 			for (int x = 0; x < size; x++) {
@@ -116,6 +116,9 @@ class APEvent_BattleViewerSelect :AttachPrefabEvent_Base {
 				// This cancels the loop's x++, so the same ID is compared again against the next
 				// prefix.
 				x--;
+			}
+			if (size > 0 && serch_front3 == serch_back2) {
+				chara_input.Add(serch_front3.ToString());
 			}
 			GetComponentInChildren<UIPopupList>().items = chara_input.ToList();
 		}
