@@ -490,7 +490,7 @@ internal class APEvent_Lobby_DungeonPvPTop : IAPEvent_Lobby_Dungeon {
 		
 		UserProfile profile = ParameterUserProfile.OwnerProfile;
 		//	判定系
-		if( mCurentInfo.stamina < mCurentInfo.maxStamina ){
+		if( mStamina < mCurentInfo.maxStamina ){
 			// Item recovery takes priority; the shortage dialog appears only when there is no item
 			// and too few paid points.
 			if( recoveritem == null && profile.totalPaidPoint < APEvent_Lobby_Shop.RecoveryEnergyCost ){

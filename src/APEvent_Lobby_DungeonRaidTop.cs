@@ -533,9 +533,9 @@ internal class APEvent_Lobby_DungeonRaidTop : IAPEvent_Lobby_Dungeon {
 
 		UserProfile profile = ParameterUserProfile.OwnerProfile;
 
-		// This uses the server stamina value, not the time-derived mStamina, to decide whether
+		// This uses the time-derived mStamina, not the server stamina value, to decide whether
 		// stamina is full.
-		if (mCurentInfo.stamina < mCurentInfo.maxStamina)
+		if (mStamina < mCurentInfo.maxStamina)
 		{
 			// Recovery is possible with at least one recovery item, or with enough paid currency.
 			// With neither, the dialog offers a way to the purchase screen instead.
