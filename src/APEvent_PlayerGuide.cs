@@ -736,10 +736,11 @@ class APEvent_PlayerGuide : AttachPrefabEvent_Base
 			mRootObj,
 			mCurrentCode
 		);
-		// If the guide prefab is not found, the coroutine stops while mIsMoving is still true from
-		// OnPlayerGuide.
+		// If the guide prefab is not found, the coroutine clears the mIsMoving set by OnPlayerGuide
+		// and stops.
 		if (mGuideReadPrefab == null){
 			Debug.Log("----- coroutine_StartWait_OnPlayerGuide :: Not found [{0}] Prefab ", mCurrentCode);
+			mIsMoving = false;
 			yield break;
 		}
 		mGuideReadPrefab.setCustomLimier(InterCheckFunc);
