@@ -173,9 +173,9 @@ public class ActionsOfVALVORIADefault : IActionsOfVALVORIA
 			}
 			else
 			{
-				// Without an asset bundle the clip path is built from the element name, not from
-				// the AudioSource value.
-				audioSource.clip = FactoryPrefab.Load<AudioClip>(base.VALVORIA.loadprefab.basedirectory + element.name);
+				// Without an asset bundle the clip path is built from the AudioSource value under
+				// the prefab base directory.
+				audioSource.clip = FactoryPrefab.Load<AudioClip>(base.VALVORIA.loadprefab.basedirectory + element.AudioSource);
 			}
 			if (element.AudioSource_channel != null)
 			{
