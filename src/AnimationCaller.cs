@@ -16,6 +16,7 @@ public class AnimationCaller : MonoBehaviour
 	public static void Play( Animation animation , string clip , float speed , bool checkexists , float time ) {
 		// A missing component, a null name or a clip absent from the component makes this a no-op.
 		if(animation ==null || clip == null || animation[clip] == null) return;
+		if(checkexists && animation.IsPlaying(clip)) return;
 		animation[clip].time = time;
 		animation[clip].speed = speed;
 		if (animation.IsPlaying(clip))
@@ -63,6 +64,7 @@ public class AnimationCaller : MonoBehaviour
 
 	public static void CrossFade( Animation animation , string clip , float speed , bool checkexists , float time ) {
 		if(animation ==null || clip == null || animation[clip] == null) return;
+		if(checkexists && animation.IsPlaying(clip)) return;
 		animation[clip].time = time;
 		animation[clip].speed = speed;
 		//前回のアニメーションを再生
