@@ -222,9 +222,12 @@ public class AssetBundleCacheIO : MonoBehaviour
 		// succeeds.
 		while (File.Exists(AssetBundleCacheIO.builtinFilePath(wwwfact)))
 		{
-			while (!AssetBundleCacheIO.Delete(wwwfact.from.assetbundle, wwwfact.from.assetbundle.onetime, true))
+			try
 			{
-				yield return true;
+				File.Delete(AssetBundleCacheIO.builtinFilePath(wwwfact));
+			}
+			catch (Exception)
+			{
 			}
 			yield return true;
 		}
