@@ -61,7 +61,7 @@ public class AssetBundleCacheIOWWW: MonoBehaviour{
                 if(instance)instance.lastCacheSavedata = save;
                 return save;
             }
-            return new SaveData_ClearWwwAssetCache();
+            return null;
         }
     }
     static void cacheSaveStore(SaveData_ClearWwwAssetCache save){
