@@ -14,9 +14,9 @@ public class LoadJsons_AttachEnemy:ILoadJsonUserDefault<AttachEnemy>
 			Debug.LogError ("GetAllAttachEnemy null instance" );
 			return null;
 		}
-		// A one-element include_parameters passes this check, and the read of index 1 below then
-		// throws IndexOutOfRange.
-		if (element.include_parameters.Length < 1) {
+		// A one-element include_parameters fails this check, so the read of index 1 below stays
+		// within bounds.
+		if (element.include_parameters.Length < 2) {
 			Debug.LogError ("GetAllAttachEnemy null include_parameters" );
 			return null;
 		}
@@ -47,7 +47,7 @@ public class LoadJsons_AttachEnemy:ILoadJsonUserDefault<AttachEnemy>
 			Debug.LogError ("GetAllAttachEnemy null instance" );
 			return r;
 		}
-		if (element.include_parameters.Length < 1) {
+		if (element.include_parameters.Length < 2) {
 			Debug.LogError ("GetAllAttachEnemy null include_parameters" );
 			return r;
 		}
