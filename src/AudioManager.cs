@@ -246,10 +246,12 @@ public class AudioManager : SystemBase<AudioManager> {
 		// Cancels a BGM play already waiting for its clip so it cannot start during or after the
 		// fade.
 		StopCoroutine( mCoroutineNameList[eKind.BGM] );
+		StopCoroutine( mCoroutineNameList[eKind.BGMIntro] );
 		StartCoroutine( StopAndPlayCoroutine( audioname, isLoop, fadetime ) );
 	}
 
 	IEnumerator StopAndPlayCoroutine( string audioname, bool isLoop = true, float fadetime = 0f ) {
+		Stop( eKind.BGMIntro, fadetime );
 		Stop( eKind.BGM, fadetime );
 		// Waits roughly fadetime + 1 frames, one more than StopAudio's fade, so the new BGM is
 		// requested only after the old one is silenced and its clip cleared.
