@@ -284,6 +284,7 @@ public class AudioManager2 : SystemBase<AudioManager2>
 	{
 		string name = mKindSettings.Where(c=>c.mKind == kind).First().coroutineName;
 		StopCoroutine(name);
+		if (kind == eKind.SE) mSeFirstLoadingList.Clear();
 		StartCoroutine (StopAudio(kind, fadetime));
 	}
 	/// <summary>
@@ -335,6 +336,7 @@ public class AudioManager2 : SystemBase<AudioManager2>
 	/// </summary>
 	private IEnumerator StopAndPlayCoroutine(string audioname, bool isLoop = true, float fadetime = 0.0f, string intro = null, string bundle = null)
 	{
+		Stop (eKind.BGMIntro, fadetime);
 		Stop (eKind.BGM, fadetime);
 		
 		while (fadetime >= 0f) {
@@ -842,7 +844,7 @@ public class AudioManager2 : SystemBase<AudioManager2>
 			NguiAudioList List = mSoundNGUI.ElementAt(i);
             for (int j = 0 ; j < List.mAudioList.Count ; j ++) 
 			{
-                this.audio.volume = GetKindSetting(List.mKind).baseVolume * GetKindSetting(List.mKind).volume;
+                List.mAudioList.ElementAt(j).volume = GetKindSetting(List.mKind).baseVolume * GetKindSetting(List.mKind).volume;
 			}
 		}
     }

@@ -123,6 +123,7 @@ public class UIImageButton : MonoBehaviour
 public class UIPlaySound : MonoBehaviour
 {
 	public AudioClip audioClip;
+	public float volume = 1f;
 }
 
 // The names of UIEventTrigger's lists, as callers pick one.
