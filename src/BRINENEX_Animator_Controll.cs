@@ -68,11 +68,16 @@ public class BRINENEX_Animator_Controll : BRINENEX_Animator_ControllBase {
     /// </summary>
     public void setBool( types t ) {
         boolCallBackAction = null;
-        StopCoroutine(setBoolCallback());
+        if (boolCallbackRoutine != null) {
+            StopCoroutine(boolCallbackRoutine);
+            boolCallbackRoutine = null;
+            isMoveCallbackCoroutine = false;
+        }
         setBool( t.ToString(), System.Enum.GetNames(typeof(types)) );
     }
 
     System.Action boolCallBackAction;
+    IEnumerator boolCallbackRoutine;
     public bool isMoveCallbackCoroutine = false;
     /// <summary>
     /// Activates the object first so the coroutine can start; with changeactive, OUT and STOP hide
@@ -89,7 +94,8 @@ public class BRINENEX_Animator_Controll : BRINENEX_Animator_ControllBase {
             }
             callback();
         };
-        StartCoroutine(setBoolCallback());
+        boolCallbackRoutine = setBoolCallback();
+        StartCoroutine(boolCallbackRoutine);
     }
 
     /// <summary>

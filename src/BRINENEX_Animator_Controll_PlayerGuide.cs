@@ -65,11 +65,16 @@ public class BRINENEX_Animator_Controll_PlayerGuide : BRINENEX_Animator_Controll
     /// </summary>
     public void setBool( types t ) {
         boolCallBackAction = null;
-        StopCoroutine(setBoolCallback());
+        if (boolCallbackRoutine != null) {
+            StopCoroutine(boolCallbackRoutine);
+            boolCallbackRoutine = null;
+            isMoveCallbackCoroutine = false;
+        }
         setBool( t.ToString(), System.Enum.GetNames(typeof(types)) );
     }
 
     System.Action boolCallBackAction;
+    IEnumerator boolCallbackRoutine;
     public bool isMoveCallbackCoroutine = false;
     public void setBool(types t, System.Action callback, bool changeactive = true) {
         this.gameObject.SetActive(true);
@@ -81,7 +86,8 @@ public class BRINENEX_Animator_Controll_PlayerGuide : BRINENEX_Animator_Controll
             }
             callback();
         };
-        StartCoroutine(setBoolCallback());
+        boolCallbackRoutine = setBoolCallback();
+        StartCoroutine(boolCallbackRoutine);
     }
 
     /// <summary>
