@@ -61,17 +61,17 @@ public class BRINENEX_DragDropItem : UIDragDropItem
         delta.y = 0;
         mTrans.localPosition += delta;
         // Front grid clamps x to [0, mChange_Move_Width], rear grid to [-mChange_Move_Width, 0];
-        // with 130 an x of 150 becomes 130. The clamp also sets y and z from delta.
+        // with 130 an x of 150 becomes 130. The clamp keeps the current y and z.
         if (mGrid_Current.name.Contains(mChange_Name_Front))
         {
             if (mTrans.localPosition.x > mChange_Move_Width)
             {
-                delta.x = mChange_Move_Width;
+                delta = new Vector3(mChange_Move_Width, mTrans.localPosition.y, mTrans.localPosition.z);
                 mTrans.localPosition = delta;
             }
             else if (mTrans.localPosition.x < 0)
             {
-                delta.x = 0;
+                delta = new Vector3(0, mTrans.localPosition.y, mTrans.localPosition.z);
                 mTrans.localPosition = delta;
             }
         }
@@ -79,12 +79,12 @@ public class BRINENEX_DragDropItem : UIDragDropItem
         {
             if (mTrans.localPosition.x < -mChange_Move_Width)
             {
-                delta.x = -mChange_Move_Width;
+                delta = new Vector3(-mChange_Move_Width, mTrans.localPosition.y, mTrans.localPosition.z);
                 mTrans.localPosition = delta;
             }
             else if (mTrans.localPosition.x > 0)
             {
-                delta.x = 0;
+                delta = new Vector3(0, mTrans.localPosition.y, mTrans.localPosition.z);
                 mTrans.localPosition = delta;
             }
         }
@@ -97,7 +97,24 @@ public class BRINENEX_DragDropItem : UIDragDropItem
             return;
         }
         if ((mItem_Partner == null) || !mItem_Partner.gameObject.activeSelf || (mGrid_Default == null) || (mItem_Partner.mGrid_Default == null))
+        {
+            mCollider.enabled = true;
+            if (mDragChecker != null)
+            {
+                StopCoroutine(mDragChecker);
+                mDragChecker = null;
+            }
+            if (mDrag_Controll)
+            {
+                if (mDragDropReleaseAction != null)
+                {
+                    mDragDropReleaseAction();
+                }
+                mDrag_Controll = false;
+                this.ChangeDepth(mDrag_Controll);
+            }
             return;
+        }
         if (mDragChecker != null)
         {
             StopCoroutine(mDragChecker);
