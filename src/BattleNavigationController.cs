@@ -152,7 +152,7 @@ public class BattleNavigationController : SystemBase<BattleNavigationController>
 		
 		// mDispMessageIndex only grows, giving each notice an id for GetDispListNum.
 		Anim.mDispIndex = mDispMessageIndex;
-		StartCoroutine(Anim.UpdateCoroutine());
+		Anim.StartCoroutine(Anim.UpdateCoroutine());
 		
 		mNaviMessageDispList.Add(NaviObj);
 		mDispMessageIndex++;
