@@ -302,6 +302,7 @@ public class BattleTurnController : MonoBehaviour, IBattleTurnController
 
 
 
+		isLoadNewWaveCoroutineMove = true;
 		StartCoroutine (LoadNewWaveCoroutine (preaction, mainaction, onload, finalize));
 	}
 
