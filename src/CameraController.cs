@@ -132,6 +132,7 @@ public class CameraController : MonoBehaviour {
 		}
 		bool isClear = settings.targets.clear;
 		bool addFirst = settings.targets.addFirst;
+		CameraEntity_TargetTelegram targets = settings.targets;
 		
 		// A cleared or front-inserted sequence starts fresh, so it must not inherit the move time
 		// of whatever was queued before it.
@@ -152,6 +153,7 @@ public class CameraController : MonoBehaviour {
 					Debug.Log( "* execute @ index:{0}",s.index);
 					cb();
 				}else{
+					settings.targets = targets;
 					CameraEntity_TargetHolder t = s.getTargetObject(settings);
 					Debug.Log( "* execute @ index:{0}, getTargetObject: {1}, camera_target: {2}, target: {3}, focus: {4} \nTime: {5}",s.index,t,s.camera_target,t.target,t.focus,Time.time.ToString());
 					Get().Activate (t, s);
@@ -163,7 +165,7 @@ public class CameraController : MonoBehaviour {
 				// timed step that follows it.
 				last_camera_movetime =(float)s.camera_move_time;
 				f = ()=>{
-					CharacterCore c = getCore(settings.targets);
+					CharacterCore c = getCore(targets);
 					CharacterStateTelegram.State state = (c!=null)? c.m_character_state_telegram.state : CharacterStateTelegram.State.None;
 					return state.ToString() == s.camera_trigger;
 				};
