@@ -164,6 +164,15 @@ public class CameraEntity_Default : ICameraEntity
 		if (c_target != null) {
 			Destroy (c_target);
 		}
+		if (c_camera_symbol != null) {
+			Destroy (c_camera_symbol);
+		}
+		if (c_root_rotate != null) {
+			Destroy (c_root_rotate);
+		}
+		if (c_root != null) {
+			Destroy (c_root);
+		}
 		base.OnDestroy ();
 	}
 
@@ -219,7 +228,7 @@ public class CameraEntity_Default : ICameraEntity
 
 
 		var vectorIn = c_anchor_transform;
-		var diffvector2 = c_camera_symbol_transform.localPosition - c_anchor_transform.position;
+		var diffvector2 = c_camera_symbol_transform.position - c_anchor_transform.position;
 		// With smoothing on, the symbol steps a position_rate fraction of the gap each frame. When
 		// the gap is no larger than position_rate, it snaps to the anchor. With a rate of 0.05 and
 		// a gap of 2, it moves 0.1 per frame.
@@ -710,9 +719,9 @@ public class CameraEntity_Default : ICameraEntity
 
 		var rayDirection = (cameraPos - rayStartPos).normalized;
 
-		// ワールドユニット距離の2乗
+		// ワールドユニット距離
 		// ray対象を距離判定できる
-		var hitRange = (cameraPos - rayStartPos).sqrMagnitude;
+		var hitRange = (cameraPos - rayStartPos).magnitude;
 
 		isUseOnWallCamera = false;
 		isUseOnPinchCamera = false;
