@@ -264,7 +264,10 @@ public class ChainController : SystemBase<ChainController> {
 	//--------------------------------------------------
 	public void CallBonus2(float bonus)
 	{
-		m_second_bonus_label.text = bonus.ToString();
+		if(m_second_bonus_label != null)
+		{
+			m_second_bonus_label.text = bonus.ToString();
+		}
 		
 		animator.SetBool( animStates.BONUS2.ToString(), true );
 	}
@@ -274,7 +277,10 @@ public class ChainController : SystemBase<ChainController> {
 	//--------------------------------------------------
 	public void CallSkillBonus1(float bonus)
 	{
-		m_first_bonus_label.text = bonus.ToString();
+		if(m_first_bonus_label != null)
+		{
+			m_first_bonus_label.text = bonus.ToString();
+		}
 		
 		animator.SetBool( animStates.BONUS1S.ToString(), true );
 	}
