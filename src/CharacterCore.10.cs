@@ -195,6 +195,9 @@ public partial class CharacterCore : MonoBehaviour
         CheckEnemySkillPatternAroundAura();
     }
 
+    // Characters this enemy's aura was applied to.
+    private readonly HashSet<CharacterCore> mAroundAuraTargets = new HashSet<CharacterCore>();
+
     private IEnumerator CheckEnemySkillPatternDestruct()
     {
         if (mEnemySkillPatternTypeParamList.Count <= 0)
@@ -303,6 +306,7 @@ public partial class CharacterCore : MonoBehaviour
                 // The flag is set even when everything was blocked, so a barrier lost later is not
                 // rechecked until the character leaves and re-enters range.
                 target.mIsEnemyAroundAuraIn = true;
+                mAroundAuraTargets.Add(target);
             }
 
             // Being in range is decided by name, so character names must be unique for this to
@@ -324,7 +328,7 @@ public partial class CharacterCore : MonoBehaviour
             foreach (var chara in outOfRangeList)
             {
                 CharacterCore core = ObjectCharacterTemp.GetTemp<CharacterCore>(chara);
-                if (!core.mIsEnemyAroundAuraIn) continue;
+                if (!core.mIsEnemyAroundAuraIn || !mAroundAuraTargets.Remove(core)) continue;
                 core.ForceEndAbnormalStatus(AbnormalStatusDefine.eType.AURA_DMG);
                 core.ForceEndAbnormalStatus(AbnormalStatusDefine.eType.AURA_ATK);
                 core.ForceEndAbnormalStatus(AbnormalStatusDefine.eType.AURA_DEF);
