@@ -133,7 +133,7 @@ public partial class CharacterCore : MonoBehaviour {
 	public void SelectAttackOrder() {
 		// Random.Range with int arguments excludes the upper value, so with a single registered
 		// order this always yields 0.
-		int atk_number = Random.Range( 0, m_order_list.Count - 1 );
+		int atk_number = Random.Range( 0, m_order_list.Count );
 		m_attack_number = 0;
 		// The attack list is rebuilt only when a different order is drawn. Otherwise the previous
 		// list is kept and restarts from its first entry because the number was reset above.
