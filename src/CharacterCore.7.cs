@@ -473,8 +473,8 @@ public partial class CharacterCore : MonoBehaviour
     }
     void Move(Vector3 direction, float speed, iTween.EaseType easetype, string motion = null, System.Action callback = null)
     {
-        // Destroys running iTween components so a tween and this coroutine never drive the
-        // position in the same frame.
+        // Destroys running iTween components so two tweens never drive the position in the same
+        // frame.
         CanselMoveTween();
         current_move_motion = motion;
         direction.y = 0.0f;
@@ -482,7 +482,13 @@ public partial class CharacterCore : MonoBehaviour
         // Stops by name because the coroutine is started by name; a running copy would otherwise
         // keep moving and call OnReach a second time.
         StopCoroutine("UpdateMoveCoroutine");
-        StartCoroutine("UpdateMoveCoroutine");
+        if(!string.IsNullOrEmpty(current_move_motion))
+        {
+            m_anim_clip = current_move_motion;
+        }
+        float time = Vector3.Magnitude(direction - m_Transform.position) / speed;
+        iTween.MoveTo(gameObject, iTween.Hash(
+            "x", direction.x, "y", direction.y, "z", direction.z, "time", time, "easetype", easetype, "oncomplete", "OnReach"));
     }
     IEnumerator UpdateMoveCoroutine()
     {
@@ -490,9 +496,8 @@ public partial class CharacterCore : MonoBehaviour
         // taken.
         yield return true;
 
-        // Keeps stepping until within 0.5 units of mTapmovePosition, not of the direction passed
-        // to Move; Move only stores the motion and callback, so the destination must already be
-        // set in mTapmovePosition.
+        // Keeps stepping until within 0.5 units of mTapmovePosition, so the destination must
+        // already be set in mTapmovePosition.
         while (Vector3.Distance(m_Transform.position, mTapmovePosition) > 0.5f)
         {
             if(!string.IsNullOrEmpty(current_move_motion))
