@@ -948,7 +948,7 @@ public partial class CharacterCore : MonoBehaviour
             // フィールドキャラの位置を戻す
             m_Transform.position = before_skill_position;
             // before_skill_position is reset after use so a stale position is never reapplied.
-            before_skill_position = Vector3.zero;
+            before_skill_position = Vector3.up;
         }
 
         AnimationPlay(m_motion_setting.idle, false);

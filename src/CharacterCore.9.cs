@@ -684,7 +684,7 @@ public partial class CharacterCore : MonoBehaviour
 		{
 			// 元の位置に戻す
 			m_Transform.position = before_skill_position;
-			before_skill_position = Vector3.zero;
+			before_skill_position = Vector3.up;
 		}
 		
 		AnimationPlay(m_motion_setting.idle);

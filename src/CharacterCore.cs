@@ -94,9 +94,9 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
                 {
                     m_set_cooling_time = 10f;
                 }
-                else if (skill_cost > DevelopPlayerSettings.instance.stomSkillCoolTime.times.Length)
+                else if (skill_cost >= DevelopPlayerSettings.instance.stomSkillCoolTime.times.Length)
                 {
-                    // A cost larger than the table uses the last entry. For example, with 5
+                    // A cost at or past the end of the table uses the last entry. For example, with 5
                     // entries and a cost of 7, the cooldown is times[4].
                     m_set_cooling_time = DevelopPlayerSettings.instance.stomSkillCoolTime.times[DevelopPlayerSettings.instance.stomSkillCoolTime.times.Length - 1];
                 }
@@ -334,7 +334,7 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
     /// </summary>
     private bool m_is_skill = false;
 
-    private Vector3 before_skill_position = Vector3.zero;
+    private Vector3 before_skill_position = Vector3.up;
     /// <summary>
     /// スキルの当たり判定を出現させる位置を格納している
     /// </summary>
@@ -777,12 +777,13 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
         // last setting found stays in use.
         foreach (BattleDefine.MODELTYPE modeltype in Enum.GetValues(typeof(BattleDefine.MODELTYPE)))
         {
-            m_model_setting = ILoadJsonUserDefault<ModelSetting>.GetInstance().Get(modeltype.ToString());
+            ModelSetting found_setting = ILoadJsonUserDefault<ModelSetting>.GetInstance().Get(modeltype.ToString());
 
-            if (m_model_setting == null)
+            if (found_setting == null)
             {
                 continue;
             }
+            m_model_setting = found_setting;
 
             head_parts_name = GetJointInfo("head");
             m_head_parts = this.gameObject.transform.Find(head_parts_name);
