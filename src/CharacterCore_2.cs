@@ -227,7 +227,7 @@ public partial class CharacterCore : MonoBehaviour
 
 			// アビリティの前に持続ダメージ処理
 			dam = AttackerCore.GetComboSkillAddDamage();
-			if (dam > 0)
+			if (dam > 0 && !IsInvincible())
 			{
 				m_GaugeController.AddDamage(dam, false, true, false, false, false);//持続ダメージはスキル攻撃
 				AttackerCore.CheckDrainAttackAbility(dam);
@@ -502,8 +502,8 @@ public partial class CharacterCore : MonoBehaviour
 		Ray ray = new Ray(origin + Vector3.up, direction);
 		RaycastHit[] raycasthits = Physics.SphereCastAll(ray, m_collision_radius, distance, layerMask);
 
-		// SortedList.Add throws on a duplicate key, so two hits at exactly the same distance would
-		// raise an exception here.
+		// SortedList.Add throws on a duplicate key, so only the first hit at a given distance is
+		// kept.
 		SortedList<float, HitInfos> sort_lists = new SortedList<float, HitInfos>();
 		foreach (RaycastHit h in raycasthits)
 		{
@@ -518,7 +518,10 @@ public partial class CharacterCore : MonoBehaviour
 			temp.position = h.point;
 
 			// 最短距離を取るためのリストに格納
-			sort_lists.Add(h.distance, temp);
+			if (!sort_lists.ContainsKey(h.distance))
+			{
+				sort_lists.Add(h.distance, temp);
+			}
 		}
 
 		// 最短距離の情報を取る
