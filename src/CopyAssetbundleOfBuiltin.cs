@@ -61,7 +61,11 @@ public class CopyAssetBundleOfBuiltin : MonoBehaviour {
 				}
 				if (!string.IsNullOrEmpty (wwwFactory.wwwResponse.error)) {
 					Debug.LogError ("   999. verify.error :{0}\n {1}", o.name, wwwFactory.wwwResponse.error);
+					LoaderSetting.instance.current_platform = LoaderSetting_Method.Platforms.WebPlayer;
+					LoadBase.isLoading (false, "CopyAssetBundleOfBuiltin");
+					exec ();
 					DestroyImmediate (this.gameObject);
+					yield break;
 				} else {
 					Debug.LogWarning ("<color=#fff000>   3. verify.ok :{0}</color>", o.name);
 
@@ -75,7 +79,11 @@ public class CopyAssetBundleOfBuiltin : MonoBehaviour {
 					}
 					if (!string.IsNullOrEmpty (wwwFactory.wwwResponse.error)) {
 						Debug.LogError ("   99. error :{0}\n {1}", o.name, wwwFactory.wwwResponse.error);
-						DestroyImmediate (this.gameObject);							
+						LoaderSetting.instance.current_platform = LoaderSetting_Method.Platforms.WebPlayer;
+						LoadBase.isLoading (false, "CopyAssetBundleOfBuiltin");
+						exec ();
+						DestroyImmediate (this.gameObject);
+						yield break;
 					} else {
 						var path = AssetBundleCacheIO.StoreBuiltinFile (wwwFactory,wwwFactory.wwwResponse.bytes);
 						yield return true;
