@@ -577,19 +577,15 @@ public class TreasureDroprate : ISetting
 		{
 			SetDropTtem();
 		}
- 		// Changes rate in place and keeps it, so repeated calls with isDropUp compound the boost.
- 		if(isDropUp) 
-		{
-            foreach (var d in dropitem)
-            {
-				d.rate = (int)(d.rate * LoadJsons_MathStatussetting.GetCommonMathStatus().item_drop_up_rate);
-			}
-		}
+ 		// With isDropUp the boosted rate is used for this check only; the stored rate is kept.
 
 		// The first item whose rate is greater than rand wins, so rates act as thresholds in list
 		// order, not as weights.
 		foreach (var d in dropitem) {
-			if(d.rate > rand){
+			int rate = isDropUp
+				? (int)(d.rate * LoadJsons_MathStatussetting.GetCommonMathStatus().item_drop_up_rate)
+				: d.rate;
+			if(rate > rand){
 				return d;
 			}
 		}
