@@ -279,9 +279,9 @@ public class EquipDetail : IMultiInfoPanel
 		case ViewMode.EquipBox:
 			if (btn_sale != null) {
 				// Sale is enabled from the old lock state, which becomes the new one's opposite.
-				// Locking disables sale and unlocking enables it, without waiting for the
-				// response.
-				SetButtonEnable (btn_sale.gameObject, _equipJoin.trn.locked);
+				// Locking disables sale and unlocking enables it unless the equipment is in a
+				// deck, without waiting for the response.
+				SetButtonEnable (btn_sale.gameObject, _equipJoin.trn.locked && !DeckDataGetter.GetAllDeckEquipIds().Contains(_equipJoin.trn.userEquipmentId));
 			}
 			break;
 		default:
@@ -406,11 +406,11 @@ public class EquipDetail : IMultiInfoPanel
 		
 				favorites_btn.value = _equipJoin.trn.locked;
 				
-				Label_profile.text = _equipJoin.trn.CreateEffectExplainText (_equipJoin.mst);
+				Label_effect.text = _equipJoin.trn.CreateEffectExplainText (_equipJoin.mst);
 			}
 			else
 			{
-				Label_profile.text = _equipJoin.mst.effect_explain_text;
+				Label_effect.text = _equipJoin.mst.effect_explain_text;
 			}
 			int cur_next_lv_exp = UtilityGame.CalcNextLvExpEquip(_equipJoin.mst.equip_rare, now_level);
 			int cur_now_lv_exp = UtilityGame.CalcExpFromTotalExpEquip(_equipJoin.mst.equip_rare, total_exp);
