@@ -149,6 +149,8 @@ public class EquipHenseiList : EquipListBase
 			// applied.
 			equipbase.uiEquipFrame.SetPossibleClick(true); // 初期化
 			equipbase.uiEquipFrame.CantSelect = false;
+			if (nowSelectMark.uiEquipFrame == equipbase.uiEquipFrame) nowSelectMark.SetEquipFrame(null);
+			cantSelectMark.ForEach(delegate(EquipHenseiSelectCard obj) { if (obj.uiEquipFrame == equipbase.uiEquipFrame) obj.SetEquipFrame(null); });
 		}
 
 		if(equipbase != null && equipbase.equipJoin != null)

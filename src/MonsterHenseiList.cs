@@ -139,6 +139,8 @@ public class MonsterHenseiList : TrnMonsterListBase
 			cardbase.uiCardControll.CantSelect = false;
 			cardbase.uiCardControll.Parent = false;
 			cardbase.uiCardControll.Cooperated = false;
+			if (nowSelectMark.uiCardControll == cardbase.uiCardControll) nowSelectMark.SetCardControll(null);
+			teamMark.ForEach(obj => { if (obj.uiCardControll == cardbase.uiCardControll) obj.SetCardControll(null); });
 		}
 
 		if (cardbase != null && cardbase.monsterJoin != null) {
