@@ -25,6 +25,7 @@ public class FactoryPrefab
 
 	public static GameObject Create(GameObject original)
 	{
+		if (original == null) return null;
 		return Create(original, getParentTransform(original), original.name ,true);
 	}
 
@@ -35,11 +36,13 @@ public class FactoryPrefab
 
 	public static GameObject Create(GameObject original, GameObject parent)
 	{
+		if (original == null) return null;
 		return Create(original, getTransform(parent), original.name ,true);
 	}
 
 	public static GameObject Create(GameObject original, Transform parent ,string name , bool awake)
 	{		
+		if (original == null) return null;
 		return Initialize(MonoBehaviour.Instantiate(original) as GameObject,original, parent, name, awake);
 	}
 	
