@@ -546,11 +546,11 @@ public partial class FieldInterface : MonoBehaviour
 				SourcePos = s;
 		}
 		
-		// Keeps the marker within cameramarker_max_distance of the world origin, along the move
-		// direction. Example: with a max of 35 and a result 40 units out, it becomes 35 units
-		// along dir.
+		// Keeps the marker within cameramarker_max_distance of the world origin, along its own
+		// position direction. Example: with a max of 35 and a result 40 units out, it becomes 35
+		// units along the same direction from the origin.
 		if(SourcePos.magnitude > cameramarker_max_distance)
-			SourcePos = cameramarker_max_distance * dir;
+			SourcePos = SourcePos.normalized * cameramarker_max_distance;
 		
 		return hit_result;
 	}
