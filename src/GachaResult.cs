@@ -412,11 +412,11 @@ public class GachaResult : IMultiInfoPanel
 			addData.newFlag = data.newFlag;
 
 			// Count is checked before Single so that an id with no match leaves monsterJoin null.
-			// Single still throws if two library entries share the index, and its lambda does not
-			// skip null mst.
+			// Single still throws if two library entries share the index, and its lambda skips
+			// null mst like the Count one.
 			if (0 < library.Count(c => c.mst != null ? int.Parse(c.mst.index) == addData.inventoryId : false))
 			{
-				addData.monsterJoin = library.Single(c => int.Parse(c.mst.index) == addData.inventoryId);
+				addData.monsterJoin = library.Single(c => c.mst != null ? int.Parse(c.mst.index) == addData.inventoryId : false);
 			}
 
 			// Ids with no library entry are dropped. This keeps every later lookup of
