@@ -72,7 +72,10 @@ public class GachaResultAnim : MonoBehaviour
 		// GoToResult runs before Destroy, so mAnimCount is already decremented when OnDestroy
 		// checks isReplayAnime.
 		gachaResult.SendMessage("GoToResult");
-		gachaAnimSkip.SetView(false);
+		if (gachaAnimSkip != null)
+		{
+			gachaAnimSkip.SetView(false);
+		}
 
 		Destroy(gameObject);
 	}
