@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 {
+	// 無効化前のスプライト
+	private readonly System.Collections.Generic.Dictionary<UIButton, string[]> mOriginalSprites = new System.Collections.Generic.Dictionary<UIButton, string[]>();
 	//-----------------------------------------------------------------------------
 	protected override bool isEnough( Gachasetting setting )
 	{
@@ -27,15 +29,28 @@ public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 	public void _SetButtonEnable(UnityEngine.GameObject	aObj,bool aFlag){
 		if(aObj == null)return;
 		// Disabling also copies the disabled sprite over the hover, pressed and normal sprites of
-		// every child button.
+		// every child button; enabling restores the sprites saved when disabling.
 		if(aFlag == false){
 			int hashcode = aObj.gameObject.GetHashCode();
 			Debug.Log("this : {0} ===> [ >>>> _SetButtonEnable <<<< ] : {1} ","" +gameObject.name.ToString()+ gameObject.GetHashCode().ToString(),""+aObj.name.ToString() + hashcode.ToString());
 			UIButton[] us = aObj.GetComponentsInChildren<UIButton>();
 			foreach( UIButton ub in us ) {
+				if( !mOriginalSprites.ContainsKey( ub ) ) {
+					mOriginalSprites[ub] = new string[] { ub.hoverSprite, ub.pressedSprite, ub.normalSprite };
+				}
 				ub.hoverSprite = ub.disabledSprite;
 				ub.pressedSprite = ub.disabledSprite;
 				ub.normalSprite = ub.disabledSprite;
+			}
+		} else {
+			foreach( UIButton ub in aObj.GetComponentsInChildren<UIButton>() ) {
+				string[] sprites;
+				if( mOriginalSprites.TryGetValue( ub, out sprites ) ) {
+					ub.hoverSprite = sprites[0];
+					ub.pressedSprite = sprites[1];
+					ub.normalSprite = sprites[2];
+					mOriginalSprites.Remove( ub );
+				}
 			}
 		}
 		// The flag is true when the draw can be made (isEnough's result negated).

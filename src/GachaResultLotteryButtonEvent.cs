@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +10,9 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
 {
     //最後に受け取ったガチャ情報
     public static GachaTopMenu.PageData LastData;
+
+    //無効化前のスプライト
+    private readonly Dictionary<UIButton, string[]> mOriginalSprites = new Dictionary<UIButton, string[]>();
 
     //--イベント用------------------------
     string _event_ticket_name;
@@ -104,8 +108,8 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
             {
                 return;
             }
-        // Only when disabling are all sprites swapped for the disabled one; enabling does not
-        // restore them.
+        // Disabling swaps every sprite for the disabled one; enabling restores the sprites saved
+        // when disabling.
         if (aFlag == false)
         {
             int lHashId = aObj.gameObject.GetHashCode();
@@ -113,9 +117,27 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
 
             foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
             {
+                if (!mOriginalSprites.ContainsKey(lButton))
+                {
+                    mOriginalSprites[lButton] = new string[] { lButton.hoverSprite, lButton.pressedSprite, lButton.normalSprite };
+                }
                 lButton.hoverSprite = lButton.disabledSprite;
                 lButton.pressedSprite = lButton.disabledSprite;
                 lButton.normalSprite = lButton.disabledSprite;
+            }
+        }
+        else
+        {
+            foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
+            {
+                string[] lSprites;
+                if (mOriginalSprites.TryGetValue(lButton, out lSprites))
+                {
+                    lButton.hoverSprite = lSprites[0];
+                    lButton.pressedSprite = lSprites[1];
+                    lButton.normalSprite = lSprites[2];
+                    mOriginalSprites.Remove(lButton);
+                }
             }
         }
         this.SetButtonEnable(aObj, aFlag);

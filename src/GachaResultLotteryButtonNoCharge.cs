@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +10,9 @@ public class GachaResultLotteryButtonNoCharge : GachaResultLotteryButton
 {
     //最後に受け取ったガチャ情報
     public static GachaTopMenu.PageData LastData;
+
+    //無効化前のスプライト
+    private readonly Dictionary<UIButton, string[]> mOriginalSprites = new Dictionary<UIButton, string[]>();
 
     protected override bool isEnough(Gachasetting setting)
     {
@@ -44,8 +48,8 @@ public class GachaResultLotteryButtonNoCharge : GachaResultLotteryButton
             return;
         }
 
-        // Disabling swaps every sprite for the disabled one; enabling leaves the sprites as they
-        // were.
+        // Disabling swaps every sprite for the disabled one; enabling restores the sprites saved
+        // when disabling.
         if (aFlag == false)
         {
             int lHashId = aObj.gameObject.GetHashCode();
@@ -53,9 +57,27 @@ public class GachaResultLotteryButtonNoCharge : GachaResultLotteryButton
 
             foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
             {
+                if (!mOriginalSprites.ContainsKey(lButton))
+                {
+                    mOriginalSprites[lButton] = new string[] { lButton.hoverSprite, lButton.pressedSprite, lButton.normalSprite };
+                }
                 lButton.hoverSprite = lButton.disabledSprite;
                 lButton.pressedSprite = lButton.disabledSprite;
                 lButton.normalSprite = lButton.disabledSprite;
+            }
+        }
+        else
+        {
+            foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
+            {
+                string[] lSprites;
+                if (mOriginalSprites.TryGetValue(lButton, out lSprites))
+                {
+                    lButton.hoverSprite = lSprites[0];
+                    lButton.pressedSprite = lSprites[1];
+                    lButton.normalSprite = lSprites[2];
+                    mOriginalSprites.Remove(lButton);
+                }
             }
         }
         this.SetButtonEnable(aObj, aFlag);
