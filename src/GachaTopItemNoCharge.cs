@@ -98,11 +98,11 @@ public class GachaTopItemNoCharge : GachaTopItem
 		if(_pageData != null && _pageData.moreGacha != null)
 		{
 
-			if(isEnough2(_pageData.onceGacha, true))
+			if(isEnough2(_pageData.moreGacha, true))
 			{
 				var player = ParameterUserProfile.OwnerProfile;
-				// Storage already at its limit is reported ahead of a shortage of points.
-				if(player != null && player.InventryNum >= player.maxInventry)
+				// Storage that the draw would overfill is reported ahead of a shortage of points.
+				if(player != null && _pageData.moreGacha.dischargeNumber + player.InventryNum > player.maxInventry)
 				{
 					gachaTopMenu.SendMessage("Event_NotEnough_Inventry");	// 引当数不足.
 				}
