@@ -262,7 +262,7 @@ public class GachaTopMenu : UIControllBase
 				foreach(var bnr in LoadJsons_BannerList.getBanner().Where(c=>c.Value.Category == categoryStr ).Select(c=>c.Value ).ToArray()) {
 					if(bnr.Attachments == null)	continue;
 					for (int i=0;i<bnr.Attachments.Count;i++) {
-						Debug.Log("=====> [{0}]/[{1}]/[{4}]",bnr.Bundle,bnr.Attachments[i].AttachmentPath,name);
+						Debug.Log("=====> [{0}]/[{1}]/[{2}]",bnr.Bundle,bnr.Attachments[i].AttachmentPath,name);
 					}
 				}
 				GameObject _anim_bar = null;
@@ -275,10 +275,10 @@ public class GachaTopMenu : UIControllBase
 						// the position it gets back when it is attached in
 						// coroutine_ResettingOption.
 						_anim_bar.transform.localPosition = new Vector3(1280.0f * pageList.Count, 0.0f, 0.0f);
-						for (int j=0;j<bundleCache.Count;j++) {
-							if(bundleCache[name] == null) continue;
+						if(bundleCache[name] != null) {
 							bundleCache[name].Release(obj);
 						}
+						break;
 					}
 				}
 				if(_anim_bar == null) {
@@ -298,11 +298,11 @@ public class GachaTopMenu : UIControllBase
 				}
 			}; 
 			
-			bundleCache.Add(bundle, asset);
+			bundleCache[bundle] = asset;
 			LLState_Lobby_Gasha state = LocationEntityBase<BackGroundFrame>.getInstance().getAdditionStateInstance<LLState_Lobby_Gasha>();
 			if(asset.Create(LLBundle.StageAsset_Tort, bundle, this, true, state.getLocalObject<LLBundle_StageAsset>()) == false) {
-				// A failed load stops the coroutine before moveInitRecommendView is cleared.
-				yield break;
+				// A failed load stops further loads from being started.
+				break;
 			}
 		}
 		yield return true;
