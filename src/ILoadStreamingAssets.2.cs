@@ -144,7 +144,15 @@ public abstract class ILoadStreamingAssets {
 		// parsetime is measured from starttime, which is reset just before parsing on the web
 		// path, so it covers parse time only there.
 		var _callback_callback = (Action<T>)( (response) => {
-			_callback(response);
+			// Runs in ThreadAction's coroutine after the parse, so a throw in setParams or OnLoad
+			// is reported here as the request's error rather than lost there.
+			try {
+				_callback(response);
+			} catch (Exception e) {
+				Debug.LogError("setParams error @ {0}\n{1}", wwwfactory.filename, e);
+				_onerror(e.Message);
+				return;
+			}
 			_finalize();
 			info.From.parsetime = Time.realtimeSinceStartup - starttime;
 		});
