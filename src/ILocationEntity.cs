@@ -18,13 +18,14 @@ public abstract class ILocationEntity : MonoBehaviour {
 	}
 	/// <summary>
 	/// Reading this property changes state. It prunes entries whose target is destroyed or inactive
-	/// and keeps the rest, so the result is true only when no entry's target is still active in the
+	/// and keeps the rest, along with the default entry until the post action removes it, so the
+	/// result is true only when that has happened and no entry's target is still active in the
 	/// hierarchy.
 	/// </summary>
 	public bool isProgressFinish {
 		get {
 			ProgressList = ProgressList.Where(c => 
-					c.target && c.target.activeInHierarchy && c.ToString() != "null"
+					c == progress_hundle_default || (c.target && c.target.activeInHierarchy && c.ToString() != "null")
 				).ToList ();
 			return ProgressList.Count == 0;
 		}
