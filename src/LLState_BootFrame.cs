@@ -261,6 +261,12 @@ public class LLState_BootFrame : LLState_Base<BootFrame>
             AssetBundleDLFromXML.instance.OnBootIsLoaded = false;
             UtilityAssetBundleLoading.BackgroundLoadFromCache(_entried, _callback);
         }
+        else
+        {
+            // Nothing is loaded in the background: the entry and the completion run at once.
+            if (null != _entried) { _entried(); }
+            if (null != _callback) { _callback(); }
+        }
     }
     public static IEnumerator loadTutorialAsset(System.Action cb = null)
     {
