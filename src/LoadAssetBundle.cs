@@ -136,11 +136,13 @@ public class LoadAssetBundle : ILoadStreamingAssets {
 
         if (develop) { Debug.Log("* start at memory .LoadFromLocalCache"); }
         createrequest.order = CreateRequestFromByte.Order.getAssetBundleFromByte;
-        // attach_onerror is static, so each call to this method replaces the handler every
-        // in-flight load reaches through OnError. A CRC mismatch or duplicate-load error goes to
-        // recovery and stops. Any other error retries the local-cache load with the same request
-        // and callback.
-        attach_onerror = (w) => {
+        // attach_onerror is static and still receives the latest handler, but each load passes
+        // its own handler below. A CRC mismatch, duplicate-load or rebuild error goes to recovery
+        // and stops. Any other error retries the local-cache load once with the same request and
+        // callback, then goes to recovery.
+        System.Action<WWW> localOnError = null;
+        bool retried = false;
+        attach_onerror = localOnError = (w) => {
 
             mGUIMessage += string.Format("     4-2-2-999. LoadFromLocalCache.error.overide  ...{0}\n error:{1}\n", createrequest.fromkey, w.error);
 
@@ -154,13 +156,19 @@ public class LoadAssetBundle : ILoadStreamingAssets {
                 LoadRecoverActions.toError(null);
                 return;
             }
+            if (isErrorRebuild(w.error) || retried) {
+                Debug.LogError("LoadFromLocalCache Error! name: {0},  url : {1}", createrequest.from.assetbundle.name, w.url);
+                LoadRecoverActions.toError(null);
+                return;
+            }
+            retried = true;
 
-            Execute_LoadFromLocalCache(createrequest, wwwFactoryCache, callback, OnError);
+            Execute_LoadFromLocalCache(createrequest, wwwFactoryCache, callback, localOnError);
         };
         mGUIMessage += string.Format("     4-2-1-6. start Execute_LoadFromLocalCache... {0}\n", wwwFactoryCache.from.assetbundle.name);
-        // This first attempt passes OnError rather than a lambda, so a failure reaches whichever
-        // attach_onerror was assigned last.
-        Execute_LoadFromLocalCache(createrequest, wwwFactoryCache, callback, OnError);
+        // This first attempt passes this request's own handler, so a failure reaches the handler
+        // built for this request.
+        Execute_LoadFromLocalCache(createrequest, wwwFactoryCache, callback, localOnError);
 
         // isLoaded is set by the callback chain that Execute_LoadFromLocalCache appends. The
         // coroutine finishes only once that chain has run.
