@@ -74,9 +74,10 @@ public class LoadBase : MonoBehaviour {
 	
 	private static bool isLoadingObjectHidden {
 		get {
-			// Reading this while no BackGroundFrame instance exists throws, because the list
+			// Reads as not hidden while no BackGroundFrame instance exists, because the list
 			// property then returns null.
-			return isLoadingObjectHiddenList.isHidden;
+			IsLoadingObjectHiddenList list = isLoadingObjectHiddenList;
+			return list != null && list.isHidden;
 		}
 	}
 	[SerializeField]
