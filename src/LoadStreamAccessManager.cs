@@ -45,7 +45,7 @@ public class LoadStreamAccessManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Fast-load users are inserted before the first non-fast one, keeping fast requests ahead in
+	/// Fast-load users are inserted before the first non-fast one that has not started, keeping fast requests ahead in
 	/// arrival order while the rest stay FIFO.
 	/// </summary>
 	public static void AddInstance(ILoadStreamUser h){
@@ -55,7 +55,7 @@ public class LoadStreamAccessManager : MonoBehaviour {
 				var add_to = hundle.Count;
 				if(hundle.Count > 0){
 					for(int i = 0; i < hundle.Count; i++){
-						if(!hundle[i].isFastLoad()){
+						if(!hundle[i].isFastLoad() && !hundle[i].isStarted()){
 							add_to = i;
 							break;
 						}
@@ -102,6 +102,7 @@ public class LoadStreamAccessManager : MonoBehaviour {
 			if(hundle == null){
 				break;
 			}else if(hundle.Count == 0){
+				LoadBase.isLoading(false, loading);
 				break;
 			}
 			var h = hundle.First ();
