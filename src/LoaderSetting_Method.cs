@@ -267,9 +267,9 @@ public class LoaderSetting_Method : MonoBehaviour
         {
             return null;
         }
-        // Replaces :null with an escaped string literal of the marker; this is a plain text
+        // Replaces :null with a quoted string literal of the marker; this is a plain text
         // replace and also hits ":null" inside string values.
-        r = r.Replace(":null", ":\\\"" + JSON_NULL_PARAM + "\\\"");
+        r = r.Replace(":null", ":\"" + JSON_NULL_PARAM + "\"");
         // Turns the exact object {"1":"1"} into the string "1,1" wherever it appears.
         r = r.Replace("{\"1\":\"1\"}", "\"1,1\""); // 1,1を1ヶ所使っていて、全体の把握が難しいのでとりあえず直書き
 
