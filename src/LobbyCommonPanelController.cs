@@ -49,7 +49,9 @@ public class LobbyCommonPanelController : DialogController {
 	}
 
 	void OnDestroy(){
-		instance = null;
+		LobbyCommonPanelController current;
+		if (instance_collection.TryGetValue(LoadUri.getUriParent(transform), out current) && object.ReferenceEquals(current, this))
+			instance = null;
 	}
 
 	public void hidden(){
@@ -57,8 +59,7 @@ public class LobbyCommonPanelController : DialogController {
 	}
 	public void setActive(bool bl){
 		#region SYNC START
-		// lock throws on a null instance, so the null check inside it never catches that case.
-		lock(instance)
+		lock(instance_collection)
 		{
 			if(instance == null)
 				return;
