@@ -36,7 +36,9 @@ public class LobbyMainPanelController : DialogController {
 
     void OnDestroy()
     {
-        instance = null;
+        LobbyMainPanelController current;
+        if (instance_collection.TryGetValue(LoadUri.getUriParent(transform), out current) && object.ReferenceEquals(current, this))
+            instance = null;
     }
 	// Use this for initialization
 	void Start () {
@@ -77,7 +79,7 @@ public class LobbyMainPanelController : DialogController {
 
 	public void setActive(bool bl,System.Action callback = null){
 		#region SYNC START
-		lock(instance)
+		lock(instance_collection)
 		{
 			// A no-op delegate in place of null, so the += in Play always has a delegate to add
 			// to.
