@@ -12,9 +12,10 @@ public abstract class LocationDefault<T> : LocationEntityBase<T> where T : class
 	protected SaveGame save_instance { get; private set; }
 
 	public static SaveGame getSaveInstance() {
-		// The cast gives null when the instance is not a LocationDefault<T>, and the property
-		// access then throws.
-		return (getInstance () as LocationDefault<T>).save_instance;
+		// The cast gives null when the instance is not a LocationDefault<T>, and null is then
+		// returned.
+		var inst = getInstance () as LocationDefault<T>;
+		return inst == null ? null : inst.save_instance;
 	}
 
 	public override string AutoComponentName ()
