@@ -43,7 +43,7 @@ public class MonsterDetail : IMultiInfoPanel
 		get{ return MstDefinesGetter.GetCommon();}
 	}
 	/// <summary>
-	/// The first read that finds no camera searches the Layer3D camera and the CharaRotate. The
+	/// Each read searches whichever of the Layer3D camera and the CharaRotate is still missing. The
 	/// model is ready only when both exist, and the model queue waits on this.
 	/// </summary>
 	protected bool	isReadyModel
@@ -53,6 +53,9 @@ public class MonsterDetail : IMultiInfoPanel
 			if( charaCamera == null )
 			{
 				charaCamera = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("Layer3D"));
+			}
+			if( charaRotate == null )
+			{
 				charaRotate = gameObject.GetComponentInChildren<CharaRotate>();
 			}
 			return charaCamera != null && charaRotate != null;
@@ -248,12 +251,13 @@ public class MonsterDetail : IMultiInfoPanel
 	{
 		// The queue key includes this object's hash, so each panel has its own request. The load
 		// runs only after isReadyModel turns true.
+		charaload = false;
 		QueboxCollection.createQueboxAndAddQue("MonsterDetail.CharaModelSetting."+gameObject.GetHashCode(),()=>{return isReadyModel;},()=>{_CharaModelSetting();});
 	}
 	private void	_CharaModelSetting()
 	{
-		// charaload is set after the first pass and reset only in awakeControll, so later monster
-		// changes do not replace the model here.
+		// charaload is set after a pass and reset by each model request, so a monster change
+		// replaces the model here.
 		if( charaRotate != null 
 		    && charaCamera != null
 		    && charaload == false
