@@ -446,9 +446,8 @@ public class MonsterLibraryList : ListGridControll
         CardObjBase cardbase = this.AddItemBase<CardObjBase>(indexNo);
         Transform tras = cardbase.transform;
         // When the remove button is visible, every card shifts by one cell so the first cell stays
-        // free for it. remove_btn must have been found in awakeControll, since its gameObject is
-        // read here.
-        int request = indexNo + (NGUITools.GetActive(remove_btn.gameObject) == false ? 0 : 1);
+        // free for it. When remove_btn was not found in awakeControll, no shift is applied.
+        int request = indexNo + (remove_btn == null || NGUITools.GetActive(remove_btn.gameObject) == false ? 0 : 1);
         int line = 0;
         if (uiGrid.maxPerLine > 0)
         {
