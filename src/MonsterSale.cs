@@ -640,6 +640,8 @@ public class MonsterSale : MonsterMenuRoot
 
 	private void OnSellInventoryError()
 	{
+		isSellInventoryError = true;
+		step = SaleStep.Running;
 		
 	}
 
@@ -657,6 +659,7 @@ public class MonsterSale : MonsterMenuRoot
 
 	private void OnSellEquipmentError()
 	{
+		step = SaleStep.Running;
 	}
 
 	private void CommunicationDialog()
