@@ -566,9 +566,8 @@ public class MonsterEvolution : MonsterMenuRoot
 	/// </summary>
 	private void OnEvolveInventoryError()
 	{
-		// Only sets the flag; the step stays WaitEvolveInventory, and nothing shown reads this
-		// flag.
 		this.isEvolveInventoryError = true;
+		step = EvolutionStep.Running;
 	}
 
 	private void CommunicationDialog()

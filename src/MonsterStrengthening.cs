@@ -265,7 +265,7 @@ public class MonsterStrengthening : MonsterMenuRoot
 		isCombineInventoryError = false;
 
 		// Setting this step blocks further requests and list switching until updateControll sees
-		// the reloaded user data and returns to Running.
+		// the reloaded user data and returns to Running, or the request fails.
 		step = StrengtheningStep.WaitCombineInventory;
 	}
 
@@ -321,7 +321,8 @@ public class MonsterStrengthening : MonsterMenuRoot
 		// OnCombineEquipmentError never sets it.
 		isCombineInventoryError = false;
 
-		// Like the monster path, this step holds the screen until WaitGetEquipmentList completes.
+		// Like the monster path, this step holds the screen until WaitGetEquipmentList completes
+		// or the request fails.
 		step = StrengtheningStep.WaitCombineEquipment;
 	}
 
@@ -1407,6 +1408,7 @@ public class MonsterStrengthening : MonsterMenuRoot
 	void OnCombineInventoryError()
 	{
 		isCombineInventoryError = true;
+		step = StrengtheningStep.Running;
 	}
 
 	//装備品強化の結果を受け取っている
@@ -1424,6 +1426,7 @@ public class MonsterStrengthening : MonsterMenuRoot
 	// 装備品強化に失敗したとき
 	void OnCombineEquipmentError()
 	{
+		step = StrengtheningStep.Running;
 	}
 
 	// 戻るボタンが押されたとき
