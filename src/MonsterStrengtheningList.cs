@@ -683,9 +683,8 @@ Debug.Log ("...reset monster join @ SetSelectMode  {0}, itemcount : {1}", lastLi
 	{
 		List<CardObjBase> cardlist = new List<CardObjBase>();
 		
-		// Deck members are skipped here by their position in the owned-monster list. The loop
-		// assumes itemBases and JoinOfHaving are in the same order, and each card is rebound to
-		// the join at that position.
+		// Deck members are skipped here by the inventory id of each shown card, and each card
+		// keeps the join it is already bound to.
 		List<int> decksIDs = DeckDataGetter.GetAllDeckMenberIds();
 		
 		MonsterJoin[] joins = MonsterManager.JoinOfHaving ().ToArray ();
@@ -701,15 +700,15 @@ Debug.Log ("...reset monster join @ SetSelectMode  {0}, itemcount : {1}", lastLi
 				break;
 			}
 			
-			if(decksIDs.Contains(joins[HavingJoincount].trn.userInventoryId))
+			CardObjBase JoinsCardbase = card as CardObjBase;
+			
+			if(null != JoinsCardbase.monsterJoin && null != JoinsCardbase.monsterJoin.trn && decksIDs.Contains(JoinsCardbase.monsterJoin.trn.userInventoryId))
 			{
 				HavingJoincount++;
 			}
 			else
 			{
-				CardObjBase JoinsCardbase = card as CardObjBase;
-				
-				JoinsCardbase.monsterJoin = joins [HavingJoincount++];
+				HavingJoincount++;
 				
 				MonsterJoin mj = JoinsCardbase.monsterJoin;
 				
