@@ -27,7 +27,7 @@ public class MonsterZukanDetail : MonsterDetail
 	{
 		base.startControll();
 		// The library lookup is retried every frame until a LibraryControll is found. If none
-		// exists, FindObjectOfType returns null and the next line throws.
+		// exists, FindObjectOfType returns null and the lookup is tried again next frame.
 		GetLibraryControll();
 	}
 	
@@ -69,6 +69,8 @@ public class MonsterZukanDetail : MonsterDetail
 		if( !libControll )
 		{
 			libControll = GameObject.FindObjectOfType<LibraryControll>();
+			if( !libControll )
+				return;
 			libControll.libraryDetail = this;
 			// The panel registers itself with the library and hides itself until the library opens
 			// it.
