@@ -117,9 +117,9 @@ public class MotionSetting : ISetting
         get
         {
             return isBound ?
-                string.IsNullOrEmpty(hittiming2) ? DevelopPlayerSettings.instance.hitImpactTiming2 : int.Parse(hittiming2)
+                string.IsNullOrEmpty(hittiming2) ? DevelopPlayerSettings.instance.hitImpactTiming2 : float.Parse(hittiming2)
                 :
-                string.IsNullOrEmpty(hittiming) ? DevelopPlayerSettings.instance.hitImpactTiming : int.Parse(hittiming);
+                string.IsNullOrEmpty(hittiming) ? DevelopPlayerSettings.instance.hitImpactTiming : float.Parse(hittiming);
         }
     }
 
