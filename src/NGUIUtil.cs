@@ -28,17 +28,20 @@ public class NGUIUtil_ScalableUIRoot : MonoBehaviour
 
     static Vector2 _screen;
     static float _size;
+    static bool _seeded;
 
 
-    public static Vector2 screen{get{return _screen;}}
-    public static float size{get{return _size;}}
+    public static Vector2 screen{get{seedScreen(); return _screen;}}
+    public static float size{get{seedScreen(); return _size;}}
 
     /// <summary>
-    /// The static constructor seeds screen and size from the manual resolution before any instance
-    /// runs Update, so readers get a value even if no root ever rescales.
+    /// Seeds screen and size from the manual resolution on first read, so readers get a value even
+    /// if no root ever rescales.
     /// </summary>
-    static NGUIUtil_ScalableUIRoot ()
+    private static void seedScreen ()
     {
+        if (_seeded) return;
+        _seeded = true;
         _screen =  new Vector2(LoaderSetting.instance.screen_manualWidth, LoaderSetting.instance.screen_manualHeight);
         // size is the design aspect over the device aspect: 1280x720 design on a 1920x1080 device
         // gives 1280*1080/(720*1920) = 1.0.
@@ -136,6 +139,7 @@ public class NGUIUtil_ScalableUIRoot : MonoBehaviour
 
     private void setScreen()
     {
+        _seeded = true;
         _screen = new Vector2(LoaderSetting.instance.screen_manualWidth, root.minimumHeight);
         _size   = screen.x * Screen.height/ (screen.y * Screen.width);
         
