@@ -198,7 +198,7 @@ public class NormalCardInfomation : CardInfomationBase
 		active_skill_name		= getWidget<UILabel>("active_skill_name");
 		active_skill_detail		= getWidget<UILabel>("active_skill_detail");
 		active_skill_turn		= getWidget<UILabel>("active_skill_turn");
-		skill_tf = findTransform("skill");
+		skill_tf = findTransform("passive_skill");
 		if (skill_tf) passive_skill = skill_tf.gameObject;
 		Label_passive_skill		= getWidget<UILabel>("skill_name");
 		passive_skill_detail	= getWidget<UILabel>("skill_detail");
@@ -322,12 +322,14 @@ public class NormalCardInfomation : CardInfomationBase
 					passive_skill_turn.text		= passive_skill_setting.skill_cost.ToString();
 				} else {
 					NGUITools.SetActive(passive_skill, false);
+					Label_passive_skill.text = passive_skill_detail.text = passive_skill_turn.text = "";
 				}
 
 			} else if(passive_skill_setting != null) {
 				NGUITools.SetActive(skill, true);
 				NGUITools.SetActive(active_skill, true);
 				NGUITools.SetActive(passive_skill, false);
+				Label_passive_skill.text = passive_skill_detail.text = passive_skill_turn.text = "";
 				active_skill_name.text		= passive_skill_setting.skill_name;
 				active_skill_detail.text	= passive_skill_setting.skill_explain_text;
 				active_skill_turn.text		= passive_skill_setting.skill_cost.ToString();
