@@ -70,12 +70,11 @@ public class ObjectBackGround : MonoBehaviour {
 		// Until a bundle has been loaded once m_assetbundle_name is null, so the first change is
 		// never skipped.
 		if( null != m_assetbundle_name && null != m_render_name ){
-			// A null argument or the same bundle name skips the change; a new sprite from the same
-			// bundle is therefore ignored.
-			if( null == assetbundle_name || m_assetbundle_name.Equals( assetbundle_name ) ){
+			// A null argument or the same bundle and sprite names skip the change.
+			if( null == assetbundle_name || null == render_name ){
 				return;
 			}
-			if( null == render_name || m_render_name.Equals( render_name ) ){
+			if( m_assetbundle_name.Equals( assetbundle_name ) && m_render_name.Equals( render_name ) ){
 				return;
 			}
 		}
