@@ -16,8 +16,8 @@ public class PlayerAutoStateChecker : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		// Destroying any one checker clears the map for every checker.
-		instance.Clear();
+		// Destroying a checker removes only its own entry from the map.
+		instance.Remove(base.name);
 	}
 
 	private void Awake()
