@@ -55,6 +55,16 @@ public partial class SaveGame
 	/// the same session can see data that is not yet on disk.
 	/// </summary>
 	private Dictionary<Type, object> cache = new Dictionary<Type, object>();
+	// Counts deletes per stored type, so a write queued before a delete is dropped.
+	private Dictionary<Type, int> deleteGeneration = new Dictionary<Type, int>();
+
+	private int getDeleteGeneration(Type tp){
+		lock (deleteGeneration) {
+			int g;
+			deleteGeneration.TryGetValue(tp, out g);
+			return g;
+		}
+	}
 
 	//----------------------------------------
 	// 非公開関数.
@@ -129,8 +139,9 @@ public partial class SaveGame
 		
 		Debug.Log( "save save ...{0}\n{1}", typeof(T), myPath);
 		var th = new ThreadAction.ThreadResult(typeof(T));
+		int gen = getDeleteGeneration(typeof(T));
 		// Runs on a worker thread, and th.item is set only after the write has returned.
-		th.job = ()=>{ StoreAsync<T>(myData, myPath); th.item = true;};
+		th.job = ()=>{ lock (serializer) { if (gen == getDeleteGeneration(typeof(T))) StoreAsync<T>(myData, myPath); } th.item = true;};
 		var echoCallback = new Action<bool>( (s)=>{ } );
 		ThreadAction.StartCoroutineAsync<bool>( th.job, echoCallback, ref th);
 	}
@@ -158,6 +169,7 @@ public partial class SaveGame
 	//----------------------------------------
 	// 削除.
 	public void Delete<T>() where T : class{
+		lock (deleteGeneration) { deleteGeneration[typeof(T)] = getDeleteGeneration(typeof(T)) + 1; }
 		// If the folder is missing the file step is skipped, but the cached copy is still removed
 		// below.
 		if( Directory.Exists( SavePath ) ) {
