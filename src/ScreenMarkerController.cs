@@ -240,12 +240,12 @@ public class ScreenMarkerController : SystemBase<ScreenMarkerController>
     private IEnumerator SetMarkerToEnemyCorutine(string marker_name, CharacterCore core)
     {
         // Waits frame by frame until initialization has registered the "target" template.
-        if (!m_marker_infos.ContainsKey(marker_name))
+        if (m_marker_infos == null || !m_marker_infos.ContainsKey(marker_name))
         {
             while (true)
             {   // ターゲットプレハブ設定次第では情報の取得に失敗してしまうときがあったので、暫定対処
                 yield return true;
-                if (m_marker_infos.ContainsKey(marker_name))
+                if (m_marker_infos != null && m_marker_infos.ContainsKey(marker_name))
                     break;
             }
         }
