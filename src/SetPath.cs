@@ -10,11 +10,11 @@ public class SetPath : MonoBehaviour {
     private void Start()
     {
         path = LoadUri.getUriName(this.transform);
-        // Only the first object found at a path is kept; later objects at the same path are
-        // ignored.
-        if (!objects.ContainsKey(path))
+        // Only the first object found at a path is kept while it exists; later objects at the
+        // same path are ignored.
+        if (!objects.ContainsKey(path) || objects[path] == null)
         {
-            objects.Add(path, this.gameObject);
+            objects[path] = this.gameObject;
         }
     }
 }
