@@ -18,6 +18,7 @@ public abstract class ShopListBase<T> : ScrollViewBase, IShopListView where T : 
 	private   int			rarePoint;
 
 	private   LoadJsons_GetShopProductList	loadJsons;
+	private   int			nextProductIndex;
 
 	public enum CostType {
 		dummy	= 0,
@@ -126,10 +127,11 @@ public abstract class ShopListBase<T> : ScrollViewBase, IShopListView where T : 
 		T               item;
 		ShopProductData tmp_shop_data;
 		GameObject      prefab;
-		// Starts at the current row count, so a repeat call only appends rows for products not yet
-		// built; a skipped product still advances i, so row names keep the product index, e.g.
-		// item_0007.
-		for (int i=items.Count;i<shopList.Count;i++) {
+		// Starts after the last product already handled, so a repeat call only appends rows for
+		// products not yet built; a skipped product still advances i, so row names keep the product
+		// index, e.g. item_0007.
+		if (items.Count==0) nextProductIndex = 0;
+		for (int i=nextProductIndex;i<shopList.Count;i++) {
 			tmp_shop_data	= shopList[i];
 
 			if (checkDateTime(tmp_shop_data.startDate, tmp_shop_data.endDate)==false) continue;
@@ -141,6 +143,7 @@ public abstract class ShopListBase<T> : ScrollViewBase, IShopListView where T : 
 			item.SetShopProductData(tmp_shop_data);
 
 		}
+		nextProductIndex = shopList.Count;
 		refreshUIPanelStatic();
 	}
 	#endregion
