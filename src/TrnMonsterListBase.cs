@@ -491,7 +491,7 @@ public class TrnMonsterListBase : ListGridControll {
 		Transform tr = cb.transform;
 		
 		//tableの座標調整をする
-		int line = indexNo + (NGUITools.GetActive(remove_btn.gameObject) ? 1 : 0);
+		int line = indexNo + ((remove_btn != null && NGUITools.GetActive(remove_btn.gameObject)) ? 1 : 0);
 		int x = 0;
 		// With maxPerLine of 0 or less, every card stays in a single line along the arrangement
 		// axis.
