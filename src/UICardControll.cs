@@ -318,13 +318,13 @@ public class UICardControll : UIControllBase
             {
                 return _monsterJoin.mst;
             }
-            return null;
+            return _mstMonster;
         }
 
         set
         {
-            // This setter does not touch _monsterJoin, so the getter keeps returning the join's
-            // master data rather than the value set here.
+            // This setter does not touch _monsterJoin, so the getter returns the join's master
+            // data when a join is set, and the value set here otherwise.
             _mstMonster = value;
             if (_mstMonster != null)
             {
@@ -727,7 +727,7 @@ public class UICardControll : UIControllBase
         else
         {
 			// trnMonster may come from _trnMonster even when _monsterJoin is null, and mstMonster
-			// is then read from the join, so this branch expects both to be present.
+			// then comes from _mstMonster; this branch expects both to be present.
 			if (trnMonster != null)
 			{
 				switch(param)
