@@ -41,9 +41,9 @@ public class UIUtil_WebView : MonoBehaviour
                 array[i] = camera.WorldToScreenPoint(worldCorners[i]);
             }
             this.Size.x = Mathf.Abs(array[0].x);
-            this.Size.y = Mathf.Abs(array[0].y);
+            this.Size.y = Mathf.Abs((float)Screen.height - array[2].y);
             this.Size.z = Mathf.Abs((float)Screen.width - array[2].x);
-            this.Size.w = Mathf.Abs((float)Screen.height - array[2].y);
+            this.Size.w = Mathf.Abs(array[0].y);
             // Scales the margins from current pixels to the native resolution recorded at startup.
             float num = ScreenResolution.start_screen_size.x / (float)Screen.width;
             float num2 = ScreenResolution.start_screen_size.y / (float)Screen.height;
