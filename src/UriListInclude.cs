@@ -41,7 +41,7 @@ public class UriListInclude : UriPrefabs
             .Load(includename)
             .StartCoroutine(
                 CoroutineAction(
-                    () => { return (LoaderAttatch.checkConfigReady(LoadUri.getLocation(target)) > 0); },
+                    () => { return LoaderAttatch.checkConfigReady(includename); },
                     () => {
                         result = LoaderAttatch.CreateAutoComponentObject(target, false)
                             .AddComponent<LoadPrefabs>()
