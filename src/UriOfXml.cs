@@ -13,11 +13,13 @@ public class Xmlset
 
 public class UriOfXml
 {
+    static private readonly Dictionary<string, Xmlset> urisStore = new Dictionary<string, Xmlset>();
+
     static public Dictionary<string, Xmlset> uris
     {
         get
         {
-            return new Dictionary<string, Xmlset>();
+            return urisStore;
         }
     }
 }
