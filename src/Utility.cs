@@ -139,9 +139,9 @@ public class UtilityGame
 	{
 		Dictionary<string, MstBuildUp> tables = ISettingGetter<JsonData, MstBuildUp>.GetAll();
 		// Rows are keyed "1", "2", ... holding the cumulative exp needed to reach that level; the
-		// scan starts at 2 because level 1 needs none. The loop stops before tables.Count, so the
-		// last row is never read and that level is never returned from inside the loop.
-		for(int i=2; i < tables.Count; ++i)
+		// scan starts at 2 because level 1 needs none. The loop runs one past tables.Count, so
+		// exp beyond the last row returns the top level through the missing-row check.
+		for(int i=2; i <= tables.Count + 1; ++i)
 		{
 			if (false == tables.ContainsKey (i.ToString ()))
 			{
@@ -177,7 +177,7 @@ public class UtilityGame
 			}
 		}
 		
-		// Reached only when exp covers every row scanned; this returns 0, not the top level.
+		// Reached only when every key in the scanned range is present; this returns 0.
 		Debug.LogWarning("CalcLvFromTotalExp: calc error  rare:{0}, toralExp:{1}", rare, totalExp);
 		return 0;
 	}
@@ -189,7 +189,7 @@ public class UtilityGame
 		int retExp = totalExp;
 
 		Dictionary<string, MstBuildUp> tables = ISettingGetter<JsonData, MstBuildUp>.GetAll();
-		for(int i=2; i < tables.Count; ++i)
+		for(int i=2; i <= tables.Count + 1; ++i)
 		{
 			if (false == tables.ContainsKey (i.ToString ()))
 			{
@@ -322,7 +322,7 @@ public class UtilityGame
 		
 		// Same scan as the character table but over the equipment table and its eq_total_exp
 		// columns.
-		for(int i=2; i < tables.Count; ++i)
+		for(int i=2; i <= tables.Count + 1; ++i)
 		{
 			if (false == tables.ContainsKey (i.ToString ()))
 			{
@@ -365,7 +365,7 @@ public class UtilityGame
 		int retExp = totalExp;
 
 		Dictionary<string, MstEquipBuildUp> tables = ISettingGetter<JsonData, MstEquipBuildUp>.GetAll();
-		for(int i=2; i < tables.Count; ++i)
+		for(int i=2; i <= tables.Count + 1; ++i)
 		{
 			if (false == tables.ContainsKey (i.ToString ()))
 			{
@@ -595,7 +595,7 @@ public class UtilityGame
 		
 		// The player level scan reads user_exp directly rather than through reflection; otherwise
 		// the rules match the character scan.
-		for(int i=2; i < tables.Count; ++i)
+		for(int i=2; i <= tables.Count + 1; ++i)
 		{
 			if (false == tables.ContainsKey (i.ToString ()))
 			{
@@ -1031,13 +1031,15 @@ public class AndroidTools
 		//バージョン番号、無理
 		int ver = GetVersion();
 		// Major versions below 3 use the older text clipboard call; it disposes the shared Java
-		// handles afterward, so later calls reuse disposed objects.
+		// handles afterward and acquires them again for later calls.
 		if( 3 > ver)
 		{
 	        AndroidJavaObject clipboardManager = currentActivity.Call<AndroidJavaObject>("getSystemService", "clipboard");
 	        clipboardManager.Call("setText", stringText);
 	        currentActivity.Dispose();
 	        unityPlayer.Dispose();
+	        unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+	        currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		}
 		else
 		{
