@@ -95,7 +95,7 @@ public class HomeCharacterController : MonoBehaviour {
 			if(current.Count > 0){
 				AnimationState state = this.gameObject.animation[current[0].clip];
 				// Any entry under one second into its clip reads as not idle.
-				if(state.time < 1){
+				if(state != null && state.time < 1){
 					return false;
 				}
 				return state != null && state.name == motion.idle;
