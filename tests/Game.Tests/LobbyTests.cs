@@ -21,6 +21,18 @@ public class LobbyTests : ReturningPlayer
 		Assert.False(LocationEntityBase<Lobby_Home>.getInstance().gameObject.activeSelf);
 	}
 
+	/// <summary>A server job's loader destroyed while its call is under way: the single-file queue empties and its loading ends.</summary>
+	[Fact]
+	public void ALoaderDestroyedBeforeItsAnswerEndsTheLoading()
+	{
+		var info = new GameObject().AddComponent<LoadJsons_RaidInfo>();
+		Assert.True(EngineHost.RunUntil(() => info.isStarted(), 60));
+		Assert.False(info.isLoaded());
+		UnityEngine.Object.Destroy(info.gameObject);
+		EngineHost.RunFrames(60);
+		Assert.False(LoadBase._isLoading.ContainsKey("LoadStreamAccessManager"));
+	}
+
 	const string Rare = "Lobby_Gasha/GachaTop/Menu/wrap_view/sort.0000_page_charge";
 	const string Result = "Lobby_GachaResult/GachaResult/detail";
 

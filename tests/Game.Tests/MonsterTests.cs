@@ -172,6 +172,20 @@ public class MonsterTests : ReturningPlayer
 		Assert.Single(EquipManager.JoinOfHaving(), c => c.trn != null && c.trn.locked);
 	}
 
+	/// <summary>The equipment box: a piece's detail shows its effect (EquipEffect 1's "Attack +{0}") in Label_effect, and in Label_profile the master's caption (none).</summary>
+	[Fact]
+	public void APieceOfEquipmentsDetailShowsItsEffectApartFromItsCaption()
+	{
+		FirstScene.Tap("Lobby_Monster/Equip");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Tap("Lobby_MonsterEquip/ListView(Clone)/DragRoot/Grid/0000/UI_parts_accessory");
+		EngineHost.RunFrames(30);
+		var detail = UnityEngine.Object.FindObjectOfType<EquipDetail>().transform;
+		Assert.StartsWith("Attack +", detail.GetComponentsInChildren<UILabel>(true).First(c => c.name == "Label_effect").text);
+		Assert.True(string.IsNullOrEmpty(detail.GetComponentsInChildren<UILabel>(true).First(c => c.name == "Label_profile").text));
+	}
+
 	/// <summary>The monster box: a card's detail, its lock toggle: the server's monster is locked.</summary>
 	[Fact]
 	public void TheMonsterBoxLocksAMonsterFromItsDetail()
@@ -196,6 +210,20 @@ public class MonsterTests : ReturningPlayer
 		Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0001/UI_parts_card");
 		Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/card_information/btn_profile");
 		Assert.Equal("A monster of the woods that keeps to the shade and strikes from it.", EngineHost.FindPath("BackGroundFrame/DialogController/message").GetComponent<UILabel>().text);
+	}
+
+	/// <summary>The monster box: monster 1's detail (its skill and combo skill), back, monster 2's (a skill, no combo skill): its skill shown, no combo skill.</summary>
+	[Fact]
+	public void TheMonsterBoxShowsASkillWithoutAComboSkill()
+	{
+		const string skill = "Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/card_information/skill/";
+		Tap("Lobby_Monster/CardBox");
+		Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		Tap("Lobby_MonsterCardBox/MonsterCardBox/NormalCardDetail(Clone)/btn_back");
+		Tap("Lobby_MonsterCardBox/ListView(Clone)/DragRoot/Grid/0001/UI_parts_card");
+		Assert.True(EngineHost.FindPath(skill + "active_skill_name").activeInHierarchy);
+		Assert.Equal("Skill 1", EngineHost.FindPath(skill + "active_skill_name").GetComponent<UILabel>().text);
+		Assert.Equal("", EngineHost.FindPath(skill + "skill_name").GetComponent<UILabel>().text);
 	}
 
 	/// <summary>The monster box: the crystal's card (after the monsters), its detail (TraningCardDetail): its name and explanation; its lock toggle: the server's crystal is locked.</summary>
@@ -258,6 +286,22 @@ public class MonsterTests : ReturningPlayer
 		Assert.Equal(Define.SortType.Level, UnityEngine.Object.FindObjectOfType<MonsterCardBoxList>().NowSortType);
 	}
 
+	/// <summary>Strengthening: a base, the auto choice of its materials: each card of the list still shows the monster it showed.</summary>
+	[Fact]
+	public void TheAutoChoiceLeavesTheListsCardsAsShown()
+	{
+		FirstScene.Tap("Lobby_Monster/Kyouka");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0002") != null, 600));
+		EngineHost.RunFrames(30);
+		Func<string> shown = () => string.Join(",", EngineHost.FindPath("Lobby_MonsterKyouka/ListView(Clone)").GetComponentsInChildren<CardObjBase>(true).Select(c => c.monsterJoin == null || c.monsterJoin.trn == null ? 0 : c.monsterJoin.trn.userInventoryId));
+		FirstScene.Tap("Lobby_MonsterKyouka/ListView(Clone)/DragRoot/Grid/0000/UI_parts_card");
+		EngineHost.RunFrames(60);
+		string before = shown();
+		FirstScene.Tap("Lobby_MonsterKyouka/MonsterStrengthening/StrengtheningExecution(Clone)/chara_status_material/btn_auto");
+		EngineHost.RunFrames(60);
+		Assert.Equal(before, shown());
+	}
+
 	/// <summary>Equipment strengthening: a base piece, the other three by the auto choice, OK: the server's base at level 4, the materials gone.</summary>
 	[Fact]
 	public void APieceOfEquipmentIsStrengthenedByTheOther()
@@ -276,6 +320,15 @@ public class MonsterTests : ReturningPlayer
 
 		ReloadMonsters();
 		Assert.Equal(4, EquipManager.JoinOfHaving().Single(c => c.trn != null).trn.level);
+	}
+
+	/// <summary>The exp past the level reached, which the details' next-level count subtracts, near the top of the build-up masters
+	/// (LoadJsons_MstBuildUp: rare 30's column to row 50 = 4900; LoadJsons_MstEquipBuildUp: 10 rows, row 10 = 900).</summary>
+	[Fact]
+	public void TheExpPastTheLevelReachedIsKeptNearTheTopOfTheLevelTables()
+	{
+		Assert.Equal(50, UtilityGame.CalcExpFromTotalExp(30, 4850));
+		Assert.Equal(50, UtilityGame.CalcExpFromTotalExpEquip(10, 850));
 	}
 
 	/// <summary>The team: deck 2 given a member and a piece in item_2 (its type's list), not saved, made main: the server's deck 2 is the team shown, and the main one.</summary>

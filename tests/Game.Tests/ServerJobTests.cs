@@ -41,6 +41,15 @@ public class ServerJobTests : IClassFixture<ServerSession>
 		Assert.Equal(monsters.Take(3).Select(m => m.id), main.deckData.Take(3));
 	}
 
+	/// <summary>A null in a server's answer reads as the marker string that the screens test for (a gacha row's itemId).</summary>
+	[Fact]
+	public void ANullInAnAnswerReadsAsTheMissingMarker()
+	{
+		var rows = LitJson.JsonMapper.ToObject(LoaderSetting_Method.GetWWWText("{\"itemId\":null,\"count\":1}"));
+		Assert.Equal(LoaderSetting_Method.JSON_NULL_PARAM, rows[0]["itemId"].ToString());
+		Assert.Equal(1, (int)rows[0]["count"]);
+	}
+
 	[Fact]
 	public void SetDeckDataSavesTheDeck()
 	{

@@ -34,6 +34,23 @@ public class StartTests : GameTest
 		Assert.Equal(Account.Param.gameuser_id, ParameterUserProfile.OwnerProfile.gameuserId);
 	}
 
+	/// <summary>The boot with the boot bundles' background load off (USE_BACKGROUNDLOAD_ONBOOT): the boot locations still load, and the lobby home shows the leader's model idle.</summary>
+	[Fact]
+	public void ReturningPlayerWithoutTheBootsBackgroundLoadReachesTheLobbyHomesLeader()
+	{
+		string url = server.Start(0);
+		NewPlayerUntilTheOpening(url);
+		EngineHost.OnMainThread(() => Account.InitGame());
+		EngineHost.RunFrames(30);
+
+		FirstScene.Build(url, data);
+		EngineHost.OnMainThread(() => UnityEngine.Object.FindObjectOfType<LoaderSetting>().setting_AssetBundleLoad.USE_BACKGROUNDLOAD_ONBOOT = false);
+		TapTheTitle();
+		Assert.True(EngineHost.RunUntil(() => LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
+		var home = LocationEntityBase<Lobby_Home>.getInstance();
+		Assert.True(EngineHost.RunUntil(() => home.gameObject.activeSelf && home.homeChara?.controll != null && home.homeChara.controll.isIdle, 900));
+	}
+
 	/// <summary>A tap as soon as the title takes taps, while the relogin of the returning player's loads runs.</summary>
 	[Fact]
 	public void ReturningPlayerTappingAtOnceReachesTheLobbyHomeWithTheProfile()
