@@ -1,5 +1,5 @@
 /// <summary>
-/// Attack definitions of CharacterCore (named by CharacterCore_2.cs).
+/// Attack definitions of CharacterCore (named by CharacterCore.Damage.cs).
 /// </summary>
 public static class CharacterCore_AttackDefine
 {

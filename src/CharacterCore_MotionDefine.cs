@@ -1,5 +1,5 @@
 /// <summary>
-/// Motion definitions of CharacterCore (named by CharacterCore_2.cs).
+/// Motion definitions of CharacterCore (named by CharacterCore.Damage.cs).
 /// </summary>
 public static class CharacterCore_MotionDefine
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Move definitions of CharacterCore (named by CharacterCore_2.cs).
+/// Move definitions of CharacterCore (named by CharacterCore.Damage.cs).
 /// </summary>
 public static class CharacterCore_MoveDefine
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// Turn definitions of CharacterCore (named by CharacterCore_2.cs).
+/// Turn definitions of CharacterCore (named by CharacterCore.Damage.cs).
 /// </summary>
 public static class CharacterCore_TurnDefine
 {
