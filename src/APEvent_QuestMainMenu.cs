@@ -11,14 +11,14 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 
 	static QuestMainMenu menu { get { return LocationEntityBase<QuestMainMenu>.getInstance (); } }
 
-	static bool character_pause;
+	static bool character_acting;
 	static LLState_VSequence resumeSequence;
 
 	/// <summary>
 	/// True while the characters may act (battle time runs); productions clear it, and it is clear
 	/// until the battle starts.
 	/// </summary>
-	public static bool Is_Character_Pause { get { return character_pause; } }
+	public static bool Is_Character_Acting { get { return character_acting; } }
 
 	/// <summary>
 	/// True while the battle runs and no drag or battle pause holds the characters.
@@ -26,7 +26,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	public static bool Is_Character_Runing { get { return menu && menu.m_character_runing; } }
 
 	public static void Reset () {
-		character_pause = false;
+		character_acting = false;
 		resumeSequence = null;
 		if (menu) {
 			menu.m_character_runing = false;
@@ -35,14 +35,14 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	}
 
 	public static void Event_Character_SetPuase (bool enable) {
-		character_pause = enable;
+		character_acting = enable;
 	}
 
 	static void setCharactersPause (bool run) {
 		foreach (GameObject o in ObjectCharacterBase.GetAllList ()) {
 			if (o == null) continue;
 			CharacterCore core = ObjectCharacterTemp.GetTemp<CharacterCore> (o);
-			if (core != null) core.ChangePause (run);
+			if (core != null) core.ChangeRunning (run);
 		}
 		if (menu) menu.m_character_runing = run && menu.isBattle;
 	}
@@ -59,12 +59,12 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	}
 
 	public static void Change_BattlePause_Set () {
-		character_pause = false;
+		character_acting = false;
 		setCharactersPause (false);
 	}
 
 	public static void Change_BattlePause_Release () {
-		character_pause = true;
+		character_acting = true;
 		setCharactersPause (true);
 	}
 
@@ -84,7 +84,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 	/// </summary>
 	public static void Event_Change () {
 		Event_Change_Active (true);
-		character_pause = true;
+		character_acting = true;
 		if (menu) {
 			menu.fieldInput = true;
 			menu.m_character_runing = menu.isBattle;
@@ -170,7 +170,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		menu.isKeyEnemyCameraWork = true;
 		menu.keyenemyTelop (() => {
 			menu.isKeyEnemyCameraWork = false;
-			character_pause = true;
+			character_acting = true;
 			callback ();
 		}, null);
 	}
@@ -192,7 +192,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		} else {
 			core.CancelSkill ();
 		}
-		character_pause = true;
+		character_acting = true;
 		Event_Change_Active (true);
 	}
 
@@ -217,7 +217,7 @@ public class APEvent_QuestMainMenu : AttachPrefabEvent_Base {
 		if (SystemBase<StormGaugeController>.Instance != null) {
 			SystemBase<StormGaugeController>.Instance.ChangeStormObjEnabled (true);
 		}
-		character_pause = true;
+		character_acting = true;
 		Event_Change_Active (true);
 		return true;
 	}

@@ -54,9 +54,9 @@ public partial class CharacterCore : MonoBehaviour
 				continue;
 			}
 			
-			// Runs once: when the pause event fires, everything except this character is hidden
+			// Runs once: when the characters may act, everything except this character is hidden
 			// and the camera sequence starts; the callback restores the scene.
-			if(APEvent_QuestMainMenu.Is_Character_Pause == true)
+			if(APEvent_QuestMainMenu.Is_Character_Acting == true)
 			{
 				LocationEntityBase<QuestMainMenu>.getInstance().isNotChange = true;
 				

@@ -774,9 +774,9 @@ public partial class CharacterCore : MonoBehaviour
         {
 
             yield return true;
-            // The loop keeps waiting while m_isPause is false. It ends only once m_isPause is true
+            // The loop keeps waiting while m_isRunning is false. It ends only once m_isRunning is true
             // and the attack motion has stopped playing.
-            if (m_isPause == false)
+            if (m_isRunning == false)
             {
                 continue;
             }

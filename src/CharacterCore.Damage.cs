@@ -809,7 +809,7 @@ public partial class CharacterCore : MonoBehaviour
 			// 戦闘停止中なら停止解除されるまで待機する
 			if (!isSystemKill)
 			{
-				TryLoop loop = new TryLoop().setMethod(() => !m_isPause);
+				TryLoop loop = new TryLoop().setMethod(() => !m_isRunning);
 				while (loop.Next()) yield return new WaitForEndOfFrame();
 			}
 

@@ -530,7 +530,7 @@ public partial class CharacterCore : MonoBehaviour
 		SystemBase<BattleObjectController>.Instance.CallStartSkillSpace(m_skill_setting.skill_type);
 		
 		// キャラクター側でポーズを機能させないようにする（消し魔法中に沸いたエネミーがかぶるのを防ぐ、ポーズはスキルに入ったらおしまいです）
-		m_isPause = true;
+		m_isRunning = true;
 		
 		// skillrangemarkerのoff
 		FieldInterface.ChangeSkillRangeMarkerActive(false, null, 1.0f);
@@ -1182,9 +1182,9 @@ public partial class CharacterCore : MonoBehaviour
 	{
 		while(true)
 		{
-			// The first skill waits until character pause is active and the battle has started,
-			// and it is then fired regardless of pause.
-			if(m_isPause && APEvent_QuestMainMenu.Is_Character_Pause && LocationEntityBase<QuestMainMenu>.getInstance().isBattle)
+			// The first skill waits until the character runs, the characters may act and the battle
+			// has started, and it is then fired.
+			if(m_isRunning && APEvent_QuestMainMenu.Is_Character_Acting && LocationEntityBase<QuestMainMenu>.getInstance().isBattle)
 				break;
 			
 			yield return true;

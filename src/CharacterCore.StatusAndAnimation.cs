@@ -848,9 +848,9 @@ public partial class CharacterCore : MonoBehaviour
         m_anim_clip_old = clip;
         m_anim_clip = clip;
         AnimationCaller.Play(gameObject, clip, m_anim_speed, 0);
-        // Unless the character is already paused or an event is running, the clip is paused at
-        // once after starting.
-        if (!this.m_isPause && !LocationEntityBase<QuestMainMenu>.getInstance().isEvent)
+        // While the character is not running and no event runs, the clip is paused at once after
+        // starting.
+        if (!this.m_isRunning && !LocationEntityBase<QuestMainMenu>.getInstance().isEvent)
             AnimePause();
         if (after_check)
             return AnimationCaller.GetLength(gameObject, clip);
@@ -914,8 +914,8 @@ public partial class CharacterCore : MonoBehaviour
             yield return true;
             if (CheckPlayClip(clip))
                 continue;
-            // When is_check_pause is set, the wait also lasts until the character is paused.
-            if (is_check_pause && !m_isPause)
+            // When is_check_pause is set, the wait also lasts until the character runs.
+            if (is_check_pause && !m_isRunning)
                 continue;
             break;
         }

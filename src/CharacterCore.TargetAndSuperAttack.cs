@@ -642,7 +642,7 @@ public partial class CharacterCore : MonoBehaviour
 	
 		SystemBase<BattleObjectController>.Instance.CallStartSkillSpace(m_skill_setting.skill_type);
 		// ポーズする
-		m_isPause = true;
+		m_isRunning = true;
 		// スキルのクールタイムリセット
 		ClearSkillCoolTime();
         

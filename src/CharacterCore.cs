@@ -113,7 +113,7 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
         }
     }
     private float m_set_cooling_time;
-    private bool m_isPause = true;
+    private bool m_isRunning = true;
     private string m_tag_name = Define._tag_enemys;
     private string m_tag_target = Define._tag_players;
     
@@ -442,7 +442,7 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
             }
         }
         //ポーズ中かつ、進行可能フラグがオフの時はスルー
-        if (!m_isPause || !APEvent_QuestMainMenu.Is_Character_Pause)
+        if (!m_isRunning || !APEvent_QuestMainMenu.Is_Character_Acting)
         {
             return;
         }
@@ -909,24 +909,24 @@ public partial class CharacterCore : MonoBehaviour, BattleDefine.iBattleParam
     /// <summary>
     /// アニメの第引数によって、オートかストップか
     /// </summary>
-    /// <param name="isPause"></param>
-    public void ChangePause(bool isPause)
+    /// <param name="isRunning"></param>
+    public void ChangeRunning(bool isRunning)
     {
         // Repeated calls with the same value do nothing, so the animation is not restarted or
         // paused twice.
-        if (m_isPause.Equals(isPause))
+        if (m_isRunning.Equals(isRunning))
         {
             return;//変更なしのために戻す
         }
-        else if (isPause)
+        else if (isRunning)
         {
             this.RestartAnime();
         }
-        else if (isPause == false)
+        else if (isRunning == false)
         {
             this.AnimePause();
         }
-        m_isPause = isPause;
+        m_isRunning = isRunning;
     }
 
     /// <summary>

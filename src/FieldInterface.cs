@@ -339,10 +339,9 @@ public partial class FieldInterface : MonoBehaviour
 			return;
 		}
 
-		// While a character is not paused for dragging, Update returns after this block. The
-		// pinch, tap-move, skill-status and reserve-healing steps below run only while the pause
-		// is set.
-		if(!APEvent_QuestMainMenu.Is_Character_Pause){
+		// While the characters may not act, Update returns after this block. The pinch, tap-move,
+		// skill-status and reserve-healing steps below run only while they may act.
+		if(!APEvent_QuestMainMenu.Is_Character_Acting){
 			if(is_character_move_touch && m_drag_on_player){
 				setTapPosition();
 				if(isTapMoveStart){

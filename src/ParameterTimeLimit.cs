@@ -10,7 +10,7 @@ public class ParameterTimeLimit : SystemBase<ParameterTimeLimit>
 	void Update()
 	{
 		QuestMainMenu menu = LocationEntityBase<QuestMainMenu>.getInstance();
-		if (menu != null && menu.isBattle && APEvent_QuestMainMenu.Is_Character_Pause)
+		if (menu != null && menu.isBattle && APEvent_QuestMainMenu.Is_Character_Acting)
 		{
 			total_time += Time.deltaTime;
 		}

@@ -207,13 +207,13 @@ public class StepLoaderController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Waits until the pause flag is set, waits the given seconds, then waits for the flag again,
+	/// Waits until the characters may act, waits the given seconds, then waits for that flag again,
 	/// so the action runs only while that flag holds.
 	/// </summary>
 	public static IEnumerator invokeCustomLoadPrefab(float time,System.Action act)
 	{
 		while(
-			!APEvent_QuestMainMenu.Is_Character_Pause
+			!APEvent_QuestMainMenu.Is_Character_Acting
 		)
 		{
 			yield return true;
@@ -222,7 +222,7 @@ public class StepLoaderController : MonoBehaviour {
 		yield return new WaitForSeconds(time);
 
 		while(
-			!APEvent_QuestMainMenu.Is_Character_Pause
+			!APEvent_QuestMainMenu.Is_Character_Acting
 		)
 		{
 			yield return true;

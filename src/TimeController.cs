@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Battle clock that only advances while Is_Character_Pause is true and a battle is running.
+/// Battle clock that only advances while Is_Character_Acting is true and a battle is running.
 /// </summary>
 public class TimeController : SystemBase<TimeController> {
     float mGameTime = 0;
@@ -25,7 +25,7 @@ public class TimeController : SystemBase<TimeController> {
     void Update()
     {
         //　演出時間停止
-        if (APEvent_QuestMainMenu.Is_Character_Pause == false)
+        if (APEvent_QuestMainMenu.Is_Character_Acting == false)
         {
             return;
         }
@@ -49,7 +49,7 @@ public class TimeController : SystemBase<TimeController> {
     }
 
     public float GetBattleDeltaTime() {
-        if (APEvent_QuestMainMenu.Is_Character_Pause == false) {
+        if (APEvent_QuestMainMenu.Is_Character_Acting == false) {
             return 0; 
         }
 

@@ -159,9 +159,9 @@ public class QuestTests : ReturningPlayer
 		Assert.NotEmpty(targets);
 		FirstScene.Tap(dialog + "btn_activate");
 		EngineHost.RunFrames(20);
-		Assert.False(APEvent_QuestMainMenu.Is_Character_Pause);
+		Assert.False(APEvent_QuestMainMenu.Is_Character_Acting);
 		Assert.True(EngineHost.RunUntil(() => Array.TrueForAll(targets, t => !ObjectCharacterTemp.GetTemp<CharacterCore>(t).GaugeController.isAlive()), 90));
-		Assert.True(EngineHost.RunUntil(() => StepLoaderController.instance.dataclass.current == 2 && FirstScene.CanTouch(storm) && APEvent_QuestMainMenu.Is_Character_Pause, 300));
+		Assert.True(EngineHost.RunUntil(() => StepLoaderController.instance.dataclass.current == 2 && FirstScene.CanTouch(storm) && APEvent_QuestMainMenu.Is_Character_Acting, 300));
 		Assert.False(SystemBase<SkillDialogController>.Instance.use_skill);
 	}
 
@@ -189,7 +189,7 @@ public class QuestTests : ReturningPlayer
 		FirstScene.Tap("QuestMainMenu/UILayer/Panel/UI_layout_battle_swipe/Anchor_RT/btn_pause");
 		EngineHost.RunFrames(10);
 		Assert.True(PauseWindowController.getInstance().gameObject.activeInHierarchy);
-		Assert.False(APEvent_QuestMainMenu.Is_Character_Pause);
+		Assert.False(APEvent_QuestMainMenu.Is_Character_Acting);
 		FirstScene.Tap("QuestMainMenu/UILayer/Panel/pause_window/btn_retire");
 		Assert.True(EngineHost.RunUntil(() => Frame().getAdditionStateInstance<LLState_Lobby_Home>() != null && LocationEntityBase<Lobby_Home>.getInstance() != null, 900));
 		Assert.Null(LocationEntityBase<Quest>.getInstance());
