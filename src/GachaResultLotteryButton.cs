@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -33,6 +34,34 @@ public class GachaResultLotteryButton : UIControllBase
 	protected UISprite						Sprite_btn_more_times;
 	protected UISprite						Sprite_btn_once_mark;
 	protected UISprite						Sprite_btn_more_times_mark;
+	// 無効化前のスプライト
+	private readonly Dictionary<UIButton, string[]> mOriginalSprites = new Dictionary<UIButton, string[]>();
+	//-----------------------------------------------------------------------------
+	/// <summary>
+	/// Keeps a button's sprites the first time the disabled one is copied over them.
+	/// </summary>
+	protected void SaveSprites( UIButton aButton )
+	{
+		if( !mOriginalSprites.ContainsKey( aButton ) ) {
+			mOriginalSprites[aButton] = new string[] { aButton.hoverSprite, aButton.pressedSprite, aButton.normalSprite };
+		}
+	}
+	//-----------------------------------------------------------------------------
+	/// <summary>
+	/// Puts back the sprites kept for each button under aObj.
+	/// </summary>
+	protected void RestoreSprites( GameObject aObj )
+	{
+		foreach( UIButton ub in aObj.GetComponentsInChildren<UIButton>() ) {
+			string[] sprites;
+			if( mOriginalSprites.TryGetValue( ub, out sprites ) ) {
+				ub.hoverSprite = sprites[0];
+				ub.pressedSprite = sprites[1];
+				ub.normalSprite = sprites[2];
+				mOriginalSprites.Remove( ub );
+			}
+		}
+	}
 	public void SetView(bool flag)
 	{
 		NGUITools.SetActive(this.gameObject, flag);

@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 {
-	// 無効化前のスプライト
-	private readonly System.Collections.Generic.Dictionary<UIButton, string[]> mOriginalSprites = new System.Collections.Generic.Dictionary<UIButton, string[]>();
 	//-----------------------------------------------------------------------------
 	protected override bool isEnough( Gachasetting setting )
 	{
@@ -35,23 +33,13 @@ public class GachaResultLotteryButtonCharge : GachaResultLotteryButton
 			Debug.Log("this : {0} ===> [ >>>> _SetButtonEnable <<<< ] : {1} ","" +gameObject.name.ToString()+ gameObject.GetHashCode().ToString(),""+aObj.name.ToString() + hashcode.ToString());
 			UIButton[] us = aObj.GetComponentsInChildren<UIButton>();
 			foreach( UIButton ub in us ) {
-				if( !mOriginalSprites.ContainsKey( ub ) ) {
-					mOriginalSprites[ub] = new string[] { ub.hoverSprite, ub.pressedSprite, ub.normalSprite };
-				}
+				SaveSprites( ub );
 				ub.hoverSprite = ub.disabledSprite;
 				ub.pressedSprite = ub.disabledSprite;
 				ub.normalSprite = ub.disabledSprite;
 			}
 		} else {
-			foreach( UIButton ub in aObj.GetComponentsInChildren<UIButton>() ) {
-				string[] sprites;
-				if( mOriginalSprites.TryGetValue( ub, out sprites ) ) {
-					ub.hoverSprite = sprites[0];
-					ub.pressedSprite = sprites[1];
-					ub.normalSprite = sprites[2];
-					mOriginalSprites.Remove( ub );
-				}
-			}
+			RestoreSprites( aObj );
 		}
 		// The flag is true when the draw can be made (isEnough's result negated).
 		SetButtonEnable( aObj, aFlag );

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,9 +9,6 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
 {
     //最後に受け取ったガチャ情報
     public static GachaTopMenu.PageData LastData;
-
-    //無効化前のスプライト
-    private readonly Dictionary<UIButton, string[]> mOriginalSprites = new Dictionary<UIButton, string[]>();
 
     //--イベント用------------------------
     string _event_ticket_name;
@@ -117,10 +113,7 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
 
             foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
             {
-                if (!mOriginalSprites.ContainsKey(lButton))
-                {
-                    mOriginalSprites[lButton] = new string[] { lButton.hoverSprite, lButton.pressedSprite, lButton.normalSprite };
-                }
+                SaveSprites(lButton);
                 lButton.hoverSprite = lButton.disabledSprite;
                 lButton.pressedSprite = lButton.disabledSprite;
                 lButton.normalSprite = lButton.disabledSprite;
@@ -128,17 +121,7 @@ public class GachaResultLotteryButtonEvent:GachaResultLotteryButton
         }
         else
         {
-            foreach (var lButton in aObj.GetComponentsInChildren<UIButton>())
-            {
-                string[] lSprites;
-                if (mOriginalSprites.TryGetValue(lButton, out lSprites))
-                {
-                    lButton.hoverSprite = lSprites[0];
-                    lButton.pressedSprite = lSprites[1];
-                    lButton.normalSprite = lSprites[2];
-                    mOriginalSprites.Remove(lButton);
-                }
-            }
+            RestoreSprites(aObj);
         }
         this.SetButtonEnable(aObj, aFlag);
     }
