@@ -510,8 +510,6 @@ public class MonsterHensei : MonsterMenuRoot
 		if(checkStepRunning())
 			return;
 
-		// Debug.Log takes no format arguments, so the "{0}" is printed as it stands and index is
-		// passed as the context.
 		Debug.Log (" -------------->> Releace Deck No : {0}", index);
 		releaceDeckId = index;
 		step = HenseiStep.ReqReleaceData;
@@ -875,7 +873,8 @@ public class MonsterHensei : MonsterMenuRoot
 
 		currentMHME = mhme;
 
-		mOnEquip = true;
+		// Only an equipped slot opens the detail, whose close action clears the flag.
+		mOnEquip = mhme.equipJoin != null && mhme.equipJoin.mst != null;
 		System.Action<EquipJoin> act = delegate(EquipJoin c) 
 		{
 			StartCoroutine(MarkResetDeckData());

@@ -272,6 +272,18 @@ public class MonsterTests : ReturningPlayer
 		Assert.False(LoadJsons_SetCooperation.IsCooperationInventory(4));
 	}
 
+	/// <summary>A long press on an empty equipment slot opens no detail and leaves the slot's tap its list.</summary>
+	[Fact]
+	public void ALongPressOnAnEmptyEquipmentSlotLeavesItsListOpening()
+	{
+		FirstScene.Tap("Lobby_Monster/Hensei");
+		Assert.True(EngineHost.RunUntil(() => EngineHost.FindPath("Lobby_MonsterHensei/ListView(Clone)") != null, 600));
+		EngineHost.RunFrames(30);
+		FirstScene.Hold("Lobby_MonsterHensei/MonsterHensei/TopMenu/Deck1/item_1", 1f);
+		EngineHost.RunFrames(60);
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<EquipHenseiList>());
+	}
+
 	/// <summary>The monster box's sort: the dialog, a choice by its toggle: the list's sort is that one.</summary>
 	[Fact]
 	public void TheMonsterBoxSortsByTheChosenToggle()
