@@ -51,26 +51,21 @@ public class ObjectEnemy : ObjectCharacterBase
 
 	public static GameObject[] GetAllCharacters()
 	{
-		if( m_characters == null )
-		{
-			m_characters = GetAllCharacters(Define._tag_enemys);
-		}
-		return m_characters;
+		// Not cached: m_characters holds the living enemies that GetCharacters returns.
+		return GetAllCharacters(Define._tag_enemys);
 	}
 
 	public static GameObject[] GetAllCharactersExceptGimmick()
 	{
 		if( m_characters_outofgimmick == null )
 		{
-			// This refills the shared enemy cache with every enemy the all-enemies lookup returns,
-			// including gimmick-named ones, before the filter below is applied.
-			m_characters = GetAllCharacters(Define._tag_enemys);
+			GameObject[] characters = GetAllCharacters(Define._tag_enemys);
 			
-			if( m_characters != null )
+			if( characters != null )
 			{
 				// Gimmicks are told apart only by their name prefix, and null entries are dropped
 				// here.
-				m_characters_outofgimmick = m_characters.Where ( c => c != null && !c.name.Contains( BattleDefine._gimmick_name_head )).ToArray();
+				m_characters_outofgimmick = characters.Where ( c => c != null && !c.name.Contains( BattleDefine._gimmick_name_head )).ToArray();
 			}
 		}
 		return m_characters_outofgimmick;
