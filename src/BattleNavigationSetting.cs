@@ -10,11 +10,11 @@ public class LoadJsons_BattleNavigationSetting : ILoadJsonUserDefault<BattleNavi
 	}
 
 	/// <summary>
-	/// Never throws: a failed lookup is logged and an empty BattleNavigationSetting is returned.
+	/// Never throws: a failed lookup is logged and null is returned, as for a missing index.
 	/// </summary>
 	public static BattleNavigationSetting Get(string index)
 	{
-		var r = new BattleNavigationSetting ();
+		BattleNavigationSetting r = null;
 		try
 		{
 			r = ILoadJsonUserDefault<BattleNavigationSetting>.GetInstance ().Get (index.ToString());
