@@ -779,7 +779,7 @@ public class UICardControll : UIControllBase
 					LabelText = UtilityGame.CalcAtk(1, mstMonster.level_max, mstMonster.attack, mstMonster.attack_max, mstMonster.attack_max2, mstMonster.rare, mstMonster.growth_type).ToString();
 					break;
 				case LabelParamEnum.Defence:
-					LabelText = trnMonster.calc_defence.ToString();
+					LabelText = mstMonster.defence.ToString();
 					break;
 				case LabelParamEnum.HP:
 					LabelText = UtilityGame.CalcHp(1, mstMonster.level_max, mstMonster.hit_point, mstMonster.hit_point_max, mstMonster.hit_point_max2, mstMonster.rare, mstMonster.growth_type).ToString();
